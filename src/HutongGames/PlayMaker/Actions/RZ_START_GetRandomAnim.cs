@@ -1,0 +1,94 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+namespace HutongGames.PlayMaker.Actions
+{
+    public class RZ_START_GetRandomAnim : FsmStateAction
+    {
+        public FsmGameObject gameObject;
+        Animation anim;
+        public FsmString name;
+        int randIndex;
+
+        List<int> randIndexes = new List<int>();
+
+        public override void OnEnter()
+        {
+            try
+            {
+                Camera cam = Camera.main;
+                // Visible horizontal bounds for an orthographic camera: centre x ± size × aspect;
+                // size 5 and aspect 2 at x 0 give −10..10.
+                float leftEdge = Camera.main.transform.position.x - (Camera.main.orthographicSize * Camera.main.aspect);
+                float rightEdge = Camera.main.transform.position.x + (Camera.main.orthographicSize * Camera.main.aspect);
+
+                switch (randIndexes.Count)
+                {
+                    case 0:
+                        {
+                            do
+                            {
+                                // The integer Range excludes its max, so the last two children are
+                                // never picked.
+                                randIndex = UnityEngine.Random.Range(0, Owner.transform.childCount - 2);
+                            } while (!(Owner.transform.GetChild(randIndex).transform.position.x > leftEdge
+                                && Owner.transform.GetChild(randIndex).transform.position.x < rightEdge));
+                            break;
+                        }
+                    case 1:
+                        {
+                            do
+                            {
+                                randIndex = UnityEngine.Random.Range(0, Owner.transform.childCount - 2);                            
+                            } while (!(randIndexes[randIndexes.Count - 1] != randIndex
+                                && Owner.transform.GetChild(randIndex).transform.position.x > leftEdge
+                                && Owner.transform.GetChild(randIndex).transform.position.x < rightEdge));
+                            break;
+                        }
+                    case 2:
+                        {
+                            do
+                            {
+                                randIndex = UnityEngine.Random.Range(0, Owner.transform.childCount - 2);
+                            } while (!(randIndexes[randIndexes.Count - 1] != randIndex
+                                && randIndexes[randIndexes.Count - 2] != randIndex                                
+                                && Owner.transform.GetChild(randIndex).transform.position.x > leftEdge
+                                && Owner.transform.GetChild(randIndex).transform.position.x < rightEdge));
+                            break;
+                        }
+                    default:
+                        {
+                            do
+                            {
+                                randIndex = UnityEngine.Random.Range(0, Owner.transform.childCount - 2);
+                            } while (!(!(randIndexes[randIndexes.Count - 1] == randIndex
+                                || randIndexes[randIndexes.Count - 2] == randIndex
+                                || randIndexes[randIndexes.Count - 3] == randIndex)
+
+                                && Owner.transform.GetChild(randIndex).transform.position.x > leftEdge
+                                && Owner.transform.GetChild(randIndex).transform.position.x < rightEdge));
+                            break;
+                        }
+                }
+
+                // The history keeps every pick for the life of this action instance.
+                randIndexes.Add(randIndex);
+
+                GameObject child = Owner.transform.GetChild(randIndex).gameObject.GetChildByName("MASK").transform.GetChild(0).gameObject;
+
+                gameObject.Value = child;
+
+                if (anim = child.GetComponent<Animation>())
+                    foreach (AnimationState state in anim)
+                        name.Value = state.name;
+            }
+            catch
+            {
+                Finish();
+            }
+
+            Finish();            
+        }
+    }
+
+}
