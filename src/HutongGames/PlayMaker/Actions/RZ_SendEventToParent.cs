@@ -38,11 +38,12 @@ namespace HutongGames.PlayMaker.Actions
 			else
 			{
 				// Level 1 or below sends to the direct parent's FSM.
-				if(GO.GetComponent<PlayMakerFSM>())
+				if(GO.transform.parent.GetComponent<PlayMakerFSM>())
 				{
 					GO.transform.parent.GetComponent<PlayMakerFSM>().SendEvent(sendEvent.Name);
 				}
 				Finish();
+				return;
 			}
 
             if (!recursive.Value && GO.GetComponent<PlayMakerFSM>())

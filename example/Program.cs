@@ -1,0 +1,181 @@
+// The start: does the engine's part for one class of the game, as DESIGN.md sets it.
+//   dotnet run --project example -- <ClassName> [field=value ...] [--frames N]
+// A PlayMaker action runs in a PlayMakerFSM on a GameObject "Owner", in a state "State" whose
+// transitions lead each event named on the command line to a state of that name; a MonoBehaviour
+// is added to "Owner". Frames run until the action finishes or N frames pass; then each public
+// field, the FSM's active state and the Debug output (printed as it comes) tell the result.
+using System;
+using System.Collections;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using HutongGames.PlayMaker;
+using UnityEngine;
+using Object = UnityEngine.Object;
+
+static class Program
+{
+    static int Main(string[] args)
+    {
+        CultureInfo.DefaultThreadCurrentCulture = CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+        if (args.Length == 0)
+        {
+            Console.Error.WriteLine("usage: <ClassName> [field=value ...] [--frames N]");
+            return 2;
+        }
+        Type type = typeof(RZExtensions).Assembly.GetTypes().FirstOrDefault(t => t.Name == args[0] || t.FullName == args[0]);
+        if (type == null)
+        {
+            Console.Error.WriteLine("no class " + args[0]);
+            return 2;
+        }
+        int frames = 100;
+        var owner = new GameObject("Owner");
+        owner.SetActive(false);
+        object target;
+        PlayMakerFSM fsm = null;
+        FsmState state = null;
+        if (typeof(FsmStateAction).IsAssignableFrom(type))
+        {
+            var action = (FsmStateAction)Activator.CreateInstance(type);
+            action.Reset();
+            target = action;
+            fsm = owner.AddComponent<PlayMakerFSM>();
+            state = fsm.Fsm.AddState("State", action);
+        }
+        else target = owner.AddComponent(type);
+        for (int i = 1; i < args.Length; i++)
+        {
+            if (args[i] == "--frames")
+            {
+                frames = int.Parse(args[++i]);
+                continue;
+            }
+            int eq = args[i].IndexOf('=');
+            FieldInfo field = eq < 0 ? null : type.GetField(args[i].Substring(0, eq), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+            if (field == null)
+            {
+                Console.Error.WriteLine("no field " + args[i]);
+                return 2;
+            }
+            string text = args[i].Substring(eq + 1);
+            object value = Parse(field.FieldType, text, field);
+            if (value is NamedVariable v && field.IsDefined(typeof(UIHintAttribute)))
+            {
+                v.Name = field.Name;
+                v.UseVariable = true;
+            }
+            if (value is FsmEvent e && state != null)
+            {
+                state.AddTransition(e.Name, e.Name);
+                if (fsm.Fsm.GetState(e.Name) == null) fsm.Fsm.AddState(e.Name);
+            }
+            field.SetValue(target, value);
+        }
+        // Variable fields left unset are bound to FSM variables of their own names, as the scene
+        // would bind them, so that what the action stores shows.
+        foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public))
+            if (typeof(NamedVariable).IsAssignableFrom(f.FieldType) && f.IsDefined(typeof(UIHintAttribute))
+                && !(f.GetValue(target) is NamedVariable { IsNone: false }))
+            {
+                var v = (NamedVariable)Activator.CreateInstance(f.FieldType);
+                v.Name = f.Name;
+                v.UseVariable = true;
+                f.SetValue(target, v);
+            }
+        owner.SetActive(true);
+        int run = 0;
+        while (run < frames && !(target is FsmStateAction a && a.Finished && run > 0))
+        {
+            EngineLoop.Frame();
+            run++;
+        }
+        Console.WriteLine(type.Name + " after " + run + " frame(s):");
+        foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public))
+            Console.WriteLine("  " + f.Name + " = " + Show(f.GetValue(target)));
+        if (fsm != null) Console.WriteLine("  state: " + fsm.ActiveStateName + (((FsmStateAction)target).Finished ? " (finished)" : ""));
+        Console.WriteLine("scene:");
+        foreach (GameObject go in EngineLoop.SceneObjects())
+            Console.WriteLine("  " + Show(go) + " at " + go.transform.localPosition + (go.activeSelf ? "" : " inactive")
+                + (go.layer != 0 ? " layer " + go.layer : "") + (go.tag != "Untagged" ? " tag " + go.tag : ""));
+        foreach (var pref in EngineLoop.Prefs) Console.WriteLine("PlayerPrefs " + pref.Key + " = " + Show(pref.Value));
+        foreach (NamedVariable g in FsmVariables.GlobalVariables.GetAllNamedVariables()) Console.WriteLine("global " + g.Name + " = " + Show(g));
+        foreach (string url in EngineLoop.OpenedUrls) Console.WriteLine("opened " + url);
+        return 0;
+    }
+
+    /// <summary>Numbers, strings, bools, enums, x,y[,z] vectors, r,g,b[,a] colours, a|b|c
+    /// arrays; a GameObject is a path A/B, made in the scene.</summary>
+    static object Parse(Type type, string text, FieldInfo field)
+    {
+        if (type.IsArray)
+        {
+            string[] parts = text.Length == 0 ? new string[0] : text.Split('|');
+            Array array = Array.CreateInstance(type.GetElementType(), parts.Length);
+            for (int i = 0; i < parts.Length; i++) array.SetValue(Parse(type.GetElementType(), parts[i], field), i);
+            return array;
+        }
+        if (type == typeof(FsmEvent)) return new FsmEvent(text);
+        if (type == typeof(FsmOwnerDefault))
+            return new FsmOwnerDefault { OwnerOption = OwnerDefaultOption.SpecifyGameObject, GameObject = new FsmGameObject { Value = Path(text) } };
+        if (type == typeof(FsmArray))
+        {
+            VariableType element = field.GetCustomAttribute<ArrayEditorAttribute>()?.variableType ?? VariableType.String;
+            Type elementType = element == VariableType.Int ? typeof(int) : element == VariableType.Float ? typeof(float)
+                : element == VariableType.GameObject ? typeof(GameObject) : element == VariableType.Vector3 ? typeof(Vector3) : typeof(string);
+            var values = text.Length == 0 ? new object[0] : text.Split('|').Select(p => Parse(elementType, p, field)).ToArray();
+            return new FsmArray { Values = values, ElementType = element };
+        }
+        if (typeof(NamedVariable).IsAssignableFrom(type))
+        {
+            var v = (NamedVariable)Activator.CreateInstance(type);
+            v.RawValue = Parse(type.GetProperty("Value").PropertyType, text, field);
+            return v;
+        }
+        if (type == typeof(GameObject)) return Path(text);
+        if (type == typeof(string)) return text;
+        if (type.IsEnum) return Enum.Parse(type, text, true);
+        if (type.IsPrimitive) return Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
+        float[] n = text.Split(',').Select(p => float.Parse(p, CultureInfo.InvariantCulture)).ToArray();
+        if (type == typeof(Vector2)) return new Vector2(n[0], n[1]);
+        if (type == typeof(Vector3)) return new Vector3(n[0], n[1], n.Length > 2 ? n[2] : 0f);
+        return new Color(n[0], n[1], n[2], n.Length > 3 ? n[3] : 1f);
+    }
+
+    static GameObject Path(string path)
+    {
+        Transform t = null;
+        foreach (string name in path.Split('/'))
+        {
+            Transform next = t == null ? GameObject.Find("/" + name)?.transform : t.Find(name);
+            if (next == null)
+            {
+                next = new GameObject(name).transform;
+                next.SetParent(t, false);
+            }
+            t = next;
+        }
+        return t.gameObject;
+    }
+
+    static string Show(object value)
+    {
+        switch (value)
+        {
+            case null: return "null";
+            case FsmArray a: return string.Join("|", a.Values.Select(Show));
+            case NamedVariable v: return v.IsNone ? "None" : Show(v.RawValue);
+            case FsmOwnerDefault od: return od.OwnerOption == OwnerDefaultOption.UseOwner ? "Owner" : Show(od.GameObject);
+            case GameObject go: return go ? string.Join("/", Ancestors(go.transform).Reverse()) : "null";
+            case Object o: return o ? o.name : "null";
+            case string s: return s;
+            case IEnumerable list: return string.Join("|", list.Cast<object>().Select(Show));
+            default: return Convert.ToString(value, CultureInfo.InvariantCulture);
+        }
+    }
+
+    static System.Collections.Generic.IEnumerable<string> Ancestors(Transform t)
+    {
+        for (; t != null; t = t.parent) yield return t.name;
+    }
+}

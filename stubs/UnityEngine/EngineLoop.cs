@@ -1,0 +1,264 @@
+// The engine's own part, for the start and the tests only (nothing under src/ calls it): the live
+// scene, the order in which Unity calls a component's messages, one frame at a time, and the
+// state the engine would hold (input, screen size, assets, scenes), fed from outside.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine.SceneManagement;
+
+namespace UnityEngine
+{
+    public static class EngineLoop
+    {
+        static readonly List<GameObject> objects = new List<GameObject>();
+        static readonly List<(Object target, double time)> pendingDestroys = new List<(Object, double)>();
+        static readonly Dictionary<(Type, string, int), MethodInfo> messages = new Dictionary<(Type, string, int), MethodInfo>();
+        static int? pendingScene;
+        internal static double levelLoadTime;
+
+        /// <summary>Exceptions thrown by the scripts' messages; the engine logs them and goes on.</summary>
+        public static readonly List<Exception> Errors = new List<Exception>();
+
+        /// <summary>The addresses Application.OpenURL was given, oldest first.</summary>
+        public static IReadOnlyList<string> OpenedUrls => Application.openedUrls;
+
+        /// <summary>What PlayerPrefs holds.</summary>
+        public static IReadOnlyDictionary<string, object> Prefs => PlayerPrefs.values;
+
+        /// <summary>Runs one frame as the engine does: Start for components that have not started,
+        /// Update, coroutines and Invoke calls that are due, the engine's own component work,
+        /// LateUpdate, OnGUI, the frame's Destroy calls and a scene load; then time advances.</summary>
+        public static void Frame(float deltaTime = 1f / 60)
+        {
+            Time.unscaledDelta = deltaTime;
+            Time.delta = deltaTime * Time.timeScale;
+            List<Component> live = LiveComponents();
+            foreach (Component c in live)
+                if (c is MonoBehaviour mb && IsRunning(mb) && !mb.started)
+                {
+                    mb.started = true;
+                    Send(mb, "Start");
+                }
+            foreach (Component c in live)
+                if (c is MonoBehaviour mb && mb.started && IsRunning(mb)) Send(mb, "Update");
+            foreach (Component c in live)
+                if (c is MonoBehaviour mb && !mb.destroyed) RunCoroutines(mb);
+            foreach (Component c in live)
+                if (c is Behaviour b && IsRunning(b) || !(c is Behaviour) && !c.destroyed && c.gameObject.activeInHierarchy)
+                    c.EngineUpdate(Time.delta);
+            foreach (string message in new[] { "LateUpdate", "OnGUI" })
+                foreach (Component c in live)
+                    if (c is MonoBehaviour mb && mb.started && IsRunning(mb)) Send(mb, message);
+            foreach (var pending in pendingDestroys.ToArray())
+                if (pending.time <= Time.now + 1e-6)
+                {
+                    pendingDestroys.Remove(pending);
+                    DestroyNow(pending.target);
+                }
+            if (pendingScene is int index)
+            {
+                pendingScene = null;
+                foreach (GameObject go in objects.Where(o => o.transform.parent == null && !o.keepOnLoad).ToArray()) DestroyNow(go);
+                SceneManager.active = new Scene { name = SceneManager.scenes[index], buildIndex = index };
+                levelLoadTime = Time.now + Time.delta;
+            }
+            Time.now += Time.delta;
+            Time.unscaledNow += deltaTime;
+            Time.frameCount++;
+            Input.heldLastFrame.Clear();
+            Input.heldLastFrame.UnionWith(Input.held);
+        }
+
+        /// <summary>Empties the scene and clears time, input, prefs, assets, scenes and the
+        /// plug-ins' global state.</summary>
+        public static void Reset()
+        {
+            foreach (GameObject go in objects)
+            {
+                go.destroyed = true;
+                foreach (Component c in go.components) c.destroyed = true;
+            }
+            objects.Clear();
+            pendingDestroys.Clear();
+            pendingScene = null;
+            Errors.Clear();
+            Time.now = Time.unscaledNow = levelLoadTime = 0;
+            Time.delta = Time.unscaledDelta = 0f;
+            Time.frameCount = 0;
+            Time.timeScale = 1f;
+            Input.held.Clear();
+            Input.heldLastFrame.Clear();
+            Input.pointer = Vector3.zero;
+            SetScreen(1024, 768);
+            PlayerPrefs.values.Clear();
+            Resources.assets.Clear();
+            Application.openedUrls.Clear();
+            Application.platform = RuntimePlatform.Android;
+            SetScenes("Scene");
+            HutongGames.PlayMaker.FsmVariables.GlobalVariables = new HutongGames.PlayMaker.FsmVariables();
+        }
+
+        // The state the engine would hold, fed from outside.
+
+        public static Vector3 MousePosition { get => Input.pointer; set => Input.pointer = value; }
+
+        /// <summary>Holds or releases a mouse button (or a touch, for button 0); the next frame
+        /// sees the press or the release.</summary>
+        public static void SetMouseButton(int button, bool held) => SetKey(KeyCode.Mouse0 + button, held);
+
+        public static void SetKey(KeyCode key, bool held)
+        {
+            if (held) Input.held.Add(key);
+            else Input.held.Remove(key);
+        }
+
+        public static void SetScreen(int width, int height)
+        {
+            Screen.width = width;
+            Screen.height = height;
+        }
+
+        public static void SetPlatform(RuntimePlatform platform) => Application.platform = platform;
+
+        /// <summary>What Resources.Load(path) answers.</summary>
+        public static void SetAsset(string path, Object asset) => Resources.assets[path] = asset;
+
+        /// <summary>The scenes of the build, by index; the first becomes the active one.</summary>
+        public static void SetScenes(params string[] names)
+        {
+            SceneManager.scenes = names;
+            SceneManager.active = new Scene { name = names[0], buildIndex = 0 };
+        }
+
+        // The engine's side of the stand-ins.
+
+        internal static void Register(GameObject go) => objects.Add(go);
+
+        /// <summary>The live objects, roots in creation order, each followed by its children.</summary>
+        public static IEnumerable<GameObject> SceneObjects()
+        {
+            var ordered = new List<GameObject>();
+            void Walk(Transform t)
+            {
+                ordered.Add(t.gameObject);
+                foreach (Transform child in t.children) Walk(child);
+            }
+            foreach (GameObject go in objects.ToArray())
+                if (go.transform.parent == null) Walk(go.transform);
+            return ordered;
+        }
+
+        internal static int RootIndex(Transform t) => objects.Where(o => o.transform.parent == null).ToList().IndexOf(t.gameObject);
+
+        static List<Component> LiveComponents()
+            => SceneObjects().Where(go => go.activeInHierarchy).SelectMany(go => go.components).ToList();
+
+        static bool IsRunning(Behaviour b) => !b.destroyed && b.awoken && b.enabled && b.gameObject.activeInHierarchy;
+
+        static void RunCoroutines(MonoBehaviour mb)
+        {
+            foreach (Coroutine c in mb.coroutines.ToArray()) Guard(c.Step);
+            mb.coroutines.RemoveAll(c => c.done);
+            foreach (var due in mb.invokes.Where(i => i.time <= Time.now + 1e-6).ToArray())
+            {
+                mb.invokes.Remove(due);
+                Send(mb, due.method);
+            }
+        }
+
+        /// <summary>Awake, then OnEnable if the component is enabled.</summary>
+        internal static void Wake(Component c)
+        {
+            if (c.awoken) return;
+            c.awoken = true;
+            Send(c, "Awake");
+            if (c is Behaviour b && b.enabled && !c.destroyed) Send(c, "OnEnable");
+        }
+
+        /// <summary>The object (and its active children) became active or inactive in the
+        /// hierarchy: wake or enable their components, or disable them and stop their coroutines.</summary>
+        internal static void ActivationChanged(GameObject go, bool active)
+        {
+            foreach (Component c in go.components.ToArray())
+            {
+                if (active && !c.awoken) Wake(c);
+                else if (c is Behaviour b && b.enabled && c.awoken) Send(b, active ? "OnEnable" : "OnDisable");
+                if (!active && c is MonoBehaviour mb) mb.StopAllCoroutines();
+            }
+            foreach (Transform child in go.transform.children.ToArray())
+                if (child.gameObject.activeSelf) ActivationChanged(child.gameObject, active);
+        }
+
+        internal static void ScheduleDestroy(Object target, float t)
+        {
+            if (!ReferenceEquals(target, null)) pendingDestroys.Add((target, Time.now + t));
+        }
+
+        internal static void DestroyNow(Object target)
+        {
+            if (ReferenceEquals(target, null) || target.destroyed) return;
+            if (target is GameObject go)
+            {
+                if (go.activeInHierarchy) ActivationChanged(go, false);
+                DestroyTree(go);
+                go.transform.parent?.children.Remove(go.transform);
+            }
+            else if (target is Component c && !(c is Transform))
+            {
+                if (c is Behaviour b && b.enabled && c.awoken && c.gameObject.activeInHierarchy) Send(c, "OnDisable");
+                if (c.awoken) Send(c, "OnDestroy");
+                c.gameObject.components.Remove(c);
+                c.destroyed = true;
+            }
+            else if (!(target is Component)) target.destroyed = true;
+        }
+
+        static void DestroyTree(GameObject go)
+        {
+            foreach (Component c in go.components.ToArray())
+                if (c.awoken) Send(c, "OnDestroy");
+            foreach (Transform child in go.transform.children.ToArray()) DestroyTree(child.gameObject);
+            foreach (Component c in go.components) c.destroyed = true;
+            go.destroyed = true;
+            objects.Remove(go);
+        }
+
+        internal static void LoadScene(int index) => pendingScene = index;
+
+        /// <summary>Calls the component's method of that name, whatever its access, as Unity sends
+        /// a message; an IEnumerator Start runs as a coroutine. An exception is logged.</summary>
+        internal static void Send(Object target, string message, params object[] args)
+        {
+            var key = (target.GetType(), message, args.Length);
+            if (!messages.TryGetValue(key, out MethodInfo method))
+            {
+                for (Type t = target.GetType(); t != null && method == null; t = t.BaseType)
+                    method = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
+                        .FirstOrDefault(m => m.Name == message && m.GetParameters().Length == args.Length);
+                messages[key] = method;
+            }
+            if (method == null) return;
+            Guard(() =>
+            {
+                object result = method.Invoke(target, args);
+                if (result is IEnumerator routine && target is MonoBehaviour mb) mb.StartCoroutine(routine);
+            });
+        }
+
+        static void Guard(Action action)
+        {
+            try
+            {
+                action();
+            }
+            catch (Exception e)
+            {
+                Exception inner = e is TargetInvocationException t && t.InnerException != null ? t.InnerException : e;
+                Errors.Add(inner);
+                Debug.LogException(inner);
+            }
+        }
+    }
+}
