@@ -2,8 +2,9 @@
 //   dotnet run --project example -- <ClassName> [field=value ...] [--frames N]
 // A PlayMaker action runs in a PlayMakerFSM on a GameObject "Owner", in a state "State" whose
 // transitions lead each event named on the command line to a state of that name; a MonoBehaviour
-// is added to "Owner". Frames run until the action finishes or N frames pass; then each public
-// field, the FSM's active state and the Debug output (printed as it comes) tell the result.
+// is added to "Owner". Frames run until the action finishes or N frames pass, and the FSM leaves
+// its state; then each public field, the state it ended in, the scene and the Debug output
+// (printed as it comes) tell the result.
 using System;
 using System.Collections;
 using System.Globalization;
@@ -90,10 +91,18 @@ static class Program
             EngineLoop.Frame();
             run++;
         }
+        string ended = fsm?.ActiveStateName;
+        if (fsm != null)
+        {
+            // The FSM moves on, so the state is left and its actions' OnExit runs.
+            fsm.Fsm.ActiveState.AddTransition("EXIT", "Exit");
+            fsm.Fsm.AddState("Exit");
+            fsm.SendEvent("EXIT");
+        }
         Console.WriteLine(type.Name + " after " + run + " frame(s):");
         foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public))
             Console.WriteLine("  " + f.Name + " = " + Show(f.GetValue(target)));
-        if (fsm != null) Console.WriteLine("  state: " + fsm.ActiveStateName + (((FsmStateAction)target).Finished ? " (finished)" : ""));
+        if (fsm != null) Console.WriteLine("  state: " + ended + (((FsmStateAction)target).Finished ? " (finished)" : ""));
         Console.WriteLine("scene:");
         foreach (GameObject go in EngineLoop.SceneObjects())
             Console.WriteLine("  " + Show(go) + " at " + go.transform.localPosition + (go.activeSelf ? "" : " inactive")
