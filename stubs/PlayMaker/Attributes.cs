@@ -46,4 +46,17 @@ namespace HutongGames.PlayMaker
     {
         public HasFloatSliderAttribute(float minValue, float maxValue) { }
     }
+
+    [AttributeUsage(AttributeTargets.Field)]
+    public sealed class ActionSectionAttribute : Attribute
+    {
+        public ActionSectionAttribute(string section) { }
+    }
+
+    /// <summary>Shows two parallel arrays (the marked one and the next) as one list of pairs.</summary>
+    [AttributeUsage(AttributeTargets.Field)]
+    public sealed class CompoundArrayAttribute : Attribute
+    {
+        public CompoundArrayAttribute(string name, string firstArrayName, string secondArrayName) { }
+    }
 }

@@ -126,6 +126,7 @@ namespace HutongGames.PlayMaker
     public class Fsm
     {
         readonly List<FsmState> states = new List<FsmState>();
+        readonly List<DelayedEvent> delayedEvents = new List<DelayedEvent>();
 
         public string Name { get; set; } = "FSM";
 
@@ -158,7 +159,12 @@ namespace HutongGames.PlayMaker
             if (ActiveState == null && states.Count > 0) SwitchState(states[0]);
         }
 
-        internal void Update() => ActiveState?.Update();
+        internal void Update()
+        {
+            foreach (DelayedEvent e in delayedEvents.ToArray()) e.Update();
+            delayedEvents.RemoveAll(e => e.sent);
+            ActiveState?.Update();
+        }
 
         internal void OnGUI()
         {
@@ -178,6 +184,28 @@ namespace HutongGames.PlayMaker
             string to = ActiveState?.TransitionFor(eventName);
             FsmState target = to == null ? null : GetState(to);
             if (target != null) SwitchState(target);
+        }
+
+        /// <summary>To every FSM on the target's GameObject; no target means this FSM.</summary>
+        public void Event(FsmEventTarget eventTarget, FsmEvent fsmEvent)
+        {
+            if (eventTarget == null)
+            {
+                Event(fsmEvent);
+                return;
+            }
+            GameObject go = GetOwnerDefaultTarget(eventTarget.gameObject);
+            if (go == null) return;
+            foreach (PlayMakerFSM f in go.GetComponents<PlayMakerFSM>()) f.Fsm.Event(fsmEvent);
+        }
+
+        /// <summary>Sends the event to the target once delay seconds of game time have passed,
+        /// checked at this FSM's updates.</summary>
+        public DelayedEvent DelayedEvent(FsmEventTarget eventTarget, FsmEvent fsmEvent, float delay)
+        {
+            var delayed = new DelayedEvent(this, eventTarget, fsmEvent, delay);
+            delayedEvents.Add(delayed);
+            return delayed;
         }
 
         void SwitchState(FsmState target)

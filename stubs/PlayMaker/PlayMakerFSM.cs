@@ -31,6 +31,14 @@ public class PlayMakerFSM : MonoBehaviour
 
     public void SendEvent(string eventName) => Fsm.Event(eventName);
 
+    /// <summary>Runs a copy of the template's FSM in place of this one, started at once if this
+    /// component has started.</summary>
+    public void SetFsmTemplate(FsmTemplate template)
+    {
+        fsm = template.fsm.Copy(new Dictionary<Object, Object>());
+        if (started) Fsm.Start();
+    }
+
     /// <summary>Sends the event to every FSM that is running.</summary>
     public static void BroadcastEvent(string eventName)
     {

@@ -75,6 +75,11 @@ namespace HutongGames.PlayMaker
         public static implicit operator FsmVector3(Vector3 value) => new FsmVector3 { Value = value };
     }
 
+    public class FsmColor : NamedVariable<Color>
+    {
+        public static implicit operator FsmColor(Color value) => new FsmColor { Value = value };
+    }
+
     public class FsmArray : NamedVariable<object[]>
     {
         public FsmArray() => Value = new object[0];

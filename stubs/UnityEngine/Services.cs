@@ -30,8 +30,9 @@ namespace UnityEngine
 
         public static void InitState(int seed) => rng = new System.Random(seed);
 
-        /// <summary>min inclusive, max exclusive; min when max &lt;= min.</summary>
-        public static int Range(int min, int max) => max <= min ? min : rng.Next(min, max);
+        /// <summary>min inclusive, max exclusive; min when they are equal, and (max, min] when
+        /// max &lt; min, as Unity counts down from min.</summary>
+        public static int Range(int min, int max) => max == min ? min : max > min ? rng.Next(min, max) : min - rng.Next(0, min - max);
 
         [Obsolete("Use Random.Range instead")]
         public static int RandomRange(int min, int max) => Range(min, max);
