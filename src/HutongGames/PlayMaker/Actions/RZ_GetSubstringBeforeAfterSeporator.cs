@@ -30,8 +30,8 @@ namespace HutongGames.PlayMaker.Actions
 				}
 				else
 				{
-					// Drops one character after the match start, e.g. "a_b" with "_" gives "b".
-					outputStr.Value = inputStr.Value.Substring(seporatorIndex + 1, inputStr.Value.Length - (seporatorIndex + 1));
+					// Skips the whole separator, e.g. "a--b" with "--" gives "b".
+					outputStr.Value = inputStr.Value.Substring(seporatorIndex + seporator.Value.Length);
 				}
 
 			}

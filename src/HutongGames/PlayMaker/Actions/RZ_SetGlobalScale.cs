@@ -62,8 +62,8 @@ namespace HutongGames.PlayMaker.Actions
 			{
 				return;
 			}
-			// vector gives the base (or the current localScale), and each set axis overrides it.
-			scale = ((!vector.IsNone)) ? vector.Value : _go.transform.localScale;
+			// vector gives the base (or the current world scale), and each set axis overrides it.
+			scale = ((!vector.IsNone)) ? vector.Value : _go.transform.lossyScale;
 			if(!x.IsNone)
 			{
 				scale.x = x.Value;
@@ -76,7 +76,7 @@ namespace HutongGames.PlayMaker.Actions
 			{
 				scale.z = z.Value;
 			}
-			// An object without a parent gets nothing written.
+			_go.transform.localScale = scale;
 			CalcScale(_go.transform);
 		}
 		
