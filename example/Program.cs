@@ -1,10 +1,13 @@
 // The start: does the engine's part for one class of the game, as DESIGN.md sets it.
-//   dotnet run --project example -- <ClassName> [field=value ...] [--frames N]
+//   dotnet run --project example -- <ClassName> [field=value ...] [--object A/B[:Component] ...]
+//       [--pref key=value ...] [--frames N]
 // A PlayMaker action runs in a PlayMakerFSM on a GameObject "Owner", in a state "State" whose
 // transitions lead each event named on the command line to a state of that name; a MonoBehaviour
-// is added to "Owner". Frames run until the action finishes or N frames pass, and the FSM leaves
-// its state; then each public field, the state it ended in, the scene and the Debug output
-// (printed as it comes) tell the result.
+// is added to "Owner". A path A/B names objects made in the scene ("Owner" in it is the owner);
+// --object makes one, with a component if named; --pref stores a PlayerPrefs value first.
+// Frames run until the action finishes or N frames pass, and the FSM leaves its state; then each
+// public field, the state it ended in, the scene and the Debug output (printed as it comes) tell
+// the result.
 using System;
 using System.Collections;
 using System.Globalization;
@@ -16,12 +19,14 @@ using Object = UnityEngine.Object;
 
 static class Program
 {
+    static GameObject owner;
+
     static int Main(string[] args)
     {
         CultureInfo.DefaultThreadCurrentCulture = CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
         if (args.Length == 0)
         {
-            Console.Error.WriteLine("usage: <ClassName> [field=value ...] [--frames N]");
+            Console.Error.WriteLine("usage: <ClassName> [field=value ...] [--object A/B[:Component] ...] [--pref key=value ...] [--frames N]");
             return 2;
         }
         Type type = typeof(RZExtensions).Assembly.GetTypes().FirstOrDefault(t => t.Name == args[0] || t.FullName == args[0]);
@@ -31,7 +36,7 @@ static class Program
             return 2;
         }
         int frames = 100;
-        var owner = new GameObject("Owner");
+        owner = new GameObject("Owner");
         owner.SetActive(false);
         object target;
         PlayMakerFSM fsm = null;
@@ -52,6 +57,23 @@ static class Program
                 frames = int.Parse(args[++i]);
                 continue;
             }
+            if (args[i] == "--object")
+            {
+                string[] made = args[++i].Split(':');
+                GameObject go = Path(made[0]);
+                if (made.Length > 1)
+                    go.AddComponent(typeof(RZExtensions).Assembly.GetTypes().Concat(typeof(GameObject).Assembly.GetTypes())
+                        .First(t => t.Name == made[1] && typeof(Component).IsAssignableFrom(t)));
+                continue;
+            }
+            if (args[i] == "--pref")
+            {
+                string[] pref = args[++i].Split('=', 2);
+                if (int.TryParse(pref[1], out int n)) PlayerPrefs.SetInt(pref[0], n);
+                else if (float.TryParse(pref[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float f)) PlayerPrefs.SetFloat(pref[0], f);
+                else PlayerPrefs.SetString(pref[0], pref[1]);
+                continue;
+            }
             int eq = args[i].IndexOf('=');
             FieldInfo field = eq < 0 ? null : type.GetField(args[i].Substring(0, eq), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
             if (field == null)
@@ -66,8 +88,9 @@ static class Program
                 v.Name = field.Name;
                 v.UseVariable = true;
             }
-            if (value is FsmEvent e && state != null)
+            foreach (FsmEvent e in value as FsmEvent[] ?? (value is FsmEvent one ? new[] { one } : new FsmEvent[0]))
             {
+                if (state == null) break;
                 state.AddTransition(e.Name, e.Name);
                 if (fsm.Fsm.GetState(e.Name) == null) fsm.Fsm.AddState(e.Name);
             }
@@ -84,6 +107,7 @@ static class Program
                 v.UseVariable = true;
                 f.SetValue(target, v);
             }
+        string screen = ScreenState();
         owner.SetActive(true);
         int run = 0;
         while (run < frames && !(target is FsmStateAction a && a.Finished && run > 0))
@@ -105,16 +129,20 @@ static class Program
         if (fsm != null) Console.WriteLine("  state: " + ended + (((FsmStateAction)target).Finished ? " (finished)" : ""));
         Console.WriteLine("scene:");
         foreach (GameObject go in EngineLoop.SceneObjects())
-            Console.WriteLine("  " + Show(go) + " at " + go.transform.localPosition + (go.activeSelf ? "" : " inactive")
-                + (go.layer != 0 ? " layer " + go.layer : "") + (go.tag != "Untagged" ? " tag " + go.tag : ""));
+            Console.WriteLine("  " + Show(go) + " at " + go.transform.localPosition
+                + (go.transform.localScale != Vector3.one ? " scale " + go.transform.localScale : "") + (go.activeSelf ? "" : " inactive")
+                + (go.layer != 0 ? " layer " + go.layer : "") + (go.tag != "Untagged" ? " tag " + go.tag : "")
+                + string.Concat(go.GetComponents<TMPro.TextMeshPro>().Select(t => " text colour " + t.color + ", font colour " + t.fontMaterial.color)));
         foreach (var pref in EngineLoop.Prefs) Console.WriteLine("PlayerPrefs " + pref.Key + " = " + Show(pref.Value));
         foreach (NamedVariable g in FsmVariables.GlobalVariables.GetAllNamedVariables()) Console.WriteLine("global " + g.Name + " = " + Show(g));
         foreach (string url in EngineLoop.OpenedUrls) Console.WriteLine("opened " + url);
+        if (ScreenState() != screen) Console.WriteLine("screen " + ScreenState());
         return 0;
     }
 
     /// <summary>Numbers, strings, bools, enums, x,y[,z] vectors, r,g,b[,a] colours, a|b|c
-    /// arrays; a GameObject is a path A/B, made in the scene.</summary>
+    /// arrays; a GameObject (or an event target) is a path A/B, made in the scene; an FSM template
+    /// is the names of its states, a|b.</summary>
     static object Parse(Type type, string text, FieldInfo field)
     {
         if (type.IsArray)
@@ -127,6 +155,14 @@ static class Program
         if (type == typeof(FsmEvent)) return new FsmEvent(text);
         if (type == typeof(FsmOwnerDefault))
             return new FsmOwnerDefault { OwnerOption = OwnerDefaultOption.SpecifyGameObject, GameObject = new FsmGameObject { Value = Path(text) } };
+        if (type == typeof(FsmEventTarget)) return new FsmEventTarget { gameObject = (FsmOwnerDefault)Parse(typeof(FsmOwnerDefault), text, field) };
+        if (type == typeof(FsmTemplate))
+        {
+            var template = ScriptableObject.CreateInstance<FsmTemplate>();
+            foreach (string name in text.Split('|')) template.fsm.AddState(name);
+            template.name = text;
+            return template;
+        }
         if (type == typeof(FsmArray))
         {
             VariableType element = field.GetCustomAttribute<ArrayEditorAttribute>()?.variableType ?? VariableType.String;
@@ -156,16 +192,16 @@ static class Program
         Transform t = null;
         foreach (string name in path.Split('/'))
         {
-            Transform next = t == null ? GameObject.Find("/" + name)?.transform : t.Find(name);
-            if (next == null)
-            {
-                next = new GameObject(name).transform;
-                next.SetParent(t, false);
-            }
+            Transform next = name == owner.name ? owner.transform : t == null ? GameObject.Find("/" + name)?.transform : t.Find(name);
+            if (next == null) next = new GameObject(name).transform;
+            next.SetParent(t, false);
             t = next;
         }
         return t.gameObject;
     }
+
+    static string ScreenState() => Screen.orientation + ", autorotate to portrait " + Screen.autorotateToPortrait + "/"
+        + Screen.autorotateToPortraitUpsideDown + ", to landscape " + Screen.autorotateToLandscapeLeft + "/" + Screen.autorotateToLandscapeRight;
 
     static string Show(object value)
     {
@@ -175,6 +211,7 @@ static class Program
             case FsmArray a: return string.Join("|", a.Values.Select(Show));
             case NamedVariable v: return v.IsNone ? "None" : Show(v.RawValue);
             case FsmOwnerDefault od: return od.OwnerOption == OwnerDefaultOption.UseOwner ? "Owner" : Show(od.GameObject);
+            case FsmEventTarget et: return Show(et.gameObject);
             case GameObject go: return go ? string.Join("/", Ancestors(go.transform).Reverse()) : "null";
             case Object o: return o ? o.name : "null";
             case string s: return s;
