@@ -29,8 +29,9 @@ public abstract class EngineTest
         var fsm = (owner ?? new GameObject("Owner")).AddComponent<PlayMakerFSM>();
         FsmState state = fsm.Fsm.AddState("State", action);
         foreach (FieldInfo f in action.GetType().GetFields())
-            if (f.GetValue(action) is FsmEvent e && fsm.Fsm.GetState(e.Name) == null)
+            foreach (FsmEvent e in f.GetValue(action) as FsmEvent[] ?? new[] { f.GetValue(action) as FsmEvent })
             {
+                if (e == null || fsm.Fsm.GetState(e.Name) != null) continue;
                 state.AddTransition(e.Name, e.Name);
                 fsm.Fsm.AddState(e.Name);
             }
