@@ -235,8 +235,8 @@ namespace HutongGames.PlayMaker
                 return v;
             }
             if (!v.UseVariable || string.IsNullOrEmpty(v.Name)) return v;
-            NamedVariable shared = Variables.Find(v.Name) ?? FsmVariables.GlobalVariables.Find(v.Name);
-            if (shared != null && type.IsInstanceOfType(shared)) return shared;
+            NamedVariable shared = Variables.Find(v.Name, type) ?? FsmVariables.GlobalVariables.Find(v.Name, type);
+            if (shared != null) return shared;
             Variables.Add(v);
             return v;
         }

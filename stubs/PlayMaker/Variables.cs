@@ -105,6 +105,9 @@ namespace HutongGames.PlayMaker
 
     public enum OwnerDefaultOption { UseOwner, SpecifyGameObject }
 
+    /// <summary>A mouse button by its index in Input.</summary>
+    public enum MouseButton { Left, Right, Middle }
+
     public class FsmOwnerDefault
     {
         public OwnerDefaultOption OwnerOption { get; set; }
@@ -114,22 +117,25 @@ namespace HutongGames.PlayMaker
         public override string ToString() => OwnerOption == OwnerDefaultOption.UseOwner ? "Owner" : GameObject.ToString();
     }
 
+    public class FsmEnum : NamedVariable<Enum> { }
+
     public class FsmVariables
     {
-        readonly Dictionary<string, NamedVariable> variables = new Dictionary<string, NamedVariable>();
+        /// <summary>By name and type: as in PlayMaker, a float and a string may share a name.</summary>
+        readonly Dictionary<(string, Type), NamedVariable> variables = new Dictionary<(string, Type), NamedVariable>();
 
         /// <summary>A global is made the first time it is asked for by name.</summary>
         public static FsmVariables GlobalVariables { get; internal set; } = new FsmVariables();
 
-        internal NamedVariable Find(string name) => variables.TryGetValue(name, out NamedVariable v) ? v : null;
+        internal NamedVariable Find(string name, Type type) => variables.TryGetValue((name, type), out NamedVariable v) ? v : null;
 
         internal T Get<T>(string name) where T : NamedVariable, new()
         {
-            if (!(Find(name) is T v)) variables[name] = v = new T { Name = name };
+            if (!(Find(name, typeof(T)) is T v)) variables[(name, typeof(T))] = v = new T { Name = name };
             return v;
         }
 
-        internal void Add(NamedVariable v) => variables[v.Name] = v;
+        internal void Add(NamedVariable v) => variables[(v.Name, v.GetType())] = v;
 
         public NamedVariable[] GetAllNamedVariables() => new List<NamedVariable>(variables.Values).ToArray();
 
@@ -138,5 +144,6 @@ namespace HutongGames.PlayMaker
         public FsmBool GetFsmBool(string name) => Get<FsmBool>(name);
         public FsmString GetFsmString(string name) => Get<FsmString>(name);
         public FsmGameObject GetFsmGameObject(string name) => Get<FsmGameObject>(name);
+        public FsmEnum GetFsmEnum(string name) => Get<FsmEnum>(name);
     }
 }

@@ -31,10 +31,4 @@ namespace UnityEngine
     {
         public ContextMenu(string itemName) { }
     }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class InspectorName : Attribute
-    {
-        public InspectorName(string displayName) { }
-    }
 }

@@ -17,6 +17,7 @@ namespace UnityEngine
         static readonly Dictionary<(Type, string, int), MethodInfo> messages = new Dictionary<(Type, string, int), MethodInfo>();
         static int? pendingScene;
         internal static double levelLoadTime;
+        static readonly List<Action> serviceAnswers = new List<Action>();
 
         /// <summary>Exceptions thrown by the scripts' messages; the engine logs them and goes on.</summary>
         public static readonly List<Exception> Errors = new List<Exception>();
@@ -27,11 +28,15 @@ namespace UnityEngine
         /// <summary>What PlayerPrefs holds.</summary>
         public static IReadOnlyDictionary<string, object> Prefs => PlayerPrefs.values;
 
-        /// <summary>Runs one frame as the engine does: Start for components that have not started,
-        /// Update, coroutines and Invoke calls that are due, the engine's own component work,
-        /// LateUpdate, OnGUI, the frame's Destroy calls and a scene load; then time advances.</summary>
+        /// <summary>Runs one frame as the engine does: the answers services owe, Start for
+        /// components that have not started, Update, coroutines and Invoke calls that are due, the
+        /// engine's own component work, LateUpdate, OnGUI, the frame's Destroy calls and a scene
+        /// load; then time advances.</summary>
         public static void Frame(float deltaTime = 1f / 60)
         {
+            Action[] answers = serviceAnswers.ToArray();
+            serviceAnswers.Clear();
+            foreach (Action answer in answers) Guard(answer);
             Time.unscaledDelta = deltaTime;
             Time.delta = deltaTime * Time.timeScale;
             List<Component> live = LiveComponents();
@@ -83,6 +88,7 @@ namespace UnityEngine
             objects.Clear();
             pendingDestroys.Clear();
             pendingScene = null;
+            serviceAnswers.Clear();
             Errors.Clear();
             Time.now = Time.unscaledNow = levelLoadTime = 0;
             Time.delta = Time.unscaledDelta = 0f;
@@ -93,7 +99,11 @@ namespace UnityEngine
             Input.pointer = Vector3.zero;
             SetScreen(1024, 768);
             PlayerPrefs.values.Clear();
+            // Loaded assets are unloaded, so the settings singletons that keep one load it afresh.
+            foreach (Object asset in Resources.assets.Values) asset.destroyed = true;
             Resources.assets.Clear();
+            RemoteSettings.Clear();
+            Messenger.eventTable.Clear();
             Application.openedUrls.Clear();
             Application.platform = RuntimePlatform.Android;
             SetScenes("Scene");
@@ -124,6 +134,13 @@ namespace UnityEngine
 
         /// <summary>What Resources.Load(path) answers.</summary>
         public static void SetAsset(string path, Object asset) => Resources.assets[path] = asset;
+
+        /// <summary>A value the remote settings service brings; Updated is raised as after a fetch.</summary>
+        public static void SetRemoteSetting(string key, object value)
+        {
+            RemoteSettings.values[key] = value;
+            RemoteSettings.RaiseUpdated();
+        }
 
         /// <summary>The scenes of the build, by index; the first becomes the active one.</summary>
         public static void SetScenes(params string[] names)
@@ -226,6 +243,10 @@ namespace UnityEngine
         }
 
         internal static void LoadScene(int index) => pendingScene = index;
+
+        /// <summary>A service's answer (billing, ...), which comes back at the start of the next
+        /// frame, not within the call that asked.</summary>
+        internal static void AnswerLater(Action answer) => serviceAnswers.Add(answer);
 
         /// <summary>Calls the component's method of that name, whatever its access, as Unity sends
         /// a message; an IEnumerator Start runs as a coroutine. An exception is logged.</summary>
