@@ -539,7 +539,7 @@ public class IAPProxyController : GlobalSingletonBehaviour<IAPProxyController>, 
 
 #region code
 
-	MageAppUIViewMode _iapUIViewMode = MageAppUIViewMode.none;
+	MageAppUIViewMode _iapUIViewMode = MageAppUIViewMode.None;
 	GameObject _iapUIViewInstance = null;
 	
 	private bool __isclosing = false;
@@ -553,7 +553,7 @@ public class IAPProxyController : GlobalSingletonBehaviour<IAPProxyController>, 
 			return false;
 		}
 		
-		if(_iapUIViewInstance != null || _iapUIViewMode != MageAppUIViewMode.none)
+		if(_iapUIViewInstance != null || _iapUIViewMode != MageAppUIViewMode.None)
 			return false;
 		
 		//если нет листа - пробуем Английскую версию
@@ -633,9 +633,9 @@ public class IAPProxyController : GlobalSingletonBehaviour<IAPProxyController>, 
 		var appState = GlobalSingletonBehaviour<AppState>.instance;
 		appState.uiViewMode &= ~(_iapUIViewMode);
 		//need Restart flag state after AppState.uiViewMode state
-		var shouldRestart = _iapUIViewMode == MageAppUIViewMode.none;
+		var shouldRestart = _iapUIViewMode == MageAppUIViewMode.None;
 		
-		_iapUIViewMode = MageAppUIViewMode.none;
+		_iapUIViewMode = MageAppUIViewMode.None;
 
 		if(_iapUIViewInstance != null)
 		{

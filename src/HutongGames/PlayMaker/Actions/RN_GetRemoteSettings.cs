@@ -18,9 +18,9 @@ namespace HutongGames.PlayMaker.Actions
 
                 //IAP_Mode
                 string onlineIAPtype = PlayerPrefs.GetString("Total/IAP_mode", "Games");
-                // Uses the remote value if present, otherwise the stored one; the read above with
-                // a default is overwritten and unused.
-                onlineIAPtype = RemoteSettings.GetString("IAP_TYPE", PlayerPrefs.GetString("Total/IAP_mode"));
+                // Uses the remote value if present, otherwise the stored one, or the default on
+                // the first launch.
+                onlineIAPtype = RemoteSettings.GetString("IAP_TYPE", onlineIAPtype);
                 PlayerPrefs.SetString("Total/IAP_mode", onlineIAPtype);
 
                 FsmVariables.GlobalVariables.GetFsmString("Total/IAP_mode").Value = PlayerPrefs.GetString("Total/IAP_mode");
@@ -31,15 +31,13 @@ namespace HutongGames.PlayMaker.Actions
                 // GamesOrder just GetString its
                 if (!PlayerPrefs.HasKey("Total/GamesOrder"))
                 {
-                    // This GetString stores nothing, so the fallback inside the next line's inner
-                    // read is empty, not this list.
-                    PlayerPrefs.GetString("Total/GamesOrder", "NUM_SHO_ROL_MAG_FUN_CAF_MAK_TEL_SPA_KIT_LIF_ELE_PIZ_FAC_TRI");
-                    PlayerPrefs.SetString("Total/GamesOrder", RemoteSettings.GetString("GAMES_ORDER", PlayerPrefs.GetString("Total/GamesOrder")));
+                    string onlineGO = PlayerPrefs.GetString("Total/GamesOrder", "NUM_SHO_ROL_MAG_FUN_CAF_MAK_TEL_SPA_KIT_LIF_ELE_PIZ_FAC_TRI");
+                    PlayerPrefs.SetString("Total/GamesOrder", RemoteSettings.GetString("GAMES_ORDER", onlineGO));
                     FsmVariables.GlobalVariables.GetFsmString("Total/GamesOrder").Value = PlayerPrefs.GetString("Total/GamesOrder");
                 }
                 //IAPLastFreeNumber
                 int onlineIAPLastFreeNumber = PlayerPrefs.GetInt("Total/IAPLastFreeNumber", 10);
-                onlineIAPLastFreeNumber = RemoteSettings.GetInt("LAST_FREE_NUMBER", PlayerPrefs.GetInt("Total/IAPLastFreeNumber"));
+                onlineIAPLastFreeNumber = RemoteSettings.GetInt("LAST_FREE_NUMBER", onlineIAPLastFreeNumber);
                 PlayerPrefs.SetInt("Total/IAPLastFreeNumber", onlineIAPLastFreeNumber);
 
                 FsmVariables.GlobalVariables.GetFsmInt("Total/IAPLastFreeNumber").Value = PlayerPrefs.GetInt("Total/IAPLastFreeNumber");
@@ -51,54 +49,54 @@ namespace HutongGames.PlayMaker.Actions
 
                 //GameIconsCount
                 int onlineGIC = PlayerPrefs.GetInt("Total/GameIconsCount", 9);
-                onlineGIC = RemoteSettings.GetInt("GAME_ICONS_COUNT", PlayerPrefs.GetInt("Total/GameIconsCount"));
+                onlineGIC = RemoteSettings.GetInt("GAME_ICONS_COUNT", onlineGIC);
                 PlayerPrefs.SetInt("Total/GameIconsCount", onlineGIC);
 
                 FsmVariables.GlobalVariables.GetFsmInt("Total/GameIconsCount").Value = PlayerPrefs.GetInt("Total/GameIconsCount");
 
                 //RateUsFirstShow
                 int onlineRUFS = PlayerPrefs.GetInt("Total/RateUsFirstShow", 2);
-                onlineRUFS = RemoteSettings.GetInt("RATE_US_FIRST_SHOW", PlayerPrefs.GetInt("Total/RateUsFirstShow"));
+                onlineRUFS = RemoteSettings.GetInt("RATE_US_FIRST_SHOW", onlineRUFS);
                 PlayerPrefs.SetInt("Total/RateUsFirstShow", onlineRUFS);
 
                 FsmVariables.GlobalVariables.GetFsmInt("Total/RateUsFirstShow").Value = PlayerPrefs.GetInt("Total/RateUsFirstShow");
 
                 //RateUsAfterFirstShow
                 int onlineRUAFS = PlayerPrefs.GetInt("Total/RateUsAfterFirstShow", 4);
-                onlineRUAFS = RemoteSettings.GetInt("RATE_US_AFTER_FIRST_SHOW", PlayerPrefs.GetInt("Total/RateUsAfterFirstShow"));
+                onlineRUAFS = RemoteSettings.GetInt("RATE_US_AFTER_FIRST_SHOW", onlineRUAFS);
                 PlayerPrefs.SetInt("Total/RateUsAfterFirstShow", onlineRUAFS);
 
                 FsmVariables.GlobalVariables.GetFsmInt("Total/RateUsAfterFirstShow").Value = PlayerPrefs.GetInt("Total/RateUsAfterFirstShow");
                 //RateUsMode
                 string onlineRUM = PlayerPrefs.GetString("Total/RateUsMode", "Pears");
-                onlineRUM = RemoteSettings.GetString("RATE_US_MODE", PlayerPrefs.GetString("Total/RateUsMode"));
+                onlineRUM = RemoteSettings.GetString("RATE_US_MODE", onlineRUM);
                 PlayerPrefs.SetString("Total/RateUsMode", onlineRUM);
 
                 FsmVariables.GlobalVariables.GetFsmString("Total/RateUsMode").Value = PlayerPrefs.GetString("Total/RateUsMode");
 
                 //onlySystemRW
                 int onlineOSRW = PlayerPrefs.GetInt("Total/onlySystemRW", 0);
-                onlineOSRW = RemoteSettings.GetInt("RATE_US_ONLY_SYSTEM_WINDOW", PlayerPrefs.GetInt("Total/onlySystemRW"));
+                onlineOSRW = RemoteSettings.GetInt("RATE_US_ONLY_SYSTEM_WINDOW", onlineOSRW);
                 PlayerPrefs.SetInt("Total/onlySystemRW", onlineOSRW);
 
                 FsmVariables.GlobalVariables.GetFsmInt("Total/onlySystemRW").Value = PlayerPrefs.GetInt("Total/onlySystemRW");
                 //RateUsPG
                 int onlinePG = PlayerPrefs.GetInt("Total/RateUsPG", 0);
-                onlinePG = RemoteSettings.GetInt("RATE_US_PG", PlayerPrefs.GetInt("Total/RateUsPG"));
+                onlinePG = RemoteSettings.GetInt("RATE_US_PG", onlinePG);
                 PlayerPrefs.SetInt("Total/RateUsPG", onlinePG);
 
                 FsmVariables.GlobalVariables.GetFsmInt("Total/RateUsPG").Value = PlayerPrefs.GetInt("Total/RateUsPG");
 
                 //OldPriceMultiplier
                 float onlineOPM = PlayerPrefs.GetFloat("Total/OldPriceMultiplier", 1.3f);
-                onlineOPM = RemoteSettings.GetFloat("OLD_PRICE_MULTIPLIER", PlayerPrefs.GetFloat("Total/OldPriceMultiplier"));
+                onlineOPM = RemoteSettings.GetFloat("OLD_PRICE_MULTIPLIER", onlineOPM);
                 PlayerPrefs.SetFloat("Total/OldPriceMultiplier", onlineOPM);
 
                 FsmVariables.GlobalVariables.GetFsmFloat("Total/OldPriceMultiplier").Value = PlayerPrefs.GetFloat("Total/OldPriceMultiplier");
 
                 //OldPriceSubtractor
                 float onlineOPS = PlayerPrefs.GetFloat("Total/OldPriceSubtractor", 1.3f);
-                onlineOPS = RemoteSettings.GetFloat("OLD_PRICE_SUBTRACTOR", PlayerPrefs.GetFloat("Total/OldPriceSubtractor"));
+                onlineOPS = RemoteSettings.GetFloat("OLD_PRICE_SUBTRACTOR", onlineOPS);
                 PlayerPrefs.SetFloat("Total/OldPriceSubtractor", onlineOPS);
 
                 FsmVariables.GlobalVariables.GetFsmFloat("Total/OldPriceSubtractor").Value = PlayerPrefs.GetFloat("Total/OldPriceSubtractor");

@@ -17,7 +17,7 @@ namespace HutongGames.PlayMaker.Actions
 	    
 	    	public override void Reset()
 	    	{
-			button = MouseButton.LeftMouse;
+			button = MouseButton.Left;
 			storeResult = null;
 	    	}
 	    	
