@@ -1,6 +1,6 @@
-// Stand-in for Unity's engine services: Time, Random, Input, Screen, Application, PlayerPrefs
-// (in memory), Resources (assets fed through EngineLoop, settings assets read from JSON) and Debug
-// (to the console). EngineLoop feeds and advances them.
+// Stand-in for Unity's engine services: Time, Random, Input, Screen, SleepTimeout, Application,
+// PlayerPrefs (in memory), Resources (assets fed through EngineLoop, settings assets read from
+// JSON) and Debug (to the console). EngineLoop feeds and advances them.
 using System;
 using System.Collections.Generic;
 using System.IO;
