@@ -95,6 +95,17 @@ public class FrameworkTests : EngineTest
     }
 
     [Fact]
+    public void TheCountrysRemoteKeyChoosesThePurchaseAllId()
+    {
+        IAPProxyController proxy = Make("IAP").AddComponent<IAPProxyController>();
+        Assert.Equal(All, InAppProducts.instance.СurrentProductIdPurchaseAll);
+        EngineLoop.SetRemoteSetting(InAppProducts.purchaseAllRemoteKey + "_FR", All + ".sale");
+        Assert.Equal(All, InAppProducts.instance.СurrentProductIdPurchaseAll);
+        proxy.ReceiveMageIAPMetaInfo("IAPMetaInfod_FR@Europe/Paris;en");
+        Assert.Equal(All + ".sale", InAppProducts.instance.СurrentProductIdPurchaseAll);
+    }
+
+    [Fact]
     public void LanguageDataGivesEachLanguagesTableAndFillsEmptyOnesWithHe()
     {
         LanguageData data = LanguageData.Instance;
