@@ -1,6 +1,6 @@
-// Stand-in for Unity's engine services: Time, Random, Input, Screen, Application, PlayerPrefs
-// (in memory), Resources (assets fed through EngineLoop, settings assets read from JSON) and Debug
-// (to the console). EngineLoop feeds and advances them.
+// Stand-in for Unity's engine services: Time, Random, Input, Screen, SleepTimeout, Application,
+// PlayerPrefs (in memory), Resources (assets fed through EngineLoop, settings assets read from
+// JSON) and Debug (to the console). EngineLoop feeds and advances them.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -90,6 +90,12 @@ namespace UnityEngine
         public static bool autorotateToPortraitUpsideDown { get; set; }
         public static bool autorotateToLandscapeLeft { get; set; } = true;
         public static bool autorotateToLandscapeRight { get; set; } = true;
+    }
+
+    public static class SleepTimeout
+    {
+        public const int NeverSleep = -1;
+        public const int SystemSetting = -2;
     }
 
     public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
