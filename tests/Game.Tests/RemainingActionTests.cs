@@ -659,4 +659,24 @@ public class RemainingActionTests : EngineTest
         }
         Assert.Equal((7, 4), (Pick("Apple").result.Value, Pick("ONION_PERS_CONTROL_FOOD").result.Value));
     }
+
+    [Fact]
+    public void GetDistanceSendsExitOnceTheXYDistanceCrossesTheTarget()
+    {
+        var from = Make("From");
+        var to = Make("To");
+        to.transform.position = new Vector3(3, 4.5f, -100);
+        var fsm = Run(New<RZ_GetDistance>(x =>
+        {
+            x.GOfrom = Target(from);
+            x.GOto = Target(to);
+            x.targetDistance = 5f;
+            x.GreaterLess = Distance.Less;
+            x.Exit = new FsmEvent("EXIT");
+        }));
+        Assert.Equal("State", fsm.ActiveStateName);
+        to.transform.position = new Vector3(3, 3.9f, 100);
+        Frames(1);
+        Assert.Equal("EXIT", fsm.ActiveStateName);
+    }
 }
