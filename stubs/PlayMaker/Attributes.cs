@@ -59,4 +59,25 @@ namespace HutongGames.PlayMaker
     {
         public CompoundArrayAttribute(string name, string firstArrayName, string secondArrayName) { }
     }
+
+    /// <summary>The type of Object an FsmObject field takes.</summary>
+    [AttributeUsage(AttributeTargets.Field)]
+    public sealed class ObjectTypeAttribute : Attribute
+    {
+        public ObjectTypeAttribute(Type objectType) { }
+    }
+
+    /// <summary>The field's label in the editor.</summary>
+    [AttributeUsage(AttributeTargets.Field)]
+    public sealed class TitleAttribute : Attribute
+    {
+        public TitleAttribute(string text) { }
+    }
+
+    /// <summary>The component the target GameObject must have.</summary>
+    [AttributeUsage(AttributeTargets.Field)]
+    public sealed class CheckForComponentAttribute : Attribute
+    {
+        public CheckForComponentAttribute(Type type) { }
+    }
 }

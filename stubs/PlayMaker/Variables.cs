@@ -124,6 +124,11 @@ namespace HutongGames.PlayMaker
 
     public class FsmEnum : NamedVariable<Enum> { }
 
+    public class FsmObject : NamedVariable<Object>
+    {
+        public static implicit operator FsmObject(Object value) => new FsmObject { Value = value };
+    }
+
     public class FsmVariables
     {
         /// <summary>By name and type: as in PlayMaker, a float and a string may share a name.</summary>

@@ -42,6 +42,8 @@ namespace UnityEngine
 
         public AnimationState this[string name] => states.Find(s => s.name == name);
 
+        public AnimationClip GetClip(string name) => this[name]?.clip;
+
         public void AddClip(AnimationClip clip, string newName)
             => states.Add(new AnimationState { owner = this, name = newName, clip = clip, wrapMode = clip.wrapMode });
 

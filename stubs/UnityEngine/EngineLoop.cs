@@ -149,6 +149,21 @@ namespace UnityEngine
             SceneManager.active = new Scene { name = names[0], buildIndex = 0 };
         }
 
+        /// <summary>Scene data: in the animator's controller, a transition from one state to
+        /// another on the trigger, or, with no trigger, once the state has played the seconds; the
+        /// first state named is the one it starts in.</summary>
+        public static void AddAnimatorTransition(Animator animator, string from, string to, string trigger, float seconds = 0f)
+            => animator.transitions.Add((from, to, trigger, seconds));
+
+        /// <summary>A press of the mouse on the object: if it has an enabled collider, its scripts
+        /// get OnMouseDown, as Unity sends it.</summary>
+        public static void Click(GameObject go)
+        {
+            if (go.GetComponents<Collider>().Any(c => c.enabled))
+                foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>())
+                    if (IsRunning(mb)) Send(mb, "OnMouseDown");
+        }
+
         // The engine's side of the stand-ins.
 
         internal static void Register(GameObject go) => objects.Add(go);
