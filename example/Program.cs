@@ -1,10 +1,16 @@
 // The start: does the engine's part for one class of the game, as DESIGN.md sets it.
 //   dotnet run --project example -- <ClassName> [field=value ...] [--object A/B[:Component] ...]
+//       [--tag A/B=Tag ...] [--asset path=seconds|A/B ...] [--anim A/B=name:seconds[:play] ...]
+//       [--transition from:trigger|seconds:to ...] [--scenes a|b] [--global name=text|@A/B ...]
 //       [--pref key=value ...] [--frames N]
 // A PlayMaker action runs in a PlayMakerFSM on a GameObject "Owner", in a state "State" whose
 // transitions lead each event named on the command line to a state of that name; a MonoBehaviour
 // is added to "Owner". A path A/B names objects made in the scene ("Owner" in it is the owner);
-// --object makes one, with a component if named; --pref stores a PlayerPrefs value first.
+// --object makes one, with a component if named; --tag tags one; --asset registers a blank clip of
+// that length, or the object at A/B (put aside, inactive) as a prefab, for Resources.Load(path);
+// --anim gives A/B's Animation a clip, playing if asked; --transition gives the owner's Animator a
+// transition on a trigger or after seconds; --scenes names the build's scenes; --global sets a
+// PlayMaker global string, or GameObject (@A/B); --pref stores a PlayerPrefs value first.
 // Frames run until the action finishes or N frames pass, and the FSM leaves its state; then each
 // public field, the state it ended in, the scene and the Debug output (printed as it comes) tell
 // the result.
@@ -15,6 +21,7 @@ using System.Linq;
 using System.Reflection;
 using HutongGames.PlayMaker;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Object = UnityEngine.Object;
 
 static class Program
@@ -66,6 +73,53 @@ static class Program
                         .First(t => t.Name == made[1] && typeof(Component).IsAssignableFrom(t)));
                 continue;
             }
+            if (args[i] == "--tag")
+            {
+                string[] tagged = args[++i].Split('=', 2);
+                Path(tagged[0]).tag = tagged[1];
+                continue;
+            }
+            if (args[i] == "--asset")
+            {
+                string[] asset = args[++i].Split('=', 2);
+                if (float.TryParse(asset[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float seconds))
+                    EngineLoop.SetAsset(asset[0], new AudioClip { name = asset[0].Split('/').Last(), length = seconds });
+                else
+                {
+                    GameObject prefab = Path(asset[1]);
+                    prefab.SetActive(false);
+                    EngineLoop.SetAsset(asset[0], prefab);
+                }
+                continue;
+            }
+            if (args[i] == "--anim")
+            {
+                string[] anim = args[++i].Split('=', 2), clip = anim[1].Split(':');
+                GameObject go = Path(anim[0]);
+                Animation animation = go.GetComponent<Animation>() ?? go.AddComponent<Animation>();
+                animation.AddClip(new AnimationClip { name = clip[0], length = float.Parse(clip[1], CultureInfo.InvariantCulture) }, clip[0]);
+                if (clip.Length > 2) animation.Play(clip[0]);
+                continue;
+            }
+            if (args[i] == "--transition")
+            {
+                string[] t = args[++i].Split(':');
+                bool timed = float.TryParse(t[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float seconds);
+                EngineLoop.AddAnimatorTransition(owner.GetComponent<Animator>(), t[0], t[2], timed ? null : t[1], seconds);
+                continue;
+            }
+            if (args[i] == "--scenes")
+            {
+                EngineLoop.SetScenes(args[++i].Split('|'));
+                continue;
+            }
+            if (args[i] == "--global")
+            {
+                string[] global = args[++i].Split('=', 2);
+                if (global[1].StartsWith("@")) FsmVariables.GlobalVariables.GetFsmGameObject(global[0]).Value = Path(global[1].Substring(1));
+                else FsmVariables.GlobalVariables.GetFsmString(global[0]).Value = global[1];
+                continue;
+            }
             if (args[i] == "--pref")
             {
                 string[] pref = args[++i].Split('=', 2);
@@ -107,7 +161,7 @@ static class Program
                 v.UseVariable = true;
                 f.SetValue(target, v);
             }
-        string screen = ScreenState();
+        string screen = ScreenState(), scene = SceneManager.GetActiveScene().name;
         owner.SetActive(true);
         int run = 0;
         while (run < frames && !(target is FsmStateAction a && a.Finished && run > 0))
@@ -132,11 +186,16 @@ static class Program
             Console.WriteLine("  " + Show(go) + " at " + go.transform.localPosition
                 + (go.transform.localScale != Vector3.one ? " scale " + go.transform.localScale : "") + (go.activeSelf ? "" : " inactive")
                 + (go.layer != 0 ? " layer " + go.layer : "") + (go.tag != "Untagged" ? " tag " + go.tag : "")
-                + string.Concat(go.GetComponents<TMPro.TextMeshPro>().Select(t => " text colour " + t.color + ", font colour " + t.fontMaterial.color)));
+                + string.Concat(go.GetComponents<Component>().Where(c => !(c is Transform || c is PlayMakerFSM)).Select(c => " +" + c.GetType().Name))
+                + string.Concat(go.GetComponents<TMPro.TextMeshPro>().Select(t => " text colour " + t.color + ", font colour " + t.fontMaterial.color))
+                + string.Concat(go.GetComponents<AudioSource>().Select(a => " sound " + Show(a.clip) + (a.isPlaying ? " playing" : " stopped") + " volume " + a.volume + " pitch " + a.pitch + (a.loop ? " loop" : "")))
+                + string.Concat(go.GetComponents<Animation>().SelectMany(a => a.Cast<AnimationState>()).Select(s => " animation " + s.name + " at " + s.time.ToString("0.00") + (s.enabled ? " playing" : "")))
+                + string.Concat(go.GetComponents<Renderer>().Where(r => !r.enabled).Select(r => " renderer off")));
         foreach (var pref in EngineLoop.Prefs) Console.WriteLine("PlayerPrefs " + pref.Key + " = " + Show(pref.Value));
         foreach (NamedVariable g in FsmVariables.GlobalVariables.GetAllNamedVariables()) Console.WriteLine("global " + g.Name + " = " + Show(g));
         foreach (string url in EngineLoop.OpenedUrls) Console.WriteLine("opened " + url);
         if (ScreenState() != screen) Console.WriteLine("screen " + ScreenState());
+        if (SceneManager.GetActiveScene().name != scene) Console.WriteLine("loaded scene " + SceneManager.GetActiveScene().name);
         return 0;
     }
 
@@ -178,6 +237,7 @@ static class Program
             return v;
         }
         if (type == typeof(GameObject)) return Path(text);
+        if (typeof(Object).IsAssignableFrom(type)) return Resources.Load(text);
         if (type == typeof(string)) return text;
         if (type.IsEnum) return Enum.Parse(type, text, true);
         if (type.IsPrimitive) return Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
