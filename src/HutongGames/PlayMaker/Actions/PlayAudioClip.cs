@@ -31,9 +31,9 @@ namespace HutongGames.PlayMaker.Actions
             Audio.PlaySound(clip, volume.Value, speed.Value);
             Fsm.Event(startEvent);
 
-            // With a finish event set, the action ends at once and OnUpdate never raises it;
-            // without one it waits for the clip length.
-            if (finishEvent != null)
+            // Without a finish event the action ends at once; with one OnUpdate waits out the
+            // clip length and sends it.
+            if (finishEvent == null)
             {
                 Finish();
             }
