@@ -73,7 +73,7 @@ public class SoundAnimationTests : EngineTest
     }
 
     [Fact]
-    public void PlaySoundByNameLoadsTheClipUnderSounds()
+    public void PlaySoundByNameLoadsTheClipAndAMissingOneOnlyWarns()
     {
         MainCamera(Vector3.zero);
         Clip("Sounds/boom", 0.25f);
@@ -82,6 +82,10 @@ public class SoundAnimationTests : EngineTest
         Assert.Equal("boom", Sounds().Single().clip.name);
         Frames(20);
         Assert.True(a.Finished);
+        var missing = New<RZ_PlaySoundByName>(x => { x.clipName = "none"; x.waitForEnd = true; });
+        Run(missing);
+        Assert.True(missing.Finished);
+        Assert.Empty(EngineLoop.Errors);
     }
 
     [Fact]
@@ -188,6 +192,21 @@ public class SoundAnimationTests : EngineTest
         Assert.Equal((false, 0f), (anim.IsPlaying("jump"), anim["jump"].time));
         Frames(1);
         Assert.DoesNotContain(Sounds(), s => s.loop);
+    }
+
+    [Fact]
+    public void PlayWithSoundEndsQuietlyOnAMissingAnimationOrALostTarget()
+    {
+        var cat = Make("Cat");
+        Clips(cat, ("jump", 0.5f));
+        var missing = New<RZ_PlayWithSound>(x => { x.gameObject = Target(cat); x.animationName = "run"; });
+        Run(missing);
+        var lost = New<RZ_PlayWithSound>(x => { x.gameObject = Target(cat); x.animationName = "jump"; x.finishEvent = Done; });
+        Run(lost);
+        Object.Destroy(cat);
+        Frames(2);
+        Assert.True(missing.Finished && lost.Finished);
+        Assert.Empty(EngineLoop.Errors);
     }
 
     [Fact]

@@ -46,6 +46,7 @@ namespace HutongGames.PlayMaker.Actions
 			{
 				LogWarning("Missing Audio Clip!");
 				Finish();
+				return;
 			}
 
 			audioSource = Audio.PlaySound(playClip, volume.Value, speed.Value, false, loop.Value).source;

@@ -89,6 +89,7 @@ namespace HutongGames.PlayMaker.Actions
 					{
 						LogError("Missing animation: " + animationName.Value);
 						Finish();
+						return;
 					}
 
 					UnityEngine.WrapMode wrapmode;
@@ -126,7 +127,10 @@ namespace HutongGames.PlayMaker.Actions
 		{
 			// Stop wait state if Animation component is missing
 			if (go == null || anim == null) 
+			{
 				Finish();
+				return;
+			}
 			
 			// Ends the state once the started animation has stopped, after sending the finish
 			// event if one is set.
