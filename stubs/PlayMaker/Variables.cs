@@ -80,6 +80,11 @@ namespace HutongGames.PlayMaker
         public static implicit operator FsmColor(Color value) => new FsmColor { Value = value };
     }
 
+    public class FsmMaterial : NamedVariable<Material>
+    {
+        public static implicit operator FsmMaterial(Material value) => new FsmMaterial { Value = value };
+    }
+
     public class FsmArray : NamedVariable<object[]>
     {
         public FsmArray() => Value = new object[0];

@@ -28,6 +28,9 @@ namespace UnityEngine
         /// <summary>What PlayerPrefs holds.</summary>
         public static IReadOnlyDictionary<string, object> Prefs => PlayerPrefs.values;
 
+        /// <summary>The named properties a material holds.</summary>
+        public static IReadOnlyDictionary<string, object> MaterialProperties(Material material) => material.properties;
+
         /// <summary>Runs one frame as the engine does: the answers services owe, Start for
         /// components that have not started, Update, coroutines and Invoke calls that are due, the
         /// engine's own component work, LateUpdate, OnGUI, the frame's Destroy calls and a scene
@@ -147,6 +150,14 @@ namespace UnityEngine
         {
             SceneManager.scenes = names;
             SceneManager.active = new Scene { name = names[0], buildIndex = 0 };
+        }
+
+        /// <summary>A message the engine sends the running scripts of an object, such as
+        /// OnTriggerEnter2D(collider) when a body enters its trigger, or OnMouseDown.</summary>
+        public static void SendMessage(GameObject target, string message, params object[] args)
+        {
+            foreach (MonoBehaviour mb in target.GetComponents<MonoBehaviour>())
+                if (IsRunning(mb)) Send(mb, message, args);
         }
 
         // The engine's side of the stand-ins.

@@ -141,7 +141,15 @@ namespace UnityEngine
 
         public Vector2 position { get => new Vector2(x, y); set { x = value.x; y = value.y; } }
         public Vector2 size { get => new Vector2(width, height); set { width = value.x; height = value.y; } }
-        public Vector2 center => new Vector2(x + width / 2f, y + height / 2f);
+        public Vector2 center
+        {
+            get => new Vector2(x + width / 2f, y + height / 2f);
+            set
+            {
+                x = value.x - width / 2f;
+                y = value.y - height / 2f;
+            }
+        }
         public float xMin { get => x; set { width += x - value; x = value; } }
         public float yMin { get => y; set { height += y - value; y = value; } }
         public float xMax { get => x + width; set => width = value - x; }

@@ -4,6 +4,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -161,6 +162,12 @@ namespace UnityEngine
         }
 
         public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation();
+
+        /// <summary>The loaded objects of that type: assets, shaders, and the scene's objects and
+        /// their components.</summary>
+        public static T[] FindObjectsOfTypeAll<T>() where T : Object
+            => assets.Values.Concat(Shader.loaded).Concat(EngineLoop.SceneObjects().SelectMany(go => go.components.Prepend<Object>(go)))
+                .OfType<T>().Distinct().ToArray();
     }
 
     /// <summary>What Unity stores of an asset: public fields and [SerializeField] ones, no
