@@ -1,10 +1,14 @@
 // The start: does the engine's part for one class of the game, as DESIGN.md sets it.
-//   dotnet run --project example -- <ClassName> [field=value ...] [--object A/B[:Component] ...]
-//       [--pref key=value ...] [--frames N]
+//   dotnet run --project example -- <ClassName> [field=value ...] [--object A/B[:Component[.member=value]] ...]
+//       [--pref key=value ...] [--screen WxH] [--scene Name] [--mouse x,y] [--tap Key] [--message Name[=A/B:Component]]
+//       [--frames N]
 // A PlayMaker action runs in a PlayMakerFSM on a GameObject "Owner", in a state "State" whose
 // transitions lead each event named on the command line to a state of that name; a MonoBehaviour
 // is added to "Owner". A path A/B names objects made in the scene ("Owner" in it is the owner);
-// --object makes one, with a component if named; --pref stores a PlayerPrefs value first.
+// --object makes one, with a component if named (and sets a member of it, or of the GameObject);
+// --pref stores a PlayerPrefs value first; --screen, --scene and --mouse set what the engine holds;
+// --tap holds a key (or Mouse0) for the first frame; --message sends the owner's scripts a message
+// (with an object's component) after the first frame, as the engine does for triggers and clicks.
 // Frames run until the action finishes or N frames pass, and the FSM leaves its state; then each
 // public field, the state it ended in, the scene and the Debug output (printed as it comes) tell
 // the result.
@@ -26,7 +30,7 @@ static class Program
         CultureInfo.DefaultThreadCurrentCulture = CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
         if (args.Length == 0)
         {
-            Console.Error.WriteLine("usage: <ClassName> [field=value ...] [--object A/B[:Component] ...] [--pref key=value ...] [--frames N]");
+            Console.Error.WriteLine("usage: <ClassName> [field=value ...] [--object A/B[:Component[.member=value]] ...] [--pref key=value ...] [--screen WxH] [--scene Name] [--mouse x,y] [--tap Key] [--message Name[=A/B:Component]] [--frames N]");
             return 2;
         }
         Type type = typeof(RZExtensions).Assembly.GetTypes().FirstOrDefault(t => t.Name == args[0] || t.FullName == args[0]);
@@ -36,6 +40,7 @@ static class Program
             return 2;
         }
         int frames = 100;
+        string tap = null, message = null;
         owner = new GameObject("Owner");
         owner.SetActive(false);
         object target;
@@ -59,11 +64,24 @@ static class Program
             }
             if (args[i] == "--object")
             {
-                string[] made = args[++i].Split(':');
-                GameObject go = Path(made[0]);
-                if (made.Length > 1)
-                    go.AddComponent(typeof(RZExtensions).Assembly.GetTypes().Concat(typeof(GameObject).Assembly.GetTypes())
-                        .First(t => t.Name == made[1] && typeof(Component).IsAssignableFrom(t)));
+                string[] made = args[++i].Split(':', 2);
+                if (made.Length > 1) Made(Path(made[0]), made[1]);
+                else Path(made[0]);
+                continue;
+            }
+            if (args[i] == "--screen")
+            {
+                string[] size = args[++i].Split('x');
+                EngineLoop.SetScreen(int.Parse(size[0]), int.Parse(size[1]));
+                continue;
+            }
+            if (args[i] == "--scene" || args[i] == "--mouse" || args[i] == "--tap" || args[i] == "--message")
+            {
+                string given = args[++i];
+                if (args[i - 1] == "--scene") EngineLoop.SetScenes(given);
+                else if (args[i - 1] == "--mouse") EngineLoop.MousePosition = (Vector2)Parse(typeof(Vector2), given, null);
+                else if (args[i - 1] == "--tap") EngineLoop.SetKey(Enum.Parse<KeyCode>(tap = given), true);
+                else message = given;
                 continue;
             }
             if (args[i] == "--pref")
@@ -114,6 +132,13 @@ static class Program
         {
             EngineLoop.Frame();
             run++;
+            if (run > 1) continue;
+            if (tap != null) EngineLoop.SetKey(Enum.Parse<KeyCode>(tap), false);
+            if (message != null)
+            {
+                string[] sent = message.Split('=', 2);
+                EngineLoop.SendMessage(owner, sent[0], sent.Skip(1).Select(m => (object)Made(Path(m.Split(':')[0]), m.Split(':')[1])).ToArray());
+            }
         }
         string ended = fsm?.ActiveStateName;
         if (fsm != null)
@@ -131,8 +156,11 @@ static class Program
         foreach (GameObject go in EngineLoop.SceneObjects())
             Console.WriteLine("  " + Show(go) + " at " + go.transform.localPosition
                 + (go.transform.localScale != Vector3.one ? " scale " + go.transform.localScale : "") + (go.activeSelf ? "" : " inactive")
+                + (go.transform.localRotation != Quaternion.identity ? " rotated " + go.transform.localEulerAngles : "")
                 + (go.layer != 0 ? " layer " + go.layer : "") + (go.tag != "Untagged" ? " tag " + go.tag : "")
-                + string.Concat(go.GetComponents<TMPro.TextMeshPro>().Select(t => " text colour " + t.color + ", font colour " + t.fontMaterial.color)));
+                + string.Concat(go.GetComponents<TMPro.TextMeshPro>().Select(t => " text colour " + t.color + ", font colour " + t.fontMaterial.color))
+                + string.Concat(go.GetComponents<PlayMakerFSM>().Where(f => f != fsm).Select(f => " fsm in " + f.ActiveStateName))
+                + string.Concat(go.GetComponents<Component>().Where(c => c != target).Select(Details)));
         foreach (var pref in EngineLoop.Prefs) Console.WriteLine("PlayerPrefs " + pref.Key + " = " + Show(pref.Value));
         foreach (NamedVariable g in FsmVariables.GlobalVariables.GetAllNamedVariables()) Console.WriteLine("global " + g.Name + " = " + Show(g));
         foreach (string url in EngineLoop.OpenedUrls) Console.WriteLine("opened " + url);
@@ -141,8 +169,9 @@ static class Program
     }
 
     /// <summary>Numbers, strings, bools, enums, x,y[,z] vectors, r,g,b[,a] colours, a|b|c
-    /// arrays; a GameObject (or an event target) is a path A/B, made in the scene; an FSM template
-    /// is the names of its states, a|b.</summary>
+    /// arrays, a plain class's fields a,b; a GameObject (or an event target) is a path A/B, made
+    /// in the scene; an FSM template is the names of its states, a|b; a material is named after
+    /// its shader, with a colour after ':' if it has one; a mesh is a w,h quad round the origin.</summary>
     static object Parse(Type type, string text, FieldInfo field)
     {
         if (type.IsArray)
@@ -177,6 +206,33 @@ static class Program
             v.RawValue = Parse(type.GetProperty("Value").PropertyType, text, field);
             return v;
         }
+        if (type.IsClass && !typeof(Object).IsAssignableFrom(type) && type.GetConstructor(Type.EmptyTypes) != null)
+        {
+            // A plain class of settings takes its public fields in order, a,b.
+            object made = Activator.CreateInstance(type);
+            FieldInfo[] fields = type.GetFields();
+            string[] parts = text.Split(',');
+            for (int i = 0; i < parts.Length; i++) fields[i].SetValue(made, Parse(fields[i].FieldType, parts[i], fields[i]));
+            return made;
+        }
+        if (type == typeof(Material))
+        {
+            string[] parts = text.Split(':');
+            var material = new Material(Shader.Find(parts[0])) { name = parts[0] };
+            if (parts.Length > 1) material.color = (Color)Parse(typeof(Color), parts[1], field);
+            return material;
+        }
+        if (type == typeof(Mesh))
+        {
+            float[] size = text.Split(',').Select(p => float.Parse(p, CultureInfo.InvariantCulture) / 2).ToArray();
+            return new Mesh
+            {
+                name = "Quad " + text,
+                vertices = new[] { new Vector3(-size[0], -size[1]), new Vector3(-size[0], size[1]), new Vector3(size[0], size[1]), new Vector3(size[0], -size[1]) },
+                uv = new[] { Vector2.zero, Vector2.up, Vector2.one, Vector2.right },
+                triangles = new[] { 0, 1, 2, 2, 3, 0 },
+            };
+        }
         if (type == typeof(GameObject)) return Path(text);
         if (type == typeof(string)) return text;
         if (type.IsEnum) return Enum.Parse(type, text, true);
@@ -185,6 +241,60 @@ static class Program
         if (type == typeof(Vector2)) return new Vector2(n[0], n[1]);
         if (type == typeof(Vector3)) return new Vector3(n[0], n[1], n.Length > 2 ? n[2] : 0f);
         return new Color(n[0], n[1], n[2], n.Length > 3 ? n[3] : 1f);
+    }
+
+    /// <summary>What the camera, rendering and physics jobs change on a component; a game
+    /// script's public fields.</summary>
+    static string Details(Component c)
+    {
+        switch (c)
+        {
+            case Camera cam: return " camera size " + Show(cam.orthographicSize) + " aspect " + Show(cam.aspect) + (cam.targetTexture ? " into " + Show(cam.targetTexture) : "");
+            case Renderer r: return r.sharedMaterial ? " material " + Show(r.sharedMaterial) : "";
+            case UnityEngine.UI.Graphic g: return " material " + Show(g.material);
+            case MeshFilter f: return f.sharedMesh ? " mesh " + f.sharedMesh.name + " bounds " + f.sharedMesh.bounds : "";
+            case MeshCollider m: return " mesh collider " + Show(m.sharedMesh);
+            case BoxCollider b: return " box collider " + b.size;
+            case PolygonCollider2D p: return " polygon " + string.Join(" ", Enumerable.Range(0, p.pathCount).Select(i => Show(p.GetPath(i))));
+            case Rigidbody2D b: return " body mass " + Show(b.mass) + " gravity " + Show(b.gravityScale) + " simulated " + b.simulated + " " + b.interpolation + " " + b.collisionDetectionMode + " velocity " + b.velocity;
+        }
+        if (c.GetType().Assembly != typeof(RZExtensions).Assembly || c is PlayMakerFSM) return "";
+        return " " + c.GetType().Name + " {" + string.Join(", ", c.GetType().GetFields().Select(f => f.Name + " = " + Show(f.GetValue(c)))) + "}";
+    }
+
+    /// <summary>The object's component of that name (added if missing), or the object itself for
+    /// "GameObject", with a member set, or a method called, from "Component.member=value". A
+    /// PlayMakerFSM given "=E1|E2" goes from state "Idle" to a state named after each event.</summary>
+    static object Made(GameObject go, string spec)
+    {
+        string[] set = spec.Split('=', 2), member = set[0].Split('.', 2);
+        Type type = typeof(RZExtensions).Assembly.GetTypes().Concat(typeof(GameObject).Assembly.GetTypes())
+            .First(t => t.Name == member[0] && typeof(Object).IsAssignableFrom(t));
+        object made = type == typeof(GameObject) ? go : go.GetComponent(type) ?? go.AddComponent(type);
+        if (made is PlayMakerFSM listener && set.Length > 1 && member.Length == 1)
+        {
+            FsmState idle = listener.Fsm.AddState("Idle");
+            foreach (string e in set[1].Split('|'))
+            {
+                idle.AddTransition(e, e);
+                listener.Fsm.AddState(e);
+            }
+        }
+        else if (member.Length > 1)
+        {
+            PropertyInfo p = type.GetProperty(member[1]);
+            FieldInfo f = type.GetField(member[1]);
+            if (p != null) p.SetValue(made, Parse(p.PropertyType, set[1], f));
+            else if (f != null) f.SetValue(made, Parse(f.FieldType, set[1], f));
+            else
+            {
+                // A method takes its arguments a;b.
+                string[] given = set[1].Split(';');
+                MethodInfo m = type.GetMethods().First(x => x.Name == member[1] && x.GetParameters().Length == given.Length);
+                m.Invoke(made, m.GetParameters().Select((x, i) => Parse(x.ParameterType, given[i], null)).ToArray());
+            }
+        }
+        return made;
     }
 
     static GameObject Path(string path)
@@ -213,6 +323,8 @@ static class Program
             case FsmOwnerDefault od: return od.OwnerOption == OwnerDefaultOption.UseOwner ? "Owner" : Show(od.GameObject);
             case FsmEventTarget et: return Show(et.gameObject);
             case GameObject go: return go ? string.Join("/", Ancestors(go.transform).Reverse()) : "null";
+            case Material m: return m ? m.name + " (" + (m.shader ? m.shader.name : "no shader")
+                + string.Concat(EngineLoop.MaterialProperties(m).Select(p => ", " + p.Key + " " + Show(p.Value))) + ")" : "null";
             case Object o: return o ? o.name : "null";
             case string s: return s;
             case IEnumerable list: return string.Join("|", list.Cast<object>().Select(Show));
