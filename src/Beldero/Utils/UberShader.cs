@@ -181,7 +181,7 @@ namespace Beldero.Utils
                 var info = default(Info);
                 if (string.IsNullOrEmpty(shader_name)) return info;
                 if (!shader_name.StartsWith("BelderoUber/")) return info;
-                int pos = 9;
+                int pos = 12;
                 if (shader_name.IndexOf("RGBA/", pos, 5) >= 0)
                 {
                     info.UseSeparateAlpha = false;
