@@ -143,9 +143,9 @@ namespace Beldero.Utils
             //1.Solid Color
             var _Texture         = (overrides & Overrides.texture        ) != Overrides.none
                 ? texture           : src.GetTexture(id_MainTex);
-            var _TexturePosition = (overrides & Overrides.texture) != Overrides.none
+            var _TexturePosition = (overrides & Overrides.texturePosition) != Overrides.none
                 ? texturePosition   : src.GetTextureOffset(id_MainTex);
-            var _TextureSize     = (overrides & Overrides.texture) != Overrides.none
+            var _TextureSize     = (overrides & Overrides.textureSize) != Overrides.none
                 ? textureSize       : src.GetTextureScale(id_MainTex);
             //2.Gradient
             bool _GradientLinear = (overrides & Overrides.gradientType) != Overrides.none
