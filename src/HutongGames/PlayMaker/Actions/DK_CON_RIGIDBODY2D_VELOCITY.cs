@@ -17,6 +17,7 @@ namespace HutongGames.PlayMaker.Actions
         {
             go = Fsm.GetOwnerDefaultTarget(gameObject);
             rb2d = go.GetComponent<Rigidbody2D>();
+            rb2d.velocity = Velocity.Value;
 
             if(!EveryFrame.Value)
                 Finish();
