@@ -29,7 +29,7 @@ namespace HutongGames.PlayMaker.Actions
                 SizeYU = yPos + (go.Value.GetComponent<BoxCollider>().size.y / 2) - 100f;
                 SizeXL =  xPos - (go.Value.GetComponent<BoxCollider>().size.x / 2) + 100f;
                 SizeYD = yPos - (go.Value.GetComponent<BoxCollider>().size.y / 2) + 100f;
-                for (var i = 0; i < eda.Value.transform.childCount; i++)
+                for (var i = eda.Value.transform.childCount - 1; i >= 0; i--)
                 {
                         // Each placed item turns 72 degrees further than the one before it (72,
                         // 144, 216 and so on), so every five items cover a full 360.
