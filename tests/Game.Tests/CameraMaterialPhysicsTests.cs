@@ -316,4 +316,262 @@ public class CameraMaterialPhysicsTests : EngineTest
         Assert.Equal(new Vector3(-6.5f, 3.5f, 0), leftTop.transform.localPosition);
         Assert.Equal(new Vector3(6.5f, -3.5f, 0), rightBottom.transform.localPosition);
     }
+
+    [Fact]
+    public void SetColorWritesTheInstanceColourOnlyWhereThereIsOne()
+    {
+        var coloured = Rend("Coloured", color: Color.white);
+        var plain = Rend("Plain");
+        Material shared = coloured.sharedMaterial;
+        Run(New<SetColor>(x => { x.obj = Target(coloured.gameObject); x.color = Color.red; x.everyFrame = false; }));
+        Run(New<SetColor>(x => { x.obj = Target(plain.gameObject); x.color = Color.red; x.everyFrame = false; }));
+        Assert.Equal((Color.red, Color.white), (coloured.material.color, shared.color));
+        Assert.False(plain.material.HasProperty("_Color"));
+    }
+
+    [Fact]
+    public void RzSetColorFadesFromTheSecondUpdateAndSwapsAShaderWithoutColour()
+    {
+        var r = Rend("Plain");
+        var fsm = Run(New<RZ_SetColor>(x =>
+        {
+            x.GO = Target(r.gameObject); x.FromColor = Color.black; x.ToColor = new Color(1, 0, 1, 0); x.time = 1; x.finishEvent = Done;
+        }), frames: 0);
+        Frames(2, 0.5f);
+        Assert.Equal((Silhouette, new Color(0.5f, 0, 0.5f, 0.5f)), (r.material.shader.name, r.material.color));
+        Frames(1, 0.5f);
+        Assert.Equal((new Color(1, 0, 1, 0), "DONE"), (r.material.color, fsm.ActiveStateName));
+
+        var parent = Rend("Parent", color: new Color(0, 0, 1, 1));
+        var image = Make("Image", parent.gameObject).AddComponent<Image>();
+        image.material = new Material(Shader.Find("UI/Default")) { color = Color.white };
+        image.color = new Color(0, 1, 0, 1);
+        Run(New<RZ_SetColor>(x => { x.GO = Target(parent.gameObject); x.FromSelfColor = true; x.isRecursive = true; x.ToColor = Color.red; x.time = 1; }), frames: 0);
+        Frames(2, 0.25f);
+        Assert.Equal((new Color(0.125f, 0.875f, 0, 1), new Color(0.25f, 0.75f, 0, 1)), (parent.material.color, image.material.color));
+    }
+
+    [Fact]
+    public void SetAlphaClampsAndSetsTheHierarchysAlpha()
+    {
+        var root = Rend("Root", color: Color.red);
+        var child = Rend("Child", root.gameObject);
+        var a = New<RZ_SetAlpha>(x => { x.owner = Target(root.gameObject); x.alpha = 1.4f; x.everyFrame = false; });
+        Run(a);
+        root.material.color = new Color(1, 0, 0, 0.2f);
+        Run(New<RZ_SetAlpha>(x => { x.owner = Target(root.gameObject); x.alpha = -1; x.isRecursive = false; x.everyFrame = false; }));
+        Assert.Equal((1f, 0f, 1f), (a.alpha.Value, root.material.color.a, child.material.color.a));
+    }
+
+    [Fact]
+    public void SetShaderAndColorRewritesRgbaAndClampsTheChannels()
+    {
+        var root = Rend("Root");
+        var child = Rend("Child", root.gameObject);
+        var a = New<RZ_SetShaderAndColor>(x =>
+        {
+            x.owner = Target(root.gameObject); x.shaderName = "BelderoUber/RGBA/TC/Glow"; x.R = 2; x.G = 0.5f; x.B = -1; x.A = 1;
+        });
+        Run(a);
+        Assert.Equal(("BelderoUber/RGB+A/TC/Glow", 1f, 0f), (a.shaderName.Value, a.R.Value, a.B.Value));
+        Assert.Equal(("BelderoUber/RGB+A/TC/Glow", new Color(1, 0.5f, 0, 1)), (child.material.shader.name, child.material.color));
+    }
+
+    [Fact]
+    public void OutlineShaderParametersWriteColourSizeInfluenceAndOutlineColour()
+    {
+        var root = Rend("Root");
+        var child = Rend("Child", root.gameObject);
+        var a = New<SetOutlineShaderParameters>(x =>
+        {
+            x.objs = new FsmGameObject[] { root.gameObject }; x.R = 1.5f; x.G = 0; x.B = 0; x.A = 1; x.OutlineSize = 3; x.TextureInfluence = 0.5f;
+            x.OutlineR = 0; x.OutlineG = 1; x.OutlineB = -2; x.OutlineA = 1; x.recursive = true; x.everyFrame = false;
+        });
+        Run(a);
+        Material m = child.material;
+        Assert.Equal((1f, Color.red, 3f, 0.5f), (a.R.Value, m.color, m.GetFloat("_OutlineSize"), m.GetFloat("_TexInfluence")));
+        Assert.Equal(new Vector4(0, 1, 0, 1), m.GetVector("_OutlineColor"));
+    }
+
+    [Fact]
+    public void MakeOutlineSwitchesTheHierarchyOrFadesTheOutlineIn()
+    {
+        var root = Rend("Root");
+        var skipped = Rend("Skip", root.gameObject);
+        var deep = Rend("Deep", Make("Group", root.gameObject));
+        Run(New<DK_CON_MakeOutline>(x =>
+        {
+            x.GO = Target(root.gameObject); x.OutlineColor = Color.red; x.OutlineSize = 4; x.Use8Sample = true; x.isRecursive = true; x.SetOutlineByTime = false;
+            x.UnprocessedObjectsNames = new FsmArray { Values = new object[] { "Skip" } };
+        }));
+        Assert.Equal((Outline, Color.red, 4f, 1f), (deep.material.shader.name, deep.material.GetColor("_OutlineColor"), deep.material.GetFloat("_OutlineSize"), deep.material.GetFloat("_Use8Samples")));
+        Assert.Equal("Sprites/Default", skipped.material.shader.name);
+
+        var fade = New<DK_CON_MakeOutline>(x =>
+        {
+            x.GO = Target(root.gameObject); x.OutlineColor = new Color(0, 0, 1, 0); x.OutlineSize = 0; x.SetOutlineByTime = true; x._Time = 1;
+            x.Use8Sample = false; x.isRecursive = true; x.UnprocessedObjectsNames = new FsmArray();
+        });
+        Run(fade, frames: 0);
+        Frames(2, 0.5f);
+        Assert.Equal(0.5f, root.material.GetColor("_OutlineColor").a, 5);
+        Assert.Equal(2f, root.material.GetFloat("_OutlineSize"), 5);
+        Frames(2, 0.5f);
+        Assert.Equal((0f, true), (deep.material.GetFloat("_OutlineSize"), fade.Finished));
+    }
+
+    [Fact]
+    public void SliceAlphaHidesTheMasksBelowFourSlices()
+    {
+        var three = Rend("Three");
+        var four = Rend("Four");
+        Run(New<AN_COO_SetChaderSDliceAlpha>(x => { x.owner = new FsmOwnerDefault(); x.sliceCount = 3; }), three.gameObject);
+        Run(New<AN_COO_SetChaderSDliceAlpha>(x => { x.owner = new FsmOwnerDefault(); x.sliceCount = 4; }), four.gameObject);
+        Assert.Equal(Color.clear, three.material.GetColor("_MaskedColor3"));
+        Assert.False(four.material.HasProperty("_MaskedColor"));
+    }
+
+    [Fact]
+    public void GetTextureSizeStoresTheMeshsLocalBoundsSize()
+    {
+        var go = Make("Quad");
+        go.transform.localScale = new Vector3(5, 5, 5);
+        go.AddComponent<MeshFilter>().sharedMesh = Quad(-1, 0, 3, 2);
+        var a = New<RZ_GetTextureSize>(x => { x.gameObject = Target(go); x.X = 0; x.Y = 0; });
+        var none = New<RZ_GetTextureSize>(x => { x.gameObject = Target(Make("Empty")); x.X = 7; x.Y = 7; });
+        Run(a);
+        Run(none);
+        Assert.Equal((4f, 2f, 7f), (a.X.Value, a.Y.Value, none.X.Value));
+    }
+
+    [Fact]
+    public void RenderTextureShowsASnapshotOfTheHierarchyOnANewQuad()
+    {
+        var main = MainCamera();
+        var target = Make("Pic");
+        target.transform.position = new Vector3(10, 0, 0);
+        Rend("Right", target).gameObject.AddComponent<MeshFilter>().sharedMesh = Quad(0, 0, 6.5f, 50);
+        Rend("Left", target).gameObject.AddComponent<MeshFilter>().sharedMesh = Quad(-4, -50, 0, 0);
+        var texParent = Make("Tex");
+        var mat = new Material(Shader.Find("Unlit/Texture")) { name = "Snap" };
+        Run(New<RZ_RenderTexture>(x => { x.gameObject = Target(target); x.TexParent = texParent; x.mat = mat; }));
+        Camera cam = main.transform.GetChild(0).GetComponent<Camera>();
+        Assert.Equal((50f, 10.5f / 100, 1024, false), (cam.orthographicSize, cam.aspect, cam.cullingMask, cam.gameObject.activeSelf));
+        Assert.Equal(new Vector3(11.25f, 0, -500), cam.transform.position);
+        GameObject quad = texParent.transform.GetChild(0).gameObject;
+        Assert.Equal(("Pic_REND", new Vector3(10, 0, -50)), (quad.name, quad.transform.position));
+        var tex = (RenderTexture)quad.GetComponent<MeshRenderer>().material.mainTexture;
+        Assert.Same(tex, cam.targetTexture);
+        Assert.Equal((10, 100, null), (tex.width, tex.height, mat.mainTexture));
+        Mesh mesh = quad.GetComponent<MeshFilter>().sharedMesh;
+        Assert.Equal(new Bounds(new Vector3(1.25f, 0), new Vector3(10.5f, 100)), mesh.bounds);
+    }
+
+    [Fact]
+    public void CreateShadowObjectTurnsTheHierarchyIntoTintedSilhouettes()
+    {
+        var root = Rend("Root");
+        var tex = new Texture { name = "Tex" };
+        root.sharedMaterial.mainTexture = tex;
+        var extra = Rend("Extra", root.gameObject);
+        var plain = Make("Plain", root.gameObject);
+        Run(New<RZ_CreateShadowObject>(x => { x.obj = Target(root.gameObject); x.color = Color.black; x.namesForDestroy = new FsmArray { Values = new object[] { "Extra" } }; }), frames: 0);
+        Frames(1);
+        Material m = root.sharedMaterial;
+        Assert.Equal(("SHADOW", Silhouette, Color.black, tex), (root.name, m.shader.name, m.color, m.mainTexture));
+        Assert.Matches("^SHADOW_ID[0-9]+_mat$", m.name);
+        Assert.Equal(("Plain", false), (plain.name, (bool)extra));
+    }
+
+    [Fact]
+    public void IapGamesOrderGivesEachSlotTheMaterialOfItsGame()
+    {
+        PlayerPrefs.SetString("Total/GamesOrder", "FUN_NUM_PIZ");
+        var slots = Enumerable.Range(0, 3).Select(i => Make("Slot" + i).AddComponent<Image>()).ToArray();
+        slots[2].material = new Material(Shader.Find("UI/Default"));
+        Material num = new Material(Shader.Find("UI/Default")) { name = "NUM" }, fun = new Material(num) { name = "FUN" };
+        Run(New<Total_IAPGamesOrder>(x =>
+        {
+            x.gameObjects = slots.Select(s => (FsmGameObject)s.gameObject).ToArray();
+            x.gameMaterials = new FsmMaterial[] { num, fun };
+        }));
+        Assert.Equal(new[] { fun, num, slots[0].defaultMaterial }, slots.Select(s => s.material));
+    }
+
+    [Fact]
+    public void RazborMeshaCopiesTheMeshArraysOnStart()
+    {
+        var go = Make("Mesh");
+        go.AddComponent<MeshFilter>().sharedMesh = Quad(0, 0, 1, 1);
+        var copy = go.AddComponent<RazborMesha>();
+        Frames(1);
+        Assert.Equal((4, 6, Vector2.up, 0), (copy.vert.Length, copy.tria.Length, copy.uv[1], copy.uv1.Length));
+    }
+
+    [Fact]
+    public void UberShaderParsesAndSwitchesVariantsAndGrayscaleModes()
+    {
+        Shader.Find(Silhouette);
+        var info = (UberShader.Info)Silhouette;
+        Assert.Equal(("Color: Silhouette Alpha", true, true, false), (info.Name, info.UseSeparateAlpha, info.UseConstantColor, info.UseVertexColor));
+        Assert.False((UberShader.Info)"Sprites/Default");
+        Assert.Contains("Color: Silhouette Alpha", UberShader.Names);
+
+        var mat = new Material(Shader.Find("Particles/Additive")) { color = Color.white };
+        UberShader.Set(mat, "Glow");
+        Assert.Equal("BelderoUber/RGBA/TVC/Glow", mat.shader.name);
+        Assert.Contains("Glow", UberShader.Names);
+        UberShader.UseSeparateAlpha(mat, true);
+        UberShader.UseVertexColor(mat, false);
+        UberShader.Set(mat, "Blur");
+        Assert.Equal("BelderoUber/RGB+A/TC/Blur", mat.shader.name);
+
+        foreach (GrayscaleMode mode in Enum.GetValues(typeof(GrayscaleMode)))
+            Assert.Equal(mode, UberShader.Vector4ToGrayscaleMode(UberShader.GrayscaleModeToVector4(mode)));
+    }
+
+    [Fact]
+    public void RoundRectMergesItsMaterialAndBuildsMeshAndRects()
+    {
+        var round = new RoundRect
+        {
+            overrides = RoundRect.Overrides.texturePosition | RoundRect.Overrides.shadowColor,
+            texture = new Texture(), texturePosition = new Vector2(0.5f, 0), textureSize = new Vector2(3, 3), shadowColor = Color.red,
+            displaceFactor = 10, displaceConst = 0.5f,
+        };
+        var srcTex = new Texture();
+        var src = new Material(Shader.Find("BelderoUI/RoundRect")) { mainTexture = srcTex, mainTextureScale = new Vector2(2, 2) };
+        src.SetVector("_ShadowXYSB", new Vector4(1, -1, 0.5f, 0));
+        Material mat = null;
+        var size = new Vector2(10, 10);
+        round.UpdateMaterial(ref mat, src, ref size);
+        Assert.Equal((srcTex, new Vector2(0.5f, 0), new Vector2(2, 2)), (mat.mainTexture, mat.mainTextureOffset, mat.mainTextureScale));
+        Assert.Equal((new Vector2(10, 10), true), (size, RoundRect.Dependent(mat)));
+        Material shadow = null;
+        RoundRect.UpdateShadowMaterial(ref shadow, mat);
+        Assert.Equal((Color.red, srcTex), (shadow.GetColor("_ShadowColor"), shadow.mainTexture));
+
+        round.overrides = RoundRect.Overrides.all;
+        round.UpdateMaterial(ref mat, src, ref size);
+        Assert.Equal((new Vector2(20, 20), new Vector2(3, 3), true), (size, mat.mainTextureScale, mat.IsKeywordEnabled("USE_DISPLACE")));
+
+        Vector2 expand = Vector2.zero;
+        var rect = new Rect();
+        mat.SetVector("_ShadowXYSB", new Vector4(2, -2, 0.5f, 0));
+        Assert.True(RoundRect.UpdateRect(Vector2.zero, size, mat, Color.white, ref expand, ref rect, false));
+        Assert.Equal(new Rect(-13, -17, 30, 30), rect);
+        Assert.False(RoundRect.UpdateRect(Vector2.zero, size, mat, Color.white, ref expand, ref rect, false));
+
+        Mesh mesh = null;
+        RoundRect.PopulateMesh(ref mesh, new Vector2(0.5f, 0.5f), new Vector2(10, 10), size, rect, Color.white);
+        Assert.Equal((new Vector3(-10, -10, 0), new Vector2(-1, -1)), (mesh.vertices[0], mesh.uv[0]));
+        Assert.Equal(new Bounds(new Vector3(2, -2), new Vector3(30, 30)), mesh.bounds);
+
+        Transform owner = Make("Owner").transform, follower = Make("Shadow").transform;
+        owner.position = new Vector3(1, 2, 3);
+        owner.localScale = new Vector3(2, 3, 1);
+        follower.position = new Vector3(0, 0, 9);
+        RoundRect.UpdateShadowMatrix(owner, follower);
+        Assert.Equal((new Vector3(1, 2, 9), new Vector3(2, 3, 1)), (follower.position, follower.localScale));
+    }
 }
