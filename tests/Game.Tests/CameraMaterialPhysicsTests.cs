@@ -574,4 +574,109 @@ public class CameraMaterialPhysicsTests : EngineTest
         RoundRect.UpdateShadowMatrix(owner, follower);
         Assert.Equal((new Vector3(1, 2, 9), new Vector3(2, 3, 1)), (follower.position, follower.localScale));
     }
+
+    [Fact]
+    public void Rigidbody2DSetsTheBodyAndSwitchesOnlyTheFlagsThatAreSet()
+    {
+        var body = Make("Body").AddComponent<Rigidbody2D>();
+        body.interpolation = RigidbodyInterpolation2D.Extrapolate;
+        DK_CON_RIGIDBODY2D Set(bool flags) => New<DK_CON_RIGIDBODY2D>(x =>
+        {
+            x.gameObject = Target(body.gameObject); x.Mass = 3; x.GravityScale = 0; x.Simulated = false;
+            x.Interpolatate = flags; x.ContiniousDetectionMode = flags;
+        });
+        Run(Set(false));
+        Assert.Equal((3f, 0f, false, RigidbodyInterpolation2D.Extrapolate, CollisionDetectionMode2D.Discrete),
+            (body.mass, body.gravityScale, body.simulated, body.interpolation, body.collisionDetectionMode));
+        Run(Set(true));
+        Assert.Equal((RigidbodyInterpolation2D.Interpolate, CollisionDetectionMode2D.Continuous), (body.interpolation, body.collisionDetectionMode));
+    }
+
+    [Fact]
+    public void Rigidbody2DVelocityIsSetOnEntryAndKeptEveryFrame()
+    {
+        var body = Make("Body").AddComponent<Rigidbody2D>();
+        var once = New<DK_CON_RIGIDBODY2D_VELOCITY>(x => { x.gameObject = Target(body.gameObject); x.Velocity = new Vector2(1, 2); x.EveryFrame = false; });
+        Run(once);
+        Assert.Equal((new Vector2(1, 2), true), (body.velocity, once.Finished));
+        Run(New<DK_CON_RIGIDBODY2D_VELOCITY>(x => { x.gameObject = Target(body.gameObject); x.Velocity = new Vector2(0, -3); x.EveryFrame = true; }));
+        body.velocity = Vector2.zero;
+        Frames(1);
+        Assert.Equal(new Vector2(0, -3), body.velocity);
+    }
+
+    [Fact]
+    public void CleverRandPositionScattersEveryItemInsideTheBox()
+    {
+        var area = Make("Area");
+        area.transform.position = new Vector3(1000, 0, 0);
+        area.AddComponent<BoxCollider>().size = new Vector3(400, 300, 1);
+        var food = Make("Food");
+        var items = Enumerable.Range(0, 4).Select(i => Make("Item" + i, food)).ToArray();
+        Run(New<RZ_CleverRandPosition>(x => { x.go = area; x.eda = food; }));
+        Assert.Equal(0, food.transform.childCount);
+        foreach (GameObject item in items)
+        {
+            Vector3 p = item.transform.position;
+            Assert.True(p.x >= 900 && p.x <= 1100 && p.y >= -50 && p.y <= 50 && p.z == 100 && item.transform.parent == area.transform, p.ToString());
+        }
+        Assert.Equal(new[] { 72f, 144f, 216f, 288f }.OrderBy(z => z), items.Select(i => (float)Math.Round(i.transform.eulerAngles.z)).OrderBy(z => z));
+    }
+
+    [Fact]
+    public void ResizePolycolScalesPathZeroAndLogsWithoutACollider()
+    {
+        var go = Make("Poly");
+        var poly = go.AddComponent<PolygonCollider2D>();
+        poly.SetPath(0, new[] { new Vector2(1, 1), new Vector2(-2, 0) });
+        Run(New<AN_COO_resizePolycol>(x => { x.owner = new FsmOwnerDefault(); x.koef = 2; }), go);
+        Run(New<AN_COO_resizePolycol>(x => { x.owner = new FsmOwnerDefault(); x.koef = 2; }), go);
+        Assert.Equal(new[] { new Vector2(4, 4), new Vector2(-8, 0) }, poly.GetPath(0));
+        var console = Console.Out;
+        var log = new StringWriter();
+        Console.SetOut(log);
+        try
+        {
+            var none = New<AN_COO_resizePolycol>(x => { x.owner = new FsmOwnerDefault(); x.koef = 2; });
+            Run(none);
+            Assert.True(none.Finished);
+        }
+        finally { Console.SetOut(console); }
+        Assert.Contains("noPolyCol!", log.ToString());
+    }
+
+    [Fact]
+    public void WaterDetectorSplashesTheParentsWaterForBodiesOnly()
+    {
+        var water = Make("Water").AddComponent<Water>();
+        var point = Make("Point", water.gameObject);
+        point.transform.position = new Vector3(3, 0, 0);
+        point.AddComponent<WaterDetector>();
+        Collider2D Hit(string tag, bool body)
+        {
+            var go = Make("Thing");
+            go.tag = tag;
+            if (body) go.AddComponent<Rigidbody2D>().velocity = new Vector2(1, -8);
+            if (body) go.GetComponent<Rigidbody2D>().mass = 5;
+            return go.AddComponent<BoxCollider2D>();
+        }
+        foreach (Collider2D hit in new[] { Hit("Untagged", true), Hit("BRO", true), Hit("Untagged", false) })
+            EngineLoop.SendMessage(point, "OnTriggerEnter2D", hit);
+        Assert.Equal(new[] { new Vector2(3, -1), new Vector2(3, -1) }, water.splashes);
+        Assert.Equal(new[] { true, false }, water.splashFlags);
+    }
+
+    [Fact]
+    public void MeshColliderFromBoxColliderCoversTheBoxFace()
+    {
+        var go = Make("Box");
+        var box = go.AddComponent<BoxCollider>();
+        box.size = new Vector3(4, 2, 6);
+        box.center = new Vector3(1, 0, 0);
+        Run(New<RZ_CreateMeshColliderFromBoxCollider>(x => x.obj = Target(go)));
+        Mesh mesh = go.GetComponent<MeshCollider>().sharedMesh;
+        Assert.Equal("New_Mesh_For_Collider", mesh.name);
+        Assert.Null(go.GetComponent<BoxCollider>());
+        Assert.Equal(new[] { new Vector3(-1, -1, 0.01f), new Vector3(3, -1, 0.01f), new Vector3(3, 1, 0.01f), new Vector3(-1, 1, 0.01f) }, mesh.vertices);
+    }
 }
