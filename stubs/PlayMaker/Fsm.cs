@@ -53,6 +53,8 @@ namespace HutongGames.PlayMaker
 
         public void LogWarning(string text) => Debug.LogWarning(text);
 
+        public static void Destroy(Object obj) => Object.Destroy(obj);
+
         public void LogError(string text) => Debug.LogError(text);
     }
 

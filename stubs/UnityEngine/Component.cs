@@ -37,6 +37,9 @@ namespace UnityEngine
         /// play time, ...); nothing for plain components.</summary>
         internal virtual void EngineUpdate(float deltaTime) { }
 
+        /// <summary>Called by AddComponent, before Awake, for what the engine sets up on adding.</summary>
+        internal virtual void Added() { }
+
         /// <summary>Called on a copy made by Instantiate, to copy engine state that must not be
         /// shared with the original.</summary>
         internal virtual void AfterCopy(Dictionary<Object, Object> map) { }

@@ -19,6 +19,10 @@ namespace UnityEngine
         internal static double levelLoadTime;
         static readonly List<Action> serviceAnswers = new List<Action>();
 
+        /// <summary>Work the plug-ins have the engine do each frame after the coroutines (tweens):
+        /// each step takes the frame's time and is dropped when it answers false.</summary>
+        internal static readonly List<Func<float, bool>> steps = new List<Func<float, bool>>();
+
         /// <summary>Exceptions thrown by the scripts' messages; the engine logs them and goes on.</summary>
         public static readonly List<Exception> Errors = new List<Exception>();
 
@@ -53,6 +57,7 @@ namespace UnityEngine
                 if (c is MonoBehaviour mb && mb.started && IsRunning(mb)) Send(mb, "Update");
             foreach (Component c in live)
                 if (c is MonoBehaviour mb && !mb.destroyed) RunCoroutines(mb);
+            foreach (Func<float, bool> step in steps.ToArray()) Guard(() => { if (!step(Time.delta)) steps.Remove(step); });
             foreach (Component c in live)
                 if (c is Behaviour b && IsRunning(b) || !(c is Behaviour) && !c.destroyed && c.gameObject.activeInHierarchy)
                     c.EngineUpdate(Time.delta);
@@ -92,6 +97,7 @@ namespace UnityEngine
             pendingDestroys.Clear();
             pendingScene = null;
             serviceAnswers.Clear();
+            steps.Clear();
             Errors.Clear();
             Time.now = Time.unscaledNow = levelLoadTime = 0;
             Time.delta = Time.unscaledDelta = 0f;

@@ -71,8 +71,19 @@ namespace UnityEngine
                     if (required != null && GetComponent(required) == null) AddComponent(required);
             var c = (Component)Activator.CreateInstance(componentType, true);
             Attach(c);
+            c.Added();
             if (activeInHierarchy) EngineLoop.Wake(c);
             return c;
+        }
+
+        /// <summary>An object named for the primitive, with a renderer and a blank mesh of that
+        /// name.</summary>
+        public static GameObject CreatePrimitive(PrimitiveType type)
+        {
+            var go = new GameObject(type.ToString());
+            go.AddComponent<MeshFilter>().sharedMesh = new Mesh { name = type.ToString() };
+            go.AddComponent<MeshRenderer>();
+            return go;
         }
 
         public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
@@ -123,6 +134,8 @@ namespace UnityEngine
         public static GameObject[] FindGameObjectsWithTag(string tag)
             => EngineLoop.SceneObjects().Where(go => go.activeInHierarchy && go.tag == tag).ToArray();
     }
+
+    public enum PrimitiveType { Cube = 3 }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute

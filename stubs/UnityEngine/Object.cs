@@ -43,6 +43,9 @@ namespace UnityEngine
 
         public static void DestroyImmediate(Object obj) => EngineLoop.DestroyNow(obj);
 
+        [Obsolete("use Object.Destroy instead.")]
+        public static void DestroyObject(Object obj, float t = 0f) => Destroy(obj, t);
+
         public static void DontDestroyOnLoad(Object target)
         {
             GameObject go = target as GameObject ?? (target as Component)?.gameObject;

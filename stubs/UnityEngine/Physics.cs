@@ -15,6 +15,15 @@ namespace UnityEngine
         public Vector3 center { get; set; }
 
         public Vector3 size { get; set; } = Vector3.one;
+
+        /// <summary>Added to an object with a mesh, it takes the mesh's box, as in Unity.</summary>
+        internal override void Added()
+        {
+            Mesh mesh = GetComponent<MeshFilter>()?.sharedMesh;
+            if (mesh == null) return;
+            center = mesh.bounds.center;
+            size = mesh.bounds.size;
+        }
     }
 
     public class SphereCollider : Collider { }
@@ -30,6 +39,8 @@ namespace UnityEngine
     {
         public Vector2 offset { get; set; }
     }
+
+    public class CircleCollider2D : Collider2D { }
 
     public class BoxCollider2D : Collider2D
     {
