@@ -14,8 +14,9 @@
 // asked; --transition gives the owner's Animator a transition on a trigger or after seconds;
 // --scenes names the build's scenes; --global sets a PlayMaker global string, or GameObject (@A/B);
 // --pref stores a PlayerPrefs value first; --screen, --scene and --mouse set what the engine holds;
-// --tap holds a key (or Mouse0) for the first frame; --message sends the owner's scripts a message
-// (with an object's component) after the first frame, as the engine does for triggers and clicks.
+// --tap holds a key (or Mouse0) for the first frame; each --message sends the owner's scripts a
+// message (with an object's component) after the first frame, as the engine does for triggers and
+// clicks, or calls their method of that name.
 // Frames run until the action finishes or N frames pass, and the FSM leaves its state; then each
 // public field, the state it ended in, the scene and the Debug output (printed as it comes) tell
 // the result.
@@ -48,7 +49,8 @@ static class Program
             return 2;
         }
         int frames = 100;
-        string tap = null, message = null;
+        string tap = null;
+        var messages = new System.Collections.Generic.List<string>();
         owner = new GameObject("Owner");
         owner.SetActive(false);
         object target;
@@ -89,7 +91,7 @@ static class Program
                 if (args[i - 1] == "--scene") EngineLoop.SetScenes(given);
                 else if (args[i - 1] == "--mouse") EngineLoop.MousePosition = (Vector2)Parse(typeof(Vector2), given, null);
                 else if (args[i - 1] == "--tap") EngineLoop.SetKey(Enum.Parse<KeyCode>(tap = given), true);
-                else message = given;
+                else messages.Add(given);
                 continue;
             }
             if (args[i] == "--tag")
@@ -189,7 +191,7 @@ static class Program
             run++;
             if (run > 1) continue;
             if (tap != null) EngineLoop.SetKey(Enum.Parse<KeyCode>(tap), false);
-            if (message != null)
+            foreach (string message in messages)
             {
                 string[] sent = message.Split('=', 2);
                 EngineLoop.SendMessage(owner, sent[0], sent.Skip(1).Select(m => (object)Made(Path(m.Split(':')[0]), m.Split(':')[1])).ToArray());
@@ -225,9 +227,10 @@ static class Program
     }
 
     /// <summary>Numbers, strings, bools, enums, x,y[,z] vectors, r,g,b[,a] colours, a|b|c
-    /// arrays, a plain class's fields a,b; a GameObject (or an event target) is a path A/B, made
+    /// arrays and lists, a plain class's fields a,b; a GameObject (or an event target) is a path A/B, made
     /// in the scene; an FSM template is the names of its states, a|b; a material is named after
-    /// its shader, with a colour after ':' if it has one; a mesh is a w,h quad round the origin.</summary>
+    /// its shader, with a colour and a blank WxH main texture after ':' if it has them; a mesh is
+    /// a w,h quad round the origin.</summary>
     static object Parse(Type type, string text, FieldInfo field)
     {
         if (type.IsArray)
@@ -237,6 +240,8 @@ static class Program
             for (int i = 0; i < parts.Length; i++) array.SetValue(Parse(type.GetElementType(), parts[i], field), i);
             return array;
         }
+        if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(System.Collections.Generic.List<>))
+            return Activator.CreateInstance(type, Parse(type.GetGenericArguments()[0].MakeArrayType(), text, field));
         if (type == typeof(FsmEvent)) return new FsmEvent(text);
         if (type == typeof(FsmOwnerDefault))
             return new FsmOwnerDefault { OwnerOption = OwnerDefaultOption.SpecifyGameObject, GameObject = new FsmGameObject { Value = Path(text) } };
@@ -275,7 +280,9 @@ static class Program
         {
             string[] parts = text.Split(':');
             var material = new Material(Shader.Find(parts[0])) { name = parts[0] };
-            if (parts.Length > 1) material.color = (Color)Parse(typeof(Color), parts[1], field);
+            foreach (string[] size in parts.Skip(1).Select(p => p.Split('x')))
+                if (size.Length == 2) material.mainTexture = new Texture { name = string.Join("x", size), width = int.Parse(size[0]), height = int.Parse(size[1]) };
+                else material.color = (Color)Parse(typeof(Color), size[0], field);
             return material;
         }
         if (type == typeof(Mesh))

@@ -14,7 +14,7 @@ namespace DG.Tweening
         internal Path path;
         internal float duration, elapsed;
 
-        /// <summary>Has the engine loop advance it from the next frame on.</summary>
+        /// <summary>Has the engine loop advance it each frame from now on.</summary>
         internal Tween Play()
         {
             EngineLoop.steps.Add(Step);

@@ -33,6 +33,9 @@ namespace UnityEngine
     public class MeshCollider : Collider
     {
         public Mesh sharedMesh { get; set; }
+
+        /// <summary>Added to an object with a mesh, it takes that mesh, as in Unity.</summary>
+        internal override void Added() => sharedMesh = GetComponent<MeshFilter>()?.sharedMesh;
     }
 
     public class Collider2D : Behaviour
