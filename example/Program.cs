@@ -60,6 +60,11 @@ static class Program
         {
             var action = (FsmStateAction)Activator.CreateInstance(type);
             action.Reset();
+            // The editor's Reset sets the saved (public) fields; the game loads them into a new
+            // action, whose other fields keep their first values.
+            var loaded = (FsmStateAction)Activator.CreateInstance(type);
+            foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public)) f.SetValue(loaded, f.GetValue(action));
+            action = loaded;
             target = action;
             fsm = owner.AddComponent<PlayMakerFSM>();
             state = fsm.Fsm.AddState("State", action);

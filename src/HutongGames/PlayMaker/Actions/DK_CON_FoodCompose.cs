@@ -96,9 +96,10 @@ namespace HutongGames.PlayMaker.Actions
                 if (SaveVectorArray.IsNone)
                     img.transform.localScale = new Vector3(Yscale, Yscale, 0.01f);
                 img.name = img.name.Replace("(Clone)", string.Empty);
-                // Shifts along x by a number of half-gaps. For 5 pieces the shift is 3. For 7
-                // pieces it is 1 for pieces 1 to 4 and 2 from piece 5 on.
-                newPos = Vector3.right * length * ((Count.Value > 5) && ((Count.Value % 2) != 0) ? (i >= (Count.Value + 3) / 2 ? (5 - (Count.Value / 2)) : (4 - (Count.Value / 2))) : (5 - (Count.Value / 2)));
+                // Shifts along x by a number of half-gaps, centring each row on the five slots. For
+                // 3 pieces the shift is 2, for 5 it is 0. For 7 pieces it is 1 for pieces 1 to 4
+                // and 2 from piece 5 on.
+                newPos = Vector3.right * length * ((Count.Value > 5) && ((Count.Value % 2) != 0) ? (i >= (Count.Value + 3) / 2 ? (5 - (Count.Value / 2)) : (4 - (Count.Value / 2))) : (5 - (Count.Value > 5 ? Count.Value / 2 : Count.Value)));
                 newPos += Vector3.forward * (float)i * 10;
                 if (newPos.x < 0)
                     X = buffer.localPosition.x - newPos.x;

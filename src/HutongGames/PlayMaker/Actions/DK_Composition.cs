@@ -120,7 +120,8 @@ namespace HutongGames.PlayMaker.Actions
             }
 
             // Two or three pieces form one row. Overflow shrinks only the spacing, not the pieces.
-            // Example: 3 pieces 40 wide on a 100 plate give spacing 33.33.
+            // Example: 3 pieces 40 wide on a 100 plate give spacing 33.33 and centres -33.33, 0,
+            // 33.33.
             if (_foodCount > 1 && _foodCount < 4)
             {
 
@@ -135,11 +136,11 @@ namespace HutongGames.PlayMaker.Actions
 
                     if ((_foodCount % 2) == 1)
                     {
-                        After = (-(tempScaleWidth * _foodCount) / 2) + (temp / 2) + (tempScaleWidth * 0.5f);
+                        After = (-(tempScaleWidth * _foodCount) / 2) + (tempScaleWidth * 0.5f);
                     }
                     else
                     {
-                        After = (-(tempScaleWidth * _foodCount) / 2) + (temp / 2) + (tempScaleWidth * 0.5f);
+                        After = (-(tempScaleWidth * _foodCount) / 2) + (tempScaleWidth * 0.5f);
                     }
                 }
                 else if (_foodCount % 2 == 1)

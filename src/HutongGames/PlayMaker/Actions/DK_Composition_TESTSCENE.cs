@@ -136,8 +136,7 @@ namespace HutongGames.PlayMaker.Actions
             {
                 // If the row overflows the plate, the overflow is spread evenly over the pieces.
                 // Example: 3 pieces 40 wide on a 100 plate gives overflow 20 and spacing 33.33.
-                // The start is then -60 + 10 + 16.67 = -13.33, so the centres are -13.33, 20,
-                // 53.33.
+                // The start is then -50 + 16.67 = -33.33, so the centres are -33.33, 0, 33.33.
                 if (dif>= _pWidth)
                 {
 
@@ -149,11 +148,11 @@ namespace HutongGames.PlayMaker.Actions
 
                     if ((_foodCount % 2) == 1)
                     {
-                        After = (-(tempScaleWidth * _foodCount) / 2f) + (temp / 2)  + (tempScaleWidth * 0.5f);
+                        After = (-(tempScaleWidth * _foodCount) / 2f) + (tempScaleWidth * 0.5f);
                     }
                     else
                     {
-                        After = (-(tempScaleWidth * _foodCount) / 2f) + (temp / 2)  + (tempScaleWidth * 0.5f);
+                        After = (-(tempScaleWidth * _foodCount) / 2f) + (tempScaleWidth * 0.5f);
                     }
                 }
 

@@ -108,6 +108,8 @@ namespace HutongGames.PlayMaker.Actions
             while (overallX < platFormWidth - (childWidth * 2));
 
             int i = 0;
+            // The group collider spans the first row's steps, counted from 0 as in the first version.
+            overallX = 0;
             // Recomputed here so the two-row collider height uses the enlarged scale.
             if (max > 5)
             {
