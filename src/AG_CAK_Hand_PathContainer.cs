@@ -85,9 +85,11 @@ public class AG_CAK_Hand_PathContainer : MonoBehaviour
 				transform.position = PathPoints[startIndex];
 				Appear();
 				yield return new WaitForSeconds(appearTime);
+				// The tween starts where the hand stands, so the path is the points after the start,
+				// up to the path's end.
 				localPath = new Vector3[PathPointsIndexes[i]-startIndex];
 				for(int q = 0; q < localPath.Length; q++)
-					localPath[q] = PathPoints[startIndex+q];
+					localPath[q] = PathPoints[startIndex+q+1];
 				
 				// The tween and the wait last equally long, so the fade-out starts as the move
 				// ends.

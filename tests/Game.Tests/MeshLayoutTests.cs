@@ -31,7 +31,7 @@ public class MeshLayoutTests : EngineTest
     }
 
     static void Near(Vector3[] expected, params Vector3[] actual)
-        => Assert.True(expected.Zip(actual, Vector3.Distance).All(d => d < 0.01f) && expected.Length == actual.Length, string.Join(" ", actual));
+        => Assert.True(expected.Zip(actual, Vector3.Distance).All(d => d < 0.01f) && expected.Length == actual.Length, string.Join(" ", actual.Select(v => $"({v.x:F3}, {v.y:F3}, {v.z:F3})")));
 
     static Vector3[] Local(GameObject group) => group.transform.Cast<Transform>().Select(t => t.localPosition).ToArray();
 
@@ -200,6 +200,31 @@ public class MeshLayoutTests : EngineTest
         Assert.Equal((new Vector3(100, 60, 200), new Vector3(0, 0, -1)), (box.size, box.center));
     }
 
+    [Fact]
+    public void CompositionShrinksCrowdedPiecesAndArchesTwoRows()
+    {
+        foreach (int n in new[] { 4, 6 })
+        {
+            var food = Plate(n, out GameObject plate);
+            Run(New<DK_Composition>(x => { x.gameObject = Target(food); x.plate2 = Target(plate); x.foodCount = n; }));
+            var scale = food.transform.GetChild(0).localScale;
+            if (n == 4)
+            {
+                // Five 10% steps leave gaps of 23.89 between pieces 23.62 wide, 0.6 of a piece in from each edge.
+                Assert.Equal(0.59049f, scale.x, 4);
+                Near(new[] { new Vector3(-35.83f, 8.86f, -1), new Vector3(-11.94f, 8.86f, -5), new Vector3(11.94f, 8.86f, -12), new Vector3(35.83f, 8.86f, -22) }, Local(food));
+            }
+            else
+            {
+                // The first three children arch above the last three, offset by a tenth of a piece.
+                Assert.Equal(0.81f, scale.x, 4);
+                Near(new[] { new Vector3(-27.32f, -4.49f, -1), new Vector3(3.24f, -1.57f, -3), new Vector3(33.8f, -4.49f, -6),
+                    new Vector3(-30.56f, -17.85f, -10), new Vector3(0, -20.28f, -15), new Vector3(30.56f, -17.85f, -21) }, Local(food));
+            }
+            EngineLoop.Reset();
+        }
+    }
+
     /// <summary>Items on a platform 400 wide: each item's shape (scale 0.5, collider 60 high)
     /// holds markers, the first with a mesh 100 x 120 at local y 20.</summary>
     static GameObject Platform(int count)
@@ -242,5 +267,281 @@ public class MeshLayoutTests : EngineTest
         Near(new[] { new Vector3(s, s, 0.01f) }, group.transform.GetChild(3).GetChild(0).localScale);
         // The group collider spans the first row's four steps, as in the first version.
         Near(new[] { new Vector3(400, 60 * s + h, 300), new Vector3(0, (60 * s + h) / 4, 0) }, group.GetComponent<BoxCollider>().size, group.GetComponent<BoxCollider>().center);
+    }
+
+    [Fact]
+    public void TestMeshLaysDottedLinesRoundTheObject()
+    {
+        var t = Make("Test").AddComponent<AG_PIC_testMesh>();
+        t.transform.position = new Vector3(0, 0, 2);
+        t.num = 3; t.size = new Vector2(512, 512); t.mat0 = new Material(Shader.Find("Dots")); t.matRed = new Material(Shader.Find("Red"));
+        Frames(1);
+        var lines = EngineLoop.SceneObjects().Where(go => go.GetComponent<MeshFilter>()).ToArray();
+        Assert.Equal(new[] { "90 Red", "330 Dots", "210 Dots" }, lines.Select(l => Mathf.Round(l.transform.eulerAngles.z) + " " + l.GetComponent<Renderer>().sharedMaterial.shader.name));
+        Assert.All(lines, l =>
+        {
+            Vector3[] v = l.GetComponent<MeshFilter>().sharedMesh.vertices;
+            Assert.Equal((new Vector3(0, 0, 1), new Vector3(1, 3, 1), 256f), (l.transform.position, l.transform.localScale, v[2].x - v[0].x));
+        });
+    }
+
+    [Fact]
+    public void GenerateDotLinesRunsACutLineFromTheCentreToTheRimForEachSlice()
+    {
+        var pizza = Make("Pizza");
+        pizza.transform.position = new Vector3(1, 2, 5);
+        pizza.transform.localScale = new Vector3(2, 2, 2);
+        pizza.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Food")) { mainTexture = new Texture { width = 400, height = 200 } };
+        var lines = Make("Lines");
+        var dots = new Material(Shader.Find("Dots")) { mainTexture = new Texture { width = 64, height = 32 }, color = Color.red };
+        Run(New<AG_PIC_GenerateDotLines>(x => { x.Pizza = Target(pizza); x.angle = 0; x.count = 4; x.ParentForLines = lines; x.ExMat = dots; }));
+        var made = lines.transform.Cast<Transform>().ToArray();
+        // Clockwise from up: the rim of a 400 x 200 pizza is 100 up and down and 200 to the sides, doubled by its scale.
+        Assert.Equal(new[] { "90 200", "0 400", "270 200", "180 400" }, made.Select(l =>
+        {
+            Vector3[] v = l.GetComponent<MeshFilter>().sharedMesh.vertices;
+            return Mathf.Round(l.eulerAngles.z) + " " + (v[2].x - v[0].x);
+        }));
+        Assert.All(made, l =>
+        {
+            Material m = l.GetComponent<Renderer>().sharedMaterial;
+            Assert.Equal((new Vector3(1, 2, 4), new Vector3(1, 3, 1), false, Color.red, 64), (l.position, l.localScale, l.GetComponent<PlayMakerFSM>().enabled, m.color, m.mainTexture.width));
+            Assert.NotSame(dots, m);
+        });
+    }
+
+    [Fact]
+    public void StartSliceCutsThePizzaIntoSlicesOneLineAtATime()
+    {
+        var pizza = Piece("Pizza", null, 512, 512);
+        pizza.GetComponent<Renderer>().sharedMaterial.mainTexture = new Texture { width = 512, height = 512 };
+        var lines = Make("Lines");
+        for (int i = 0; i < 4; i++) Piece("L" + i, lines, 256, 64, "Dots").AddComponent<PlayMakerFSM>().enabled = false;
+        var template = ScriptableObject.CreateInstance<FsmTemplate>();
+        template.fsm.AddState("Cut");
+        FsmInt num = 0;
+        var cut = new Texture();
+        void Slice() => Run(New<AG_PIC_StartSlice>(x =>
+        {
+            x.Pizza = Target(pizza); x.ParentForLines = lines; x.angle = 0; x.num = num; x.count = 4;
+            x.LineColor = Color.green; x.LineTemplate = template; x.LineTex = cut; x.NotchSize = 8;
+        }), Make("Knife"));
+        Slice();
+        var first = lines.transform.GetChild(0);
+        Frames(1);
+        Assert.Equal(("Cut", Color.green, new Vector3(256, 192, 0)), (first.GetComponent<PlayMakerFSM>().ActiveStateName, first.GetComponent<Renderer>().sharedMaterial.color, first.GetComponent<BoxCollider>().size));
+        Slice();
+        Material m = pizza.GetComponent<Renderer>().sharedMaterial;
+        Assert.Equal(("Custom/MaskedTextures_A_Pizza_AlphaCut2", 90f, cut, "L1 L2 L3"), (m.shader.name, m.GetFloat("_Angle"), m.GetTexture("_MaskedTex"), string.Join(" ", lines.transform.Cast<Transform>().Select(t => t.name))));
+        Slice();
+        Slice();
+        // Half the pizza is left: the sector from 180 clockwise round to 0.
+        Assert.Equal((-90f, -1, true), (m.GetFloat("_Angle2"), System.Math.Sign(pizza.GetComponent<MeshFilter>().sharedMesh.bounds.center.x), lines.transform.GetChild(0).GetComponent<PlayMakerFSM>().enabled));
+        Slice();
+        // Slice n lies between lines n-1 and n, clockwise from up, n units toward the camera.
+        Assert.Equal(new[] { "Part_1 1 1 -1", "Part_2 1 -1 -2", "Part_3 -1 -1 -3", "Part_4 -1 1 -4" }, pizza.transform.Cast<Transform>().Select(p =>
+        {
+            Vector3 c = p.GetComponent<MeshFilter>().sharedMesh.bounds.center;
+            return p.name + " " + System.Math.Sign(c.x) + " " + System.Math.Sign(c.y) + " " + p.position.z;
+        }));
+        Assert.Equal((0, false, 5), (lines.transform.childCount, pizza.GetComponent<Renderer>().enabled, num.Value));
+    }
+
+    [Fact]
+    public void DotLineSliceWantsASwipeFromOneEndToTheOther()
+    {
+        MainCamera();
+        var line = Piece("Line", null, 4, 0.2f);
+        line.transform.position = new Vector3(1, 1, 0);
+        line.transform.eulerAngles = new Vector3(0, 0, 90);
+        string Swipe(float x0, float y0, float x1, float y1, bool release)
+        {
+            EngineLoop.SetMouseButton(0, true);
+            Point(x0, y0);
+            var fsm = Run(New<AG_PIC_DotLineSlice>(x => { x.DotLine = Target(line); x.range = 0.5f; x.BadInEvent = new FsmEvent("BAD"); x.GoodEvent = new FsmEvent("GOOD"); }), Make("Knife"));
+            Point(x1, y1);
+            EngineLoop.SetMouseButton(0, !release);
+            Frames(1);
+            return fsm.ActiveStateName;
+        }
+        // The line runs up from (1, 1) to (1, 5); either end may start the swipe.
+        Assert.Equal(new[] { "GOOD", "State", "BAD", "BAD" }, new[] { Swipe(1, 4.8f, 1, 1.2f, false), Swipe(1, 1.2f, 1, 3, false), Swipe(1, 1.2f, 1, 3, true), Swipe(3, 3, 1, 5, false) });
+    }
+
+    [Fact]
+    public void HandShowsTheSwipeFromTheFarEndBackToTheLineOrigin()
+    {
+        var line = Piece("Line", null, 4, 0.2f);
+        line.transform.position = new Vector3(1, 1, 0);
+        line.transform.eulerAngles = new Vector3(0, 0, 90);
+        var hand = Make("Hand");
+        var finger = Piece("Finger", hand, 1, 1);
+        var h = hand.AddComponent<AG_PIC_Hand>();
+        h.DotLine = line; h.speed = 2; h.appearTime = 0.5f; h.zPos = -3;
+        Assert.Equal(3f, h.math());
+        h.go();
+        Near(new[] { new Vector3(1, 5, -3) }, hand.transform.position);
+        Frames(60, 0.025f);
+        Near(new[] { new Vector3(1, 3, -3) }, hand.transform.position);
+        Frames(70, 0.025f);
+        Near(new[] { new Vector3(1, 1, -3) }, hand.transform.position);
+        Assert.Equal(0f, finger.GetComponent<Renderer>().sharedMaterial.color.a);
+    }
+
+    [Fact]
+    public void HandGoDemonstratesTheFirstLineLeft()
+    {
+        var lines = Make("Lines");
+        var first = Piece("L0", lines, 4, 0.2f);
+        first.transform.position = new Vector3(1, 1);
+        Piece("L1", lines, 8, 0.2f);
+        var h = Make("Hand").AddComponent<AG_PIC_Hand>();
+        FsmFloat time = 9;
+        AG_PIC_HandGo Go(GameObject parent) => New<AG_PIC_HandGo>(x => { x.Hand = Target(h.gameObject); x.appearTime = 0.5f; x.speed = 2; x.zPos = -3; x.DotLineParent = parent; x.storeTime = time; });
+        var none = Go(Make("Empty"));
+        Run(none);
+        Assert.Equal((9f, true, 2f), (time.Value, none.Finished, h.speed));
+        Run(Go(lines));
+        Assert.Equal((3f, first, new Vector3(5, 1, -3)), (time.Value, h.DotLine, h.transform.position));
+    }
+
+    [Fact]
+    public void AppearDisappearFadesTheMaterialAfterItsDelayThenGoes()
+    {
+        var r = Piece("Cream", null, 1, 1).GetComponent<Renderer>();
+        var fade = r.gameObject.AddComponent<AG_CAK_Appear_Disappear>();
+        fade.time = 2; fade.delay = 0.5f;
+        Frames(7, 0.25f);
+        Assert.Equal(new Color(1, 1, 1, 0.5f), r.sharedMaterial.color);
+        Frames(5, 0.25f);
+        Assert.Equal((new Color(1, 1, 1, 0), false), (r.sharedMaterial.color, (bool)r.GetComponent<AG_CAK_Appear_Disappear>()));
+    }
+
+    static GameObject PathOf(string name, GameObject parent, Vector3 at, params Vector3[] wps)
+    {
+        var go = Make(name, parent);
+        go.transform.position = at;
+        go.AddComponent<DOTweenPath>().wps = wps;
+        return go;
+    }
+
+    [Fact]
+    public void SetHandParamsResamplesEachPathForTheHand()
+    {
+        var paths = Make("Paths");
+        Make("Guide", paths);
+        PathOf("P1", paths, Vector3.zero, new Vector3(2.5f, 0), new Vector3(2.5f, 2));
+        PathOf("P2", paths, new Vector3(0, 5), new Vector3(1, 5));
+        var pc = Make("Hand").AddComponent<AG_CAK_Hand_PathContainer>();
+        pc.zPos = -2; pc.Index = 7;
+        Run(New<AG_CAK_SetHandParams>(x => { x.owner = Target(paths); x.DistanseBetweenPoint = 1; x.Hand = pc.gameObject; }));
+        Near(new[] { new Vector3(1, 0, -2), new Vector3(2, 0, -2), new Vector3(2.5f, 0, -2), new Vector3(2.5f, 1, -2), new Vector3(2.5f, 2, -2), new Vector3(1, 5, -2) }, pc.PathPoints);
+        Assert.Equal(new[] { 4, 5 }, pc.PathPointsIndexes);
+        Assert.Equal(new[] { 3.5f, 2.5f, 2, 1, 0, 0 }, pc.length);
+        Assert.Equal(0, pc.Index);
+    }
+
+    static AG_CAK_Hand_PathContainer Container()
+    {
+        var pc = Make("Hand").AddComponent<AG_CAK_Hand_PathContainer>();
+        Piece("Finger", pc.gameObject, 1, 1);
+        pc.PathPoints = new[] { new Vector3(1, 0), new Vector3(2, 0), new Vector3(4, 0), new Vector3(0, 5), new Vector3(0, 6) };
+        pc.PathPointsIndexes = new System.Collections.Generic.List<int> { 0, 3 };
+        pc.speed = 2; pc.appearTime = 0.5f;
+        return pc;
+    }
+
+    [Fact]
+    public void HandPathContainerTimesAndTracesEachPathToItsEnd()
+    {
+        var pc = Container();
+        pc.zPos = -1;
+        pc.MathLength();
+        Assert.Equal(new[] { 2, 4 }, pc.PathPointsIndexes);
+        Assert.Equal(new[] { 3f, 2, 0, 1, 0 }, pc.length);
+        Assert.Equal(4f, pc.StartMove());
+        Assert.Equal(new Vector3(1, 0, -1), pc.transform.position);
+        // The first path's move runs from 0.5 s to 2 s and ends on its last point.
+        Frames(80, 0.025f);
+        Near(new[] { new Vector3(4, 0, -1) }, pc.transform.position);
+        Frames(100, 0.025f);
+        Near(new[] { new Vector3(0, 6, -1) }, pc.transform.position);
+    }
+
+    [Fact]
+    public void CakeHandGoResumesThePathAtTheHandsIndex()
+    {
+        var pc = Container();
+        pc.MathLength();
+        pc.Index = 1;
+        FsmFloat time = 0;
+        foreach (var (path, seconds, at) in new[] { (0, 3.5f, new Vector3(2, 0)), (1, 1f, new Vector3(0, 6)) })
+        {
+            Run(New<AG_CAK_Hand_Go>(x => { x.PathNum = path; x.storeTime = time; }), pc.gameObject);
+            Assert.Equal((seconds, path, at), (time.Value, pc.PathNum, pc.transform.position));
+        }
+    }
+
+    /// <summary>Drawing along a path from (0, y) to (3, y), pressed at its start: points every
+    /// 0.25, a piece every 0.5.</summary>
+    static (PlayMakerFSM, GameObject) Draw(float y, AG_CAK_Hand_PathContainer pc, System.Action<AG_CAK_Drawing> set = null)
+    {
+        var path = PathOf("Path", null, new Vector3(0, y), new Vector3(3, y));
+        path.AddComponent<CircleCollider2D>();
+        EngineLoop.SetMouseButton(0, true);
+        Point(0, y);
+        return (Run(New<AG_CAK_Drawing>(x =>
+        {
+            x.DrawingPathParent = Target(path); x.DistanceForSpawningObj = 0.5f; x.DistanceForDrawingZone = 0.5f; x.PointMultiplier = 2;
+            x.RotateAngle = 10; x.CurrZPosForObj = 0; x.SpawningObj = Make("Cream"); x.Hand = pc.gameObject;
+            x.MaskLeaved = new FsmEvent("LEFT"); x.DrawingFinished = new FsmEvent("DONE");
+            set?.Invoke(x);
+        })), path);
+    }
+
+    static void Trace(float x, float y, bool held = true)
+    {
+        Point(x, y);
+        EngineLoop.SetMouseButton(0, held);
+        Frames(1);
+    }
+
+    [Fact]
+    public void DrawingSpawnsCreamAlongTheTraceUntilItsEnd()
+    {
+        MainCamera();
+        var pc = Make("Hand").AddComponent<AG_CAK_Hand_PathContainer>();
+        var (fsm, cake) = Draw(0, pc);
+        Trace(1, 0.05f);
+        Assert.Equal(3, pc.Index);
+        Trace(1.3f, 0);
+        Trace(1.7f, 0);
+        Trace(2.6f, 0);
+        Assert.Equal(("DONE", 0, new Vector2(2.6f, 0)), (fsm.ActiveStateName, pc.Index, cake.GetComponent<CircleCollider2D>().offset));
+        Near(new[] { Vector3.zero, new Vector3(1, 0.05f, -0.1f), new Vector3(1.7f, 0, -0.2f), new Vector3(2.6f, 0, -0.3f) }, Local(cake));
+        Assert.Equal(new[] { 350f, 340, 330, 320 }, cake.transform.Cast<Transform>().Select(t => Mathf.Round(t.eulerAngles.z)));
+        var (left, _) = Draw(-3, pc);
+        Trace(0.2f, -1);
+        Assert.Equal("LEFT", left.ActiveStateName);
+    }
+
+    [Fact]
+    public void DrawingSnapsPiecesOntoThePathInPerfectModeAndJudgesARelease()
+    {
+        MainCamera();
+        var pc = Make("Hand").AddComponent<AG_CAK_Hand_PathContainer>();
+        var (perfect, cake) = Draw(0, pc, x => x.PerfectMode = true);
+        Trace(1, 0.2f);
+        Trace(1, 0.2f);
+        // On the path, about a piece's spacing apart.
+        Assert.Equal(new[] { "(0.0, 0.0, 0.0)", "(0.5, 0.0, -0.1)", "(1.0, 0.0, -0.2)" }, Local(cake).Select(v => v.ToString()));
+        Trace(1, 0.2f, false);
+        var (near, _) = Draw(-3, pc, x => x.FinishMouseUpDistance = 3);
+        Trace(1, -3);
+        Trace(1.7f, -3);
+        Trace(2.3f, -3);
+        Trace(2.3f, -3, false);
+        // Released 0.95 short of the end point: within 1.5 pieces it counts as done, far off it does not.
+        Assert.Equal(("LEFT", "DONE"), (perfect.ActiveStateName, near.ActiveStateName));
     }
 }
