@@ -234,8 +234,8 @@ static class Program
     /// <summary>Numbers, strings, bools, enums, x,y[,z] vectors, r,g,b[,a] colours, a|b|c
     /// arrays and lists, a plain class's fields a,b; a GameObject (or an event target) is a path A/B, made
     /// in the scene; an FSM template is the names of its states, a|b; a material is named after
-    /// its shader, with a colour and a blank WxH main texture after ':' if it has them; a mesh is
-    /// a w,h quad round the origin.</summary>
+    /// its shader (its ": " is the name's), with a colour and a blank WxH main texture after ':'
+    /// if it has them; a mesh is a w,h quad round the origin.</summary>
     static object Parse(Type type, string text, FieldInfo field)
     {
         if (type.IsArray)
@@ -283,7 +283,7 @@ static class Program
         }
         if (type == typeof(Material))
         {
-            string[] parts = text.Split(':');
+            string[] parts = System.Text.RegularExpressions.Regex.Split(text, ":(?! )");
             var material = new Material(Shader.Find(parts[0])) { name = parts[0] };
             foreach (string[] size in parts.Skip(1).Select(p => p.Split('x')))
                 if (size.Length == 2) material.mainTexture = new Texture { name = string.Join("x", size), width = int.Parse(size[0]), height = int.Parse(size[1]) };
