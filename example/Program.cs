@@ -232,8 +232,8 @@ static class Program
     }
 
     /// <summary>Numbers, strings, bools, enums, x,y[,z] vectors, r,g,b[,a] colours, a|b|c
-    /// arrays and lists, a plain class's fields a,b; a GameObject (or an event target) is a path A/B, made
-    /// in the scene; an FSM template is the names of its states, a|b; a material is named after
+    /// arrays and lists, a plain class's fields a,b; a GameObject (or an event target) is a path
+    /// A/B, made in the scene; an FSM template is the names of its states, a|b; a material is named after
     /// its shader (its ": " is the name's), with a colour and a blank WxH main texture after ':'
     /// if it has them; a mesh is a w,h quad round the origin.</summary>
     static object Parse(Type type, string text, FieldInfo field)

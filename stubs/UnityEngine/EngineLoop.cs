@@ -37,8 +37,8 @@ namespace UnityEngine
 
         /// <summary>Runs one frame as the engine does: the answers services owe, Start for
         /// components that have not started, Update, coroutines and Invoke calls that are due, the
-        /// engine's own component work, LateUpdate, OnGUI, the frame's Destroy calls and a scene
-        /// load; then time advances.</summary>
+        /// plug-ins' steps (tweens), the engine's own component work, LateUpdate, OnGUI, the frame's
+        /// Destroy calls and a scene load; then time advances.</summary>
         public static void Frame(float deltaTime = 1f / 60)
         {
             Action[] answers = serviceAnswers.ToArray();
