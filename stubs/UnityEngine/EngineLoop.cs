@@ -109,6 +109,11 @@ namespace UnityEngine
             Messenger.eventTable.Clear();
             Application.openedUrls.Clear();
             Application.platform = RuntimePlatform.Android;
+            Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+            Purchasing.UnityPurchasing.owned.Clear();
+            Analytics.Analytics.events.Clear();
+            OneSignal.Clear();
+            NativeDevice.installed.Clear();
             SetScenes("Scene");
             HutongGames.PlayMaker.FsmVariables.GlobalVariables = new HutongGames.PlayMaker.FsmVariables();
         }
@@ -144,6 +149,27 @@ namespace UnityEngine
             RemoteSettings.values[key] = value;
             RemoteSettings.RaiseUpdated();
         }
+
+        /// <summary>The network's state; there is one until this takes it away.</summary>
+        public static NetworkReachability InternetReachability { get => Application.internetReachability; set => Application.internetReachability = value; }
+
+        /// <summary>A test's own purchase: the billing account owns the product, so the store
+        /// gives it a receipt and processes its purchase. No start, setting or data calls this.</summary>
+        public static void MarkBought(string productId) => Purchasing.UnityPurchasing.owned.Add(productId);
+
+        /// <summary>The analytics events sent, oldest first, with their data as sent.</summary>
+        public static IReadOnlyList<(string name, IDictionary<string, object> data)> AnalyticsEvents => Analytics.Analytics.events;
+
+        /// <summary>The user opens a push notification: the push plug-in hands it to the app's
+        /// handler, at once or when its init ends.</summary>
+        public static void OpenPush(OSNotificationPayload payload)
+            => OneSignal.Open(new OSNotificationOpenedResult { notification = new OSNotification { payload = payload } });
+
+        /// <summary>The tags the app sent the push service.</summary>
+        public static IReadOnlyDictionary<string, string> PushTags => OneSignal.tags;
+
+        /// <summary>An app installed on the device beside this one, by its URL scheme.</summary>
+        public static void InstallApp(string urlScheme) => NativeDevice.installed.Add(urlScheme);
 
         /// <summary>The scenes of the build, by index; the first becomes the active one.</summary>
         public static void SetScenes(params string[] names)

@@ -1,7 +1,9 @@
 // Stand-in for Unity IAP (UnityEngine.Purchasing), a billing service: Initialize hands the
 // listener a controller holding the products the builder named; there is no store here, so a
 // purchase is answered unpaid (OnPurchaseFailed), nothing carries a receipt and a restore restores
-// nothing. The service answers at the start of the next frame, as the store's answers come later.
+// nothing, unless a test's own call (EngineLoop.MarkBought) has put the product on the account:
+// then it carries a receipt from the start, its purchase is processed and a restore brings it.
+// The service answers at the start of the next frame, as the store's answers come later.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -73,7 +75,7 @@ namespace UnityEngine.Purchasing
         public ProductDefinition definition { get; internal set; }
         public ProductMetadata metadata { get; } = new ProductMetadata();
         public bool availableToPurchase => true;
-        /// <summary>The store's proof of purchase; null, as nothing is bought.</summary>
+        /// <summary>The store's proof of purchase; null unless the account owns the product.</summary>
         public string receipt { get; internal set; }
     }
 
@@ -118,9 +120,13 @@ namespace UnityEngine.Purchasing
 
     public static class UnityPurchasing
     {
+        /// <summary>The products the account owns: only a test's own call adds one.</summary>
+        internal static readonly HashSet<string> owned = new HashSet<string>();
+
         public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
         {
             var store = new Store(listener, builder.products.Select(d => new Product { definition = d }).ToArray());
+            store.ReceiveOwned();
             EngineLoop.AnswerLater(() => listener.OnInitialized(store, store));
         }
 
@@ -136,13 +142,34 @@ namespace UnityEngine.Purchasing
 
             public ProductCollection products { get; }
 
-            /// <summary>Nothing can be paid here: the purchase fails.</summary>
-            public void InitiatePurchase(Product product) => EngineLoop.AnswerLater(() => listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined));
+            /// <summary>The owned products get their receipts.</summary>
+            internal void ReceiveOwned()
+            {
+                foreach (Product p in products.all) Receive(p);
+            }
+
+            static void Receive(Product p)
+            {
+                if (owned.Contains(p.definition.id)) p.receipt = "owned " + p.definition.id;
+            }
+
+            /// <summary>Nothing can be paid here: the purchase fails, unless the account owns
+            /// the product.</summary>
+            public void InitiatePurchase(Product product) => EngineLoop.AnswerLater(() =>
+            {
+                Receive(product);
+                if (product.receipt == null) listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
+                else listener.ProcessPurchase(new PurchaseEventArgs { purchasedProduct = product });
+            });
 
             public T GetExtension<T>() where T : IStoreExtension => this is T extension ? extension : default;
 
-            /// <summary>Done, with nothing to restore.</summary>
-            public void RestoreTransactions(Action<bool> callback) => EngineLoop.AnswerLater(() => callback(true));
+            /// <summary>Done, with the owned products' receipts (none unless a test marked one).</summary>
+            public void RestoreTransactions(Action<bool> callback) => EngineLoop.AnswerLater(() =>
+            {
+                ReceiveOwned();
+                callback(true);
+            });
         }
     }
 }

@@ -208,6 +208,22 @@ namespace UnityEngine
         public virtual int height { get; set; }
     }
 
+    public enum TextureFormat { ARGB32 = 5 }
+
+    public class Texture2D : Texture
+    {
+        static Texture2D black;
+
+        public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain)
+        {
+            this.width = width;
+            this.height = height;
+        }
+
+        /// <summary>Unity's one 4x4 black texture.</summary>
+        public static Texture2D blackTexture => black ?? (black = new Texture2D(4, 4, TextureFormat.ARGB32, false) { name = "BlackTexture" });
+    }
+
     public enum RenderTextureFormat { ARGB32 = 0, Depth = 1, Default = 7 }
 
     public class RenderTexture : Texture

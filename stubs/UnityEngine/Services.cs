@@ -1,6 +1,7 @@
 // Stand-in for Unity's engine services: Time, Random, Input, Screen, SleepTimeout, Application,
-// PlayerPrefs (in memory), Resources (assets fed through EngineLoop, settings assets read from
-// JSON) and Debug (to the console). EngineLoop feeds and advances them.
+// PlayerPrefs (in memory), Resources (assets fed through EngineLoop, settings assets and text
+// assets read from JSON), JsonUtility and Debug (to the console). EngineLoop feeds and advances
+// them.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -112,6 +113,14 @@ namespace UnityEngine
 
         /// <summary>Opens nothing; the address is kept for EngineLoop.OpenedUrls.</summary>
         public static void OpenURL(string url) => openedUrls.Add(url);
+
+        /// <summary>A network is there (EngineLoop.InternetReachability may take it away), though
+        /// nothing beyond this machine answers.</summary>
+        public static NetworkReachability internetReachability { get; internal set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
+
+        /// <summary>The app's own folder for its files: a folder of this run's in the temporary
+        /// folder, made by whoever writes there first.</summary>
+        public static string persistentDataPath => Path.Combine(Path.GetTempPath(), "persistent-" + Environment.ProcessId);
     }
 
     public static class PlayerPrefs
@@ -139,8 +148,9 @@ namespace UnityEngine
         internal override Func<bool> WaitFrom() => () => isDone;
     }
 
-    /// <summary>Assets come from the table EngineLoop.SetAsset fills; a ScriptableObject with no
-    /// entry is read from Resources/&lt;path&gt;.json beside the running program.</summary>
+    /// <summary>Assets come from the table EngineLoop.SetAsset fills; a ScriptableObject (or a
+    /// TextAsset) with no entry is read from Resources/&lt;path&gt;.json beside the running
+    /// program.</summary>
     public static class Resources
     {
         internal static readonly Dictionary<string, Object> assets = new Dictionary<string, Object>();
@@ -153,6 +163,8 @@ namespace UnityEngine
         {
             if (assets.TryGetValue(path, out Object asset)) return systemTypeInstance.IsInstanceOfType(asset) ? asset : null;
             string file = Path.Combine(AppContext.BaseDirectory, "Resources", path + ".json");
+            if (systemTypeInstance == typeof(TextAsset) && File.Exists(file))
+                return assets[path] = new TextAsset(File.ReadAllText(file)) { name = Path.GetFileName(path) };
             if (!typeof(ScriptableObject).IsAssignableFrom(systemTypeInstance) || !File.Exists(file)) return null;
             return assets[path] = ScriptableObject.Create(systemTypeInstance, so =>
             {
@@ -168,6 +180,23 @@ namespace UnityEngine
         public static T[] FindObjectsOfTypeAll<T>() where T : Object
             => assets.Values.Concat(Shader.loaded).Concat(EngineLoop.SceneObjects().SelectMany(go => go.components.Prepend<Object>(go)))
                 .OfType<T>().Distinct().ToArray();
+    }
+
+    /// <summary>A text file among the assets.</summary>
+    public class TextAsset : Object
+    {
+        public TextAsset(string text) => this.text = text;
+
+        public string text { get; }
+    }
+
+    /// <summary>Objects to and from JSON as Unity serializes them: their public and
+    /// [SerializeField] fields.</summary>
+    public static class JsonUtility
+    {
+        public static T FromJson<T>(string json) => Newtonsoft.Json.JsonConvert.DeserializeObject<T>(json, SerializedFields.Settings);
+
+        public static string ToJson(object obj) => Newtonsoft.Json.JsonConvert.SerializeObject(obj, SerializedFields.Settings);
     }
 
     /// <summary>What Unity stores of an asset: public fields and [SerializeField] ones, no
