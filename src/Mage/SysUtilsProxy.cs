@@ -3,13 +3,13 @@ using System.IO;
 using UnityEngine;
 
 /// <summary>
-/// The framework's bridge to the device's native services. Off a device there is no native side
-/// to ask: no other app is installed, the machine is no TV and has no Android API level (0), and
-/// the free disk space is this machine's.
+/// The framework's bridge to the device's native services (NativeDevice): the apps installed, the
+/// Android API level, whether it is a TV; the free disk space is this machine's.
 /// </summary>
 public static class SysUtilsProxy {
+    /// <summary>Whether an installed app answers the address (its URL scheme).</summary>
     public static bool AppIsInstalled(string uri) {
-        return false;
+        return NativeDevice.CanOpen(uri);
     }
 
     /// <summary>Opens the app at uri (its URL scheme); the flag is the native side's.</summary>
@@ -18,11 +18,11 @@ public static class SysUtilsProxy {
     }
 
     public static int apiLevel {
-        get { return 0; }
+        get { return NativeDevice.apiLevel; }
     }
 
     public static bool isTV {
-        get { return false; }
+        get { return NativeDevice.isTV; }
     }
 
     /// <summary>Free space where the app is stored, in MB.</summary>
