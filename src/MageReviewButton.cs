@@ -18,17 +18,16 @@ public class MageReviewButton : BaseOpenUrlButton
 
 	private void OpenReview()
 	{
-		// The view is removed through MgCoroutineHelper.WaitThenCallback, but nothing here starts
-		// it as a coroutine.
+		// The view is removed a second after the review opens.
 		ReviewRequestProxy.OpenReview();
-		MgCoroutineHelper.WaitThenCallback(1, () =>
+		StartCoroutine(MgCoroutineHelper.WaitThenCallback(1, () =>
 		{
 			if (uiView != null)
 			{
 				Destroy(uiView);
 				uiView = null;
 			}
-		});
+		}));
 	}
 	//=======================
 	#endregion
@@ -43,9 +42,8 @@ public class MageReviewButton : BaseOpenUrlButton
 	}
 
 	protected override void DoTouch() {
-		// The view assigns uiView after this component's Awake, so a non-null uiView makes every
-		// touch return here before the review opens.
-		if (uiView != null)
+		// Without a view to remove (none given, or already removed) the touch is ignored.
+		if (uiView == null)
 			return;
 		uaData["action"] = "touch";
 		Analytics.CustomEvent(_uaOpenUrlEvent, uaData);

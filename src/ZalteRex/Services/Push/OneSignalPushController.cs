@@ -155,7 +155,7 @@ namespace ZalteRex.Services.Push
                 imgBannerUri = MgUnityExtension.SafeGet(
                     payload.additionalData,
                     "banner",
-                    payload.bigPicture
+                    payload.bigPicture ?? string.Empty
                 ).ToString();
 
             //
