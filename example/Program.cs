@@ -3,22 +3,26 @@
 //       [--object A/B[:Component[.member=value]] ...] [--tag A/B=Tag ...]
 //       [--asset path=seconds|A/B ...] [--anim A/B=name:seconds[:play] ...]
 //       [--transition from:trigger|seconds:to ...] [--scenes a|b] [--global name=text|@A/B ...]
+//       [--installed app|app] [--push body;key=value;...]
 //       [--pref key=value ...] [--screen WxH] [--scene Name] [--mouse x,y] [--tap Key]
 //       [--message Name[=A/B:Component]] [--frames N]
 // A PlayMaker action runs in a PlayMakerFSM on a GameObject "Owner", in a state "State" whose
 // transitions lead each event named on the command line to a state of that name; a MonoBehaviour
 // is added to "Owner". A path A/B names objects made in the scene ("Owner" in it is the owner);
 // --object makes one, with a component if named (and sets a member of it, or of the GameObject);
-// --tag tags one; --asset registers a blank clip of that length, or the object at A/B (put aside,
-// inactive) as a prefab, for Resources.Load(path); --anim gives A/B's Animation a clip, playing if
-// asked; --transition gives the owner's Animator a transition on a trigger or after seconds;
+// --tag tags one; --asset registers a blank clip of that length, or the object at A/B (its root
+// put aside, inactive) as a prefab, for Resources.Load(path); --anim gives A/B's Animation a clip,
+// playing if asked; --transition gives the owner's Animator a transition on a trigger or after seconds;
 // --scenes names the build's scenes; --global sets a PlayMaker global string, or GameObject (@A/B);
+// --installed installs other apps on the device, by URL scheme; --push opens a push notification
+// with that body and extra data (handed to the app when its push service starts);
 // --pref stores a PlayerPrefs value first; --screen, --scene and --mouse set what the engine holds;
 // --tap holds a key (or Mouse0) for the first frame; --message sends the owner's scripts a message
-// (with an object's component) after the first frame, as the engine does for triggers and clicks.
+// (with an object's component) after the first frame (a second one after the second frame, ...),
+// as the engine does for triggers and clicks.
 // Frames run until the action finishes or N frames pass, and the FSM leaves its state; then each
-// public field, the state it ended in, the scene and the Debug output (printed as it comes) tell
-// the result.
+// public field, the state it ended in, the scene, the analytics events and push tags sent and the
+// Debug output (printed as it comes) tell the result.
 using System;
 using System.Collections;
 using System.Globalization;
@@ -32,6 +36,8 @@ using Object = UnityEngine.Object;
 static class Program
 {
     static GameObject owner;
+    /// <summary>The methods --object calls once the objects are awake.</summary>
+    static readonly System.Collections.Generic.List<Action> awakeCalls = new System.Collections.Generic.List<Action>();
 
     static int Main(string[] args)
     {
@@ -48,7 +54,8 @@ static class Program
             return 2;
         }
         int frames = 100;
-        string tap = null, message = null;
+        string tap = null;
+        var messages = new System.Collections.Generic.List<string>();
         owner = new GameObject("Owner");
         owner.SetActive(false);
         object target;
@@ -73,7 +80,7 @@ static class Program
             if (args[i] == "--object")
             {
                 string[] made = args[++i].Split(':', 2);
-                if (made.Length > 1) Made(Path(made[0]), made[1]);
+                if (made.Length > 1) Made(made[0].Length == 0 ? null : Path(made[0]), made[1]);
                 else Path(made[0]);
                 continue;
             }
@@ -89,7 +96,7 @@ static class Program
                 if (args[i - 1] == "--scene") EngineLoop.SetScenes(given);
                 else if (args[i - 1] == "--mouse") EngineLoop.MousePosition = (Vector2)Parse(typeof(Vector2), given, null);
                 else if (args[i - 1] == "--tap") EngineLoop.SetKey(Enum.Parse<KeyCode>(tap = given), true);
-                else message = given;
+                else messages.Add(given);
                 continue;
             }
             if (args[i] == "--tag")
@@ -105,8 +112,10 @@ static class Program
                     EngineLoop.SetAsset(asset[0], new AudioClip { name = asset[0].Split('/').Last(), length = seconds });
                 else
                 {
+                    // The path's root is put aside, so that a prefab under it stays active as
+                    // Unity's are, and only its copies run.
                     GameObject prefab = Path(asset[1]);
-                    prefab.SetActive(false);
+                    prefab.transform.root.gameObject.SetActive(false);
                     EngineLoop.SetAsset(asset[0], prefab);
                 }
                 continue;
@@ -125,6 +134,21 @@ static class Program
                 string[] t = args[++i].Split(':');
                 bool timed = float.TryParse(t[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float seconds);
                 EngineLoop.AddAnimatorTransition(owner.GetComponent<Animator>(), t[0], t[2], timed ? null : t[1], seconds);
+                continue;
+            }
+            if (args[i] == "--installed")
+            {
+                foreach (string app in args[++i].Split('|')) EngineLoop.InstallApp(app);
+                continue;
+            }
+            if (args[i] == "--push")
+            {
+                string[] push = args[++i].Split(';');
+                EngineLoop.OpenPush(new OSNotificationPayload
+                {
+                    body = push[0],
+                    additionalData = push.Skip(1).Select(p => p.Split('=', 2)).ToDictionary(p => p[0], p => (object)p[1]),
+                });
                 continue;
             }
             if (args[i] == "--scenes")
@@ -182,16 +206,16 @@ static class Program
             }
         string screen = ScreenState(), scene = SceneManager.GetActiveScene().name;
         owner.SetActive(true);
+        foreach (Action call in awakeCalls) call();
         int run = 0;
         while (run < frames && !(target is FsmStateAction a && a.Finished && run > 0))
         {
             EngineLoop.Frame();
             run++;
-            if (run > 1) continue;
-            if (tap != null) EngineLoop.SetKey(Enum.Parse<KeyCode>(tap), false);
-            if (message != null)
+            if (run == 1 && tap != null) EngineLoop.SetKey(Enum.Parse<KeyCode>(tap), false);
+            if (run <= messages.Count)
             {
-                string[] sent = message.Split('=', 2);
+                string[] sent = messages[run - 1].Split('=', 2);
                 EngineLoop.SendMessage(owner, sent[0], sent.Skip(1).Select(m => (object)Made(Path(m.Split(':')[0]), m.Split(':')[1])).ToArray());
             }
         }
@@ -219,6 +243,8 @@ static class Program
         foreach (var pref in EngineLoop.Prefs) Console.WriteLine("PlayerPrefs " + pref.Key + " = " + Show(pref.Value));
         foreach (NamedVariable g in FsmVariables.GlobalVariables.GetAllNamedVariables()) Console.WriteLine("global " + g.Name + " = " + Show(g));
         foreach (string url in EngineLoop.OpenedUrls) Console.WriteLine("opened " + url);
+        foreach (var e in EngineLoop.AnalyticsEvents) Console.WriteLine("analytics " + e.name + " {" + string.Join(", ", e.data.Select(d => d.Key + " = " + Show(d.Value))) + "}");
+        foreach (var tag in EngineLoop.PushTags) Console.WriteLine("push tag " + tag.Key + " = " + tag.Value);
         if (ScreenState() != screen) Console.WriteLine("screen " + ScreenState());
         if (SceneManager.GetActiveScene().name != scene) Console.WriteLine("loaded scene " + SceneManager.GetActiveScene().name);
         return 0;
@@ -226,8 +252,9 @@ static class Program
 
     /// <summary>Numbers, strings, bools, enums, x,y[,z] vectors, r,g,b[,a] colours, a|b|c
     /// arrays, a plain class's fields a,b; a GameObject (or an event target) is a path A/B, made
-    /// in the scene; an FSM template is the names of its states, a|b; a material is named after
-    /// its shader, with a colour after ':' if it has one; a mesh is a w,h quad round the origin.</summary>
+    /// in the scene, and a component is that object's; an FSM template is the names of its states,
+    /// a|b; a material is named after its shader, with a colour after ':' if it has one; a mesh is
+    /// a w,h quad round the origin; a callback is none.</summary>
     static object Parse(Type type, string text, FieldInfo field)
     {
         if (type.IsArray)
@@ -290,7 +317,9 @@ static class Program
             };
         }
         if (type == typeof(GameObject)) return Path(text);
+        if (typeof(Component).IsAssignableFrom(type)) return Path(text).GetComponent(type);
         if (typeof(Object).IsAssignableFrom(type)) return Resources.Load(text);
+        if (typeof(Delegate).IsAssignableFrom(type)) return null;
         if (type == typeof(string)) return text;
         if (type.IsEnum) return Enum.Parse(type, text, true);
         if (type.IsPrimitive) return Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
@@ -315,6 +344,7 @@ static class Program
             case PolygonCollider2D p: return " polygon " + string.Join(" ", Enumerable.Range(0, p.pathCount).Select(i => Show(p.GetPath(i))));
             case Rigidbody2D b: return " body mass " + Show(b.mass) + " gravity " + Show(b.gravityScale) + " simulated " + b.simulated + " " + b.interpolation + " " + b.collisionDetectionMode + " velocity " + b.velocity;
             case AudioSource a: return " sound " + Show(a.clip) + (a.isPlaying ? " playing" : " stopped") + " volume " + a.volume + " pitch " + a.pitch + (a.loop ? " loop" : "");
+            case TextMesh t: return " text \"" + t.text.Replace("\r\n", " / ") + "\"";
             case Animation an: return " +Animation" + string.Concat(an.Cast<AnimationState>().Select(st => " " + st.name + " at " + st.time.ToString("0.00") + (st.enabled ? " playing" : "")));
         }
         if (c is Transform || c is PlayMakerFSM || c is TMPro.TextMeshPro) return "";
@@ -323,14 +353,15 @@ static class Program
     }
 
     /// <summary>The object's component of that name (added if missing), or the object itself for
-    /// "GameObject", with a member set, or a method called, from "Component.member=value". A
-    /// PlayMakerFSM given "=E1|E2" goes from state "Idle" to a state named after each event.</summary>
+    /// "GameObject", or a static class (with no object), with a member set, or a method called
+    /// (once the object is awake), from "Component.member=value". A PlayMakerFSM given "=E1|E2"
+    /// goes from state "Idle" to a state named after each event.</summary>
     static object Made(GameObject go, string spec)
     {
         string[] set = spec.Split('=', 2), member = set[0].Split('.', 2);
         Type type = typeof(RZExtensions).Assembly.GetTypes().Concat(typeof(GameObject).Assembly.GetTypes())
-            .First(t => t.Name == member[0] && typeof(Object).IsAssignableFrom(t));
-        object made = type == typeof(GameObject) ? go : go.GetComponent(type) ?? go.AddComponent(type);
+            .First(t => t.Name == member[0] && (typeof(Object).IsAssignableFrom(t) || t.IsAbstract && t.IsSealed));
+        object made = type.IsAbstract ? null : type == typeof(GameObject) ? go : go.GetComponent(type) ?? go.AddComponent(type);
         if (made is PlayMakerFSM listener && set.Length > 1 && member.Length == 1)
         {
             FsmState idle = listener.Fsm.AddState("Idle");
@@ -351,7 +382,9 @@ static class Program
                 // A method takes its arguments a;b.
                 string[] given = set[1].Split(';');
                 MethodInfo m = type.GetMethods().First(x => x.Name == member[1] && x.GetParameters().Length == given.Length);
-                m.Invoke(made, m.GetParameters().Select((x, i) => Parse(x.ParameterType, given[i], null)).ToArray());
+                Action call = () => m.Invoke(made, m.GetParameters().Select((x, i) => Parse(x.ParameterType, given[i], null)).ToArray());
+                if (go == null || go.activeInHierarchy) call();
+                else awakeCalls.Add(call);
             }
         }
         return made;
@@ -362,7 +395,8 @@ static class Program
         Transform t = null;
         foreach (string name in path.Split('/'))
         {
-            Transform next = name == owner.name ? owner.transform : t == null ? GameObject.Find("/" + name)?.transform : t.Find(name);
+            Transform next = name == owner.name ? owner.transform
+                : t == null ? EngineLoop.SceneObjects().FirstOrDefault(o => o.transform.parent == null && o.name == name)?.transform : t.Find(name);
             if (next == null) next = new GameObject(name).transform;
             next.SetParent(t, false);
             t = next;
@@ -388,6 +422,8 @@ static class Program
             case Object o: return o ? o.name : "null";
             case string s: return s;
             case IEnumerable list: return string.Join("|", list.Cast<object>().Select(Show));
+            case object o when o.GetType().IsClass && o.GetType().Assembly == typeof(RZExtensions).Assembly:
+                return "{" + string.Join(", ", o.GetType().GetFields().Select(f => f.Name + " = " + Show(f.GetValue(o)))) + "}";
             default: return Convert.ToString(value, CultureInfo.InvariantCulture);
         }
     }
