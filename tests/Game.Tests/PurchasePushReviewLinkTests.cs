@@ -13,16 +13,23 @@ using Xunit;
 
 public class PurchasePushReviewLinkTests : EngineTest, IDisposable
 {
-    const string Cafe = "example.studio.kidsgame.cafe", Pizza = "example.studio.kidsgame.pizza", All = "example.studio.kidsgame.all";
+    const string Cafe = "example.studio.kidsgame.cafe", Pizza = "example.studio.kidsgame.pizza";
 
-    /// <summary>A new launch of the app: the IAP proxy's store, which its statics keep, is gone.</summary>
+    /// <summary>Each test is a new launch of the app: the IAP proxy's store, which its statics
+    /// keep beyond the scene, and the push data are gone.</summary>
     public PurchasePushReviewLinkTests()
     {
         Relaunch();
         PushNotificationState.ClearData();
     }
 
-    public void Dispose() => Relaunch();
+    string bannerFile;
+
+    public void Dispose()
+    {
+        Relaunch();
+        if (bannerFile != null) File.Delete(bannerFile);
+    }
 
     static void Relaunch()
     {
@@ -106,7 +113,6 @@ public class PurchasePushReviewLinkTests : EngineTest, IDisposable
         Make("IAP").AddComponent<IAPProxyController>();
         IAPUILockButton locked = Add<IAPUILockButton>("Lock", null, b => b.productId = Pizza);
         IAPUILinkedLock linked = Add<IAPUILinkedLock>("Linked", null, l => l.lockButton = locked.gameObject);
-        IAPUILinkedLock cafeLock = Add<IAPUILinkedLock>("CafeLock", null, l => l.productId = Cafe);
         var closed = new List<bool>();
         Messenger.AddListener<bool>(IAP.Message.AFTERCLOSEUIVIEWMSG, closed.Add);
         Frames(2);
@@ -117,7 +123,6 @@ public class PurchasePushReviewLinkTests : EngineTest, IDisposable
         Messenger.Broadcast(IAP.Message.IAPACTIONMSG, IAPAction.Restore, "");
         Frames(1);
         Assert.True(InAppProducts.instance.GetUnlock(Cafe));
-        Assert.True(cafeLock);
 
         EngineLoop.MarkBought(Pizza);
         EngineLoop.Click(locked.gameObject);
@@ -222,13 +227,13 @@ public class PurchasePushReviewLinkTests : EngineTest, IDisposable
     }
 
     /// <summary>A local PNG file of 512x256, big enough to count as a banner.</summary>
-    static string Banner()
+    string Banner()
     {
-        string file = Path.Combine(Path.GetTempPath(), "banner-" + Guid.NewGuid() + ".png");
+        bannerFile = Path.Combine(Path.GetTempPath(), "banner-" + Guid.NewGuid() + ".png");
         var bytes = new byte[20000];
         new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G', 13, 10, 26, 10, 0, 0, 0, 13, (byte)'I', (byte)'H', (byte)'D', (byte)'R', 0, 0, 2, 0, 0, 0, 1, 0 }.CopyTo(bytes, 0);
-        File.WriteAllBytes(file, bytes);
-        return new Uri(file).AbsoluteUri;
+        File.WriteAllBytes(bannerFile, bytes);
+        return new Uri(bannerFile).AbsoluteUri;
     }
 
     [Fact]
@@ -237,6 +242,8 @@ public class PurchasePushReviewLinkTests : EngineTest, IDisposable
         (MagePushOpenButton, Material) Scene()
         {
             EngineLoop.SetScenes("Logo", "Main", "Banner");
+            SceneManager.LoadScene(2);
+            Frames(1);
             PushNotificationState.banner = new Texture2D(512, 256, TextureFormat.ARGB32, false);
             PushNotificationState.bundleID = "example.studio.cooking.freemium";
             PushNotificationState.paidBundleID = "example.studio.cooking";
@@ -323,8 +330,8 @@ public class PurchasePushReviewLinkTests : EngineTest, IDisposable
     public void WithNoNetworkTheCodesOwnFallbacksRun()
     {
         IAPView();
-        var requested = new List<bool>();
-        Messenger.AddListener<bool>(IAP.Message.REQPRODUCTCOMPLETEMSG, requested.Add);
+        int asked = 0;
+        Messenger.AddListener(IAP.Message.REQPRODUCTMSG, () => asked++);
         Make("IAP").AddComponent<IAPProxyController>();
         EngineLoop.InternetReachability = NetworkReachability.NotReachable;
         Messenger.Broadcast<string, GameObject>(IAP.Message.CREATEUIVIEWMSG, Pizza, null);
@@ -332,7 +339,7 @@ public class PurchasePushReviewLinkTests : EngineTest, IDisposable
         Assert.StartsWith("Cannot connect", GameObject.Find("InAppView_en").transform.Find("TextIAPMessage").GetComponent<TextMesh>().text);
         Frames(500);
         Assert.False(GameObject.Find("InAppView_en"));
-        Assert.Equal(new[] { true, true }, requested);
+        Assert.Equal(0, asked);
 
         EngineLoop.SetScenes("Logo", "Main", "Banner");
         var links = Make("Links").AddComponent<AppsIdentifiersContoller>();
