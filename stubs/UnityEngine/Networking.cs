@@ -15,6 +15,7 @@ namespace UnityEngine
     public class WWW : CustomYieldInstruction
     {
         byte[] data;
+        bool isDone;
 
         public WWW(string url)
         {
@@ -24,8 +25,6 @@ namespace UnityEngine
                 isDone = true;
             });
         }
-
-        public bool isDone { get; private set; }
 
         /// <summary>Null once the file is read; the network error otherwise.</summary>
         public string error { get; private set; }
