@@ -422,7 +422,7 @@ static class Program
             case Object o: return o ? o.name : "null";
             case string s: return s;
             case IEnumerable list: return string.Join("|", list.Cast<object>().Select(Show));
-            case object o when o.GetType().IsClass && o.GetType().Assembly == typeof(RZExtensions).Assembly:
+            case object o when o.GetType().IsClass && o.GetType().IsSerializable && o.GetType().Assembly == typeof(RZExtensions).Assembly:
                 return "{" + string.Join(", ", o.GetType().GetFields().Select(f => f.Name + " = " + Show(f.GetValue(o)))) + "}";
             default: return Convert.ToString(value, CultureInfo.InvariantCulture);
         }
