@@ -3,23 +3,26 @@
 //       [--object A/B[:Component[.member=value]] ...] [--tag A/B=Tag ...]
 //       [--asset path=seconds|A/B ...] [--anim A/B=name:seconds[:play] ...]
 //       [--transition from:trigger|seconds:to ...] [--scenes a|b] [--global name=text|@A/B ...]
+//       [--installed app|app] [--push body;key=value;...]
 //       [--pref key=value ...] [--screen WxH] [--scene Name] [--mouse x,y] [--tap Key]
 //       [--message Name[=A/B:Component]] [--frames N]
 // A PlayMaker action runs in a PlayMakerFSM on a GameObject "Owner", in a state "State" whose
 // transitions lead each event named on the command line to a state of that name; a MonoBehaviour
 // is added to "Owner". A path A/B names objects made in the scene ("Owner" in it is the owner);
 // --object makes one, with a component if named (and sets a member of it, or of the GameObject);
-// --tag tags one; --asset registers a blank clip of that length, or the object at A/B (put aside,
-// inactive) as a prefab, for Resources.Load(path); --anim gives A/B's Animation a clip, playing if
-// asked; --transition gives the owner's Animator a transition on a trigger or after seconds;
+// --tag tags one; --asset registers a blank clip of that length, or the object at A/B (its root
+// put aside, inactive) as a prefab, for Resources.Load(path); --anim gives A/B's Animation a clip,
+// playing if asked; --transition gives the owner's Animator a transition on a trigger or after seconds;
 // --scenes names the build's scenes; --global sets a PlayMaker global string, or GameObject (@A/B);
+// --installed installs other apps on the device, by URL scheme; --push opens a push notification
+// with that body and extra data (handed to the app when its push service starts);
 // --pref stores a PlayerPrefs value first; --screen, --scene and --mouse set what the engine holds;
 // --tap holds a key (or Mouse0) for the first frame; each --message sends the owner's scripts a
-// message (with an object's component) after the first frame, as the engine does for triggers and
-// clicks, or calls their method of that name.
+// message (with an object's component), or calls their method of that name, the first after the
+// first frame, a second after the second frame, ..., as the engine does for triggers and clicks.
 // Frames run until the action finishes or N frames pass, and the FSM leaves its state; then each
-// public field, the state it ended in, the scene and the Debug output (printed as it comes) tell
-// the result.
+// public field, the state it ended in, the scene, the analytics events and push tags sent and the
+// Debug output (printed as it comes) tell the result.
 using System;
 using System.Collections;
 using System.Globalization;
@@ -33,6 +36,8 @@ using Object = UnityEngine.Object;
 static class Program
 {
     static GameObject owner;
+    /// <summary>The methods --object calls once the objects are awake.</summary>
+    static readonly System.Collections.Generic.List<Action> awakeCalls = new System.Collections.Generic.List<Action>();
 
     static int Main(string[] args)
     {
@@ -80,7 +85,7 @@ static class Program
             if (args[i] == "--object")
             {
                 string[] made = args[++i].Split(':', 2);
-                if (made.Length > 1) Made(Path(made[0]), made[1]);
+                if (made.Length > 1) Made(made[0].Length == 0 ? null : Path(made[0]), made[1]);
                 else Path(made[0]);
                 continue;
             }
@@ -112,8 +117,10 @@ static class Program
                     EngineLoop.SetAsset(asset[0], new AudioClip { name = asset[0].Split('/').Last(), length = seconds });
                 else
                 {
+                    // The path's root is put aside, so that a prefab under it stays active as
+                    // Unity's are, and only its copies run.
                     GameObject prefab = Path(asset[1]);
-                    prefab.SetActive(false);
+                    prefab.transform.root.gameObject.SetActive(false);
                     EngineLoop.SetAsset(asset[0], prefab);
                 }
                 continue;
@@ -132,6 +139,21 @@ static class Program
                 string[] t = args[++i].Split(':');
                 bool timed = float.TryParse(t[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float seconds);
                 EngineLoop.AddAnimatorTransition(owner.GetComponent<Animator>(), t[0], t[2], timed ? null : t[1], seconds);
+                continue;
+            }
+            if (args[i] == "--installed")
+            {
+                foreach (string app in args[++i].Split('|')) EngineLoop.InstallApp(app);
+                continue;
+            }
+            if (args[i] == "--push")
+            {
+                string[] push = args[++i].Split(';');
+                EngineLoop.OpenPush(new OSNotificationPayload
+                {
+                    body = push[0],
+                    additionalData = push.Skip(1).Select(p => p.Split('=', 2)).ToDictionary(p => p[0], p => (object)p[1]),
+                });
                 continue;
             }
             if (args[i] == "--scenes")
@@ -189,16 +211,16 @@ static class Program
             }
         string screen = ScreenState(), scene = SceneManager.GetActiveScene().name;
         owner.SetActive(true);
+        foreach (Action call in awakeCalls) call();
         int run = 0;
         while (run < frames && !(target is FsmStateAction a && a.Finished && run > 0))
         {
             EngineLoop.Frame();
             run++;
-            if (run > 1) continue;
-            if (tap != null) EngineLoop.SetKey(Enum.Parse<KeyCode>(tap), false);
-            foreach (string message in messages)
+            if (run == 1 && tap != null) EngineLoop.SetKey(Enum.Parse<KeyCode>(tap), false);
+            if (run <= messages.Count)
             {
-                string[] sent = message.Split('=', 2);
+                string[] sent = messages[run - 1].Split('=', 2);
                 EngineLoop.SendMessage(owner, sent[0], sent.Skip(1).Select(m => (object)Made(Path(m.Split(':')[0]), m.Split(':')[1])).ToArray());
             }
         }
@@ -226,6 +248,8 @@ static class Program
         foreach (var pref in EngineLoop.Prefs) Console.WriteLine("PlayerPrefs " + pref.Key + " = " + Show(pref.Value));
         foreach (NamedVariable g in FsmVariables.GlobalVariables.GetAllNamedVariables()) Console.WriteLine("global " + g.Name + " = " + Show(g));
         foreach (string url in EngineLoop.OpenedUrls) Console.WriteLine("opened " + url);
+        foreach (var e in EngineLoop.AnalyticsEvents) Console.WriteLine("analytics " + e.name + " {" + string.Join(", ", e.data.Select(d => d.Key + " = " + Show(d.Value))) + "}");
+        foreach (var tag in EngineLoop.PushTags) Console.WriteLine("push tag " + tag.Key + " = " + tag.Value);
         if (ScreenState() != screen) Console.WriteLine("screen " + ScreenState());
         if (SceneManager.GetActiveScene().name != scene) Console.WriteLine("loaded scene " + SceneManager.GetActiveScene().name);
         return 0;
@@ -233,9 +257,10 @@ static class Program
 
     /// <summary>Numbers, strings, bools, enums, x,y[,z] vectors, r,g,b[,a] colours, a|b|c
     /// arrays and lists, a plain class's fields a,b; a GameObject (or an event target) is a path
-    /// A/B, made in the scene; an FSM template is the names of its states, a|b; a material is named after
-    /// its shader (its ": " is the name's), with a colour and a blank WxH main texture after ':'
-    /// if it has them; a mesh is a w,h quad round the origin.</summary>
+    /// A/B, made in the scene, and a component is that object's; an FSM template is the names of its
+    /// states, a|b; a material is named after its shader (its ": " is the name's), with a colour
+    /// and a blank WxH main texture after ':' if it has them; a mesh is a w,h quad round the origin;
+    /// a callback is none.</summary>
     static object Parse(Type type, string text, FieldInfo field)
     {
         if (type.IsArray)
@@ -302,7 +327,9 @@ static class Program
             };
         }
         if (type == typeof(GameObject)) return Path(text);
+        if (typeof(Component).IsAssignableFrom(type)) return Path(text).GetComponent(type);
         if (typeof(Object).IsAssignableFrom(type)) return Resources.Load(text);
+        if (typeof(Delegate).IsAssignableFrom(type)) return null;
         if (type == typeof(string)) return text;
         if (type.IsEnum) return Enum.Parse(type, text, true);
         if (type.IsPrimitive) return Convert.ChangeType(text, type, CultureInfo.InvariantCulture);
@@ -327,6 +354,7 @@ static class Program
             case PolygonCollider2D p: return " polygon " + string.Join(" ", Enumerable.Range(0, p.pathCount).Select(i => Show(p.GetPath(i))));
             case Rigidbody2D b: return " body mass " + Show(b.mass) + " gravity " + Show(b.gravityScale) + " simulated " + b.simulated + " " + b.interpolation + " " + b.collisionDetectionMode + " velocity " + b.velocity;
             case AudioSource a: return " sound " + Show(a.clip) + (a.isPlaying ? " playing" : " stopped") + " volume " + a.volume + " pitch " + a.pitch + (a.loop ? " loop" : "");
+            case TextMesh t: return " text \"" + t.text.Replace("\r\n", " / ") + "\"";
             case Animation an: return " +Animation" + string.Concat(an.Cast<AnimationState>().Select(st => " " + st.name + " at " + st.time.ToString("0.00") + (st.enabled ? " playing" : "")));
         }
         if (c is Transform || c is PlayMakerFSM || c is TMPro.TextMeshPro) return "";
@@ -335,14 +363,15 @@ static class Program
     }
 
     /// <summary>The object's component of that name (added if missing), or the object itself for
-    /// "GameObject", with a member set, or a method called, from "Component.member=value". A
-    /// PlayMakerFSM given "=E1|E2" goes from state "Idle" to a state named after each event.</summary>
+    /// "GameObject", or a static class (with no object), with a member set, or a method called
+    /// (once the object is awake), from "Component.member=value". A PlayMakerFSM given "=E1|E2"
+    /// goes from state "Idle" to a state named after each event.</summary>
     static object Made(GameObject go, string spec)
     {
         string[] set = spec.Split('=', 2), member = set[0].Split('.', 2);
         Type type = typeof(RZExtensions).Assembly.GetTypes().Concat(typeof(GameObject).Assembly.GetTypes())
-            .First(t => t.Name == member[0] && typeof(Object).IsAssignableFrom(t));
-        object made = type == typeof(GameObject) ? go : go.GetComponent(type) ?? go.AddComponent(type);
+            .First(t => t.Name == member[0] && (typeof(Object).IsAssignableFrom(t) || t.IsAbstract && t.IsSealed));
+        object made = type.IsAbstract ? null : type == typeof(GameObject) ? go : go.GetComponent(type) ?? go.AddComponent(type);
         if (made is PlayMakerFSM listener && set.Length > 1 && member.Length == 1)
         {
             FsmState idle = listener.Fsm.AddState("Idle");
@@ -363,7 +392,9 @@ static class Program
                 // A method takes its arguments a;b.
                 string[] given = set[1].Split(';');
                 MethodInfo m = type.GetMethods().First(x => x.Name == member[1] && x.GetParameters().Length == given.Length);
-                m.Invoke(made, m.GetParameters().Select((x, i) => Parse(x.ParameterType, given[i], null)).ToArray());
+                Action call = () => m.Invoke(made, m.GetParameters().Select((x, i) => Parse(x.ParameterType, given[i], null)).ToArray());
+                if (go == null || go.activeInHierarchy) call();
+                else awakeCalls.Add(call);
             }
         }
         return made;
@@ -374,7 +405,8 @@ static class Program
         Transform t = null;
         foreach (string name in path.Split('/'))
         {
-            Transform next = name == owner.name ? owner.transform : t == null ? GameObject.Find("/" + name)?.transform : t.Find(name);
+            Transform next = name == owner.name ? owner.transform
+                : t == null ? EngineLoop.SceneObjects().FirstOrDefault(o => o.transform.parent == null && o.name == name)?.transform : t.Find(name);
             if (next == null) next = new GameObject(name).transform;
             next.SetParent(t, false);
             t = next;
@@ -400,6 +432,8 @@ static class Program
             case Object o: return o ? o.name : "null";
             case string s: return s;
             case IEnumerable list: return string.Join("|", list.Cast<object>().Select(Show));
+            case object o when o.GetType().IsClass && o.GetType().IsSerializable && o.GetType().Assembly == typeof(RZExtensions).Assembly:
+                return "{" + string.Join(", ", o.GetType().GetFields().Select(f => f.Name + " = " + Show(f.GetValue(o)))) + "}";
             default: return Convert.ToString(value, CultureInfo.InvariantCulture);
         }
     }
