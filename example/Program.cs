@@ -171,6 +171,12 @@ static class Program
             if (args[i] == "--pref")
             {
                 string[] pref = args[++i].Split('=', 2);
+                // What was bought is the store's to say: the start stores no purchase.
+                if (pref[0].StartsWith("MgLocalPrefs/") || InAppProducts.instance.GetInAppProductIds().Contains(pref[0]))
+                {
+                    Console.Error.WriteLine("--pref " + pref[0] + ": a purchase is not given from the start");
+                    return 2;
+                }
                 if (int.TryParse(pref[1], out int n)) PlayerPrefs.SetInt(pref[0], n);
                 else if (float.TryParse(pref[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float f)) PlayerPrefs.SetFloat(pref[0], f);
                 else PlayerPrefs.SetString(pref[0], pref[1]);
@@ -370,7 +376,8 @@ static class Program
     {
         string[] set = spec.Split('=', 2), member = set[0].Split('.', 2);
         Type type = typeof(RZExtensions).Assembly.GetTypes().Concat(typeof(GameObject).Assembly.GetTypes())
-            .First(t => t.Name == member[0] && (typeof(Object).IsAssignableFrom(t) || t.IsAbstract && t.IsSealed));
+            .FirstOrDefault(t => t.Name == member[0] && (typeof(Object).IsAssignableFrom(t) || t.IsAbstract && t.IsSealed && t.Assembly == typeof(RZExtensions).Assembly))
+            ?? throw new ArgumentException("no component or static game class " + member[0]);
         object made = type.IsAbstract ? null : type == typeof(GameObject) ? go : go.GetComponent(type) ?? go.AddComponent(type);
         if (made is PlayMakerFSM listener && set.Length > 1 && member.Length == 1)
         {
