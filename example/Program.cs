@@ -196,12 +196,9 @@ static class Program
                 v.Name = field.Name;
                 v.UseVariable = true;
             }
-            foreach (FsmEvent e in value as FsmEvent[] ?? (value is FsmEvent one ? new[] { one } : new FsmEvent[0]))
-            {
-                if (state == null) break;
-                state.AddTransition(e.Name, e.Name);
-                if (fsm.Fsm.GetState(e.Name) == null) fsm.Fsm.AddState(e.Name);
-            }
+            if (state != null)
+                foreach (FsmEvent e in value as FsmEvent[] ?? (value is FsmEvent one ? new[] { one } : new FsmEvent[0]))
+                    LeadTo(state, e.Name);
             field.SetValue(target, value);
         }
         // Variable fields left unset are bound to FSM variables of their own names, as the scene
@@ -234,9 +231,8 @@ static class Program
         if (fsm != null)
         {
             // The FSM moves on, so the state is left and its actions' OnExit runs.
-            fsm.Fsm.ActiveState.AddTransition("EXIT", "Exit");
-            fsm.Fsm.AddState("Exit");
-            fsm.SendEvent("EXIT");
+            LeadTo(fsm.Fsm.ActiveState, "Exit");
+            fsm.SendEvent("Exit");
         }
         Console.WriteLine(type.Name + " after " + run + " frame(s):");
         foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public))
@@ -382,11 +378,7 @@ static class Program
         if (made is PlayMakerFSM listener && set.Length > 1 && member.Length == 1)
         {
             FsmState idle = listener.Fsm.AddState("Idle");
-            foreach (string e in set[1].Split('|'))
-            {
-                idle.AddTransition(e, e);
-                listener.Fsm.AddState(e);
-            }
+            foreach (string e in set[1].Split('|')) LeadTo(idle, e);
         }
         else if (member.Length > 1)
         {
@@ -405,6 +397,13 @@ static class Program
             }
         }
         return made;
+    }
+
+    /// <summary>The event leads from the state to a state of the same name.</summary>
+    static void LeadTo(FsmState from, string eventName)
+    {
+        from.AddTransition(eventName, eventName);
+        if (from.Fsm.GetState(eventName) == null) from.Fsm.AddState(eventName);
     }
 
     static GameObject Path(string path)
