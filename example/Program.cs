@@ -2,10 +2,10 @@
 //   dotnet run --project example -- <ClassName> [field=value ...]
 //       [--object A/B[:Component[.member=value]] ...] [--tag A/B=Tag ...]
 //       [--asset path=seconds|A/B ...] [--anim A/B=name:seconds[:play] ...]
-//       [--transition from:trigger|seconds:to ...] [--scenes a|b] [--global name=text|@A/B ...]
+//       [--transition from:trigger|seconds:to ...] [--scenes a|b] [--global name=value|@A/B ...]
 //       [--installed app|app] [--push body;key=value;...]
 //       [--pref key=value ...] [--screen WxH] [--scene Name] [--mouse x,y] [--tap Key]
-//       [--message Name[=A/B:Component]] [--frames N]
+//       [--message Name[=A/B:Component;...]] [--frames N]
 // A PlayMaker action runs in a PlayMakerFSM on a GameObject "Owner", in a state "State" whose
 // transitions lead each event named on the command line to a state of that name; a MonoBehaviour
 // is added to "Owner". A path A/B names objects made in the scene ("Owner" in it is the owner);
@@ -13,13 +13,16 @@
 // --tag tags one; --asset registers a blank clip of that length, or the object at A/B (its root
 // put aside, inactive) as a prefab, for Resources.Load(path); --anim gives A/B's Animation a clip,
 // playing if asked; --transition gives the owner's Animator a transition on a trigger or after seconds;
-// --scenes names the build's scenes; --global sets a PlayMaker global string, or GameObject (@A/B);
+// --scenes names the build's scenes; --global sets a PlayMaker global of the value's kind (bool,
+// whole number, number, text), or a GameObject (@A/B);
 // --installed installs other apps on the device, by URL scheme; --push opens a push notification
 // with that body and extra data (handed to the app when its push service starts);
 // --pref stores a PlayerPrefs value first; --screen, --scene and --mouse set what the engine holds;
 // --tap holds a key (or Mouse0) for the first frame; each --message sends the owner's scripts a
-// message (with an object's component), or calls their method of that name, the first after the
+// message (with objects' components, in order), or calls their method of that name, the first after the
 // first frame, a second after the second frame, ..., as the engine does for triggers and clicks.
+// A field given None is left a None variable. --object :Class.Method=a;b calls a public static
+// member of any class of the game and prints what it returned and the objects it was handed.
 // Frames run until the action finishes or N frames pass, and the FSM leaves its state; then each
 // public field, the state it ended in, the scene, the analytics events and push tags sent and the
 // Debug output (printed as it comes) tell the result.
@@ -39,18 +42,32 @@ static class Program
     /// <summary>The methods --object calls once the objects are awake.</summary>
     static readonly System.Collections.Generic.List<Action> awakeCalls = new System.Collections.Generic.List<Action>();
 
+    /// <summary>A name that is not found is refused in one line.</summary>
     static int Main(string[] args)
+    {
+        try
+        {
+            return Start(args);
+        }
+        catch (ArgumentException e)
+        {
+            Console.Error.WriteLine(e.Message);
+            return 2;
+        }
+    }
+
+    static int Start(string[] args)
     {
         CultureInfo.DefaultThreadCurrentCulture = CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
         if (args.Length == 0)
         {
-            Console.Error.WriteLine("usage: <ClassName> [field=value ...] [--object A/B[:Component[.member=value]] ...] [--pref key=value ...] [--screen WxH] [--scene Name] [--mouse x,y] [--tap Key] [--message Name[=A/B:Component]] [--frames N]");
+            Console.Error.WriteLine("usage: <ClassName> [field=value ...] [--object A/B[:Component[.member=value]] ...] [--pref key=value ...] [--screen WxH] [--scene Name] [--mouse x,y] [--tap Key] [--message Name[=A/B:Component;...]] [--frames N]");
             return 2;
         }
         Type type = typeof(RZExtensions).Assembly.GetTypes().FirstOrDefault(t => t.Name == args[0] || t.FullName == args[0]);
-        if (type == null)
+        if (type == null || !typeof(FsmStateAction).IsAssignableFrom(type) && !typeof(Component).IsAssignableFrom(type))
         {
-            Console.Error.WriteLine("no class " + args[0]);
+            Console.Error.WriteLine((type == null ? "no class " : "neither an action nor a component: ") + args[0]);
             return 2;
         }
         int frames = 100;
@@ -75,6 +92,7 @@ static class Program
             state = fsm.Fsm.AddState("State", action);
         }
         else target = owner.AddComponent(type);
+        var leftNone = new System.Collections.Generic.HashSet<FieldInfo>();
         for (int i = 1; i < args.Length; i++)
         {
             if (args[i] == "--frames")
@@ -164,8 +182,12 @@ static class Program
             if (args[i] == "--global")
             {
                 string[] global = args[++i].Split('=', 2);
-                if (global[1].StartsWith("@")) FsmVariables.GlobalVariables.GetFsmGameObject(global[0]).Value = Path(global[1].Substring(1));
-                else FsmVariables.GlobalVariables.GetFsmString(global[0]).Value = global[1];
+                FsmVariables globals = FsmVariables.GlobalVariables;
+                if (global[1].StartsWith("@")) globals.GetFsmGameObject(global[0]).Value = Path(global[1].Substring(1));
+                else if (bool.TryParse(global[1], out bool b)) globals.GetFsmBool(global[0]).Value = b;
+                else if (int.TryParse(global[1], out int n)) globals.GetFsmInt(global[0]).Value = n;
+                else if (float.TryParse(global[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float f)) globals.GetFsmFloat(global[0]).Value = f;
+                else globals.GetFsmString(global[0]).Value = global[1];
                 continue;
             }
             if (args[i] == "--pref")
@@ -190,6 +212,14 @@ static class Program
                 return 2;
             }
             string text = args[i].Substring(eq + 1);
+            if (text == "None" && typeof(NamedVariable).IsAssignableFrom(field.FieldType))
+            {
+                var none = (NamedVariable)Activator.CreateInstance(field.FieldType);
+                none.UseVariable = true;
+                field.SetValue(target, none);
+                leftNone.Add(field);
+                continue;
+            }
             object value = Parse(field.FieldType, text, field);
             if (value is NamedVariable v && field.IsDefined(typeof(UIHintAttribute)))
             {
@@ -205,7 +235,7 @@ static class Program
         // would bind them, so that what the action stores shows.
         foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public))
             if (typeof(NamedVariable).IsAssignableFrom(f.FieldType) && f.IsDefined(typeof(UIHintAttribute))
-                && !(f.GetValue(target) is NamedVariable { IsNone: false }))
+                && !(f.GetValue(target) is NamedVariable { IsNone: false }) && !leftNone.Contains(f))
             {
                 var v = (NamedVariable)Activator.CreateInstance(f.FieldType);
                 v.Name = f.Name;
@@ -224,7 +254,7 @@ static class Program
             if (run <= messages.Count)
             {
                 string[] sent = messages[run - 1].Split('=', 2);
-                EngineLoop.SendMessage(owner, sent[0], sent.Skip(1).Select(m => (object)Made(Path(m.Split(':')[0]), m.Split(':')[1])).ToArray());
+                EngineLoop.SendMessage(owner, sent[0], sent.Skip(1).SelectMany(m => m.Split(';')).Select(m => Made(Path(m.Split(':')[0]), m.Split(':')[1])).ToArray());
             }
         }
         string ended = fsm?.ActiveStateName;
@@ -365,16 +395,17 @@ static class Program
     }
 
     /// <summary>The object's component of that name (added if missing), or the object itself for
-    /// "GameObject", or a static class (with no object), with a member set, or a method called
-    /// (once the object is awake), from "Component.member=value". A PlayMakerFSM given "=E1|E2"
-    /// goes from state "Idle" to a state named after each event.</summary>
+    /// "GameObject", or any class of the game (with no object, its public static members), with a
+    /// member set, or a method called (once the object is awake), from "Component.member=value". A
+    /// PlayMakerFSM given "=E1|E2" goes from state "Idle" to a state named after each event.</summary>
     static object Made(GameObject go, string spec)
     {
         string[] set = spec.Split('=', 2), member = set[0].Split('.', 2);
-        Type type = typeof(RZExtensions).Assembly.GetTypes().Concat(typeof(GameObject).Assembly.GetTypes())
-            .FirstOrDefault(t => t.Name == member[0] && (typeof(Object).IsAssignableFrom(t) || t.IsAbstract && t.IsSealed && t.Assembly == typeof(RZExtensions).Assembly))
-            ?? throw new ArgumentException("no component or static game class " + member[0]);
-        object made = type.IsAbstract ? null : type == typeof(GameObject) ? go : go.GetComponent(type) ?? go.AddComponent(type);
+        Type type = (go == null ? typeof(RZExtensions).Assembly.GetTypes() : typeof(RZExtensions).Assembly.GetTypes().Concat(typeof(GameObject).Assembly.GetTypes())
+            .Where(t => t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t))).FirstOrDefault(t => t.Name == member[0])
+            ?? throw new ArgumentException((go == null ? "no game class " : "no component ") + member[0]);
+        BindingFlags kind = BindingFlags.Public | BindingFlags.Static | (go == null ? 0 : BindingFlags.Instance);
+        object made = go == null ? null : type == typeof(GameObject) ? go : go.GetComponent(type) ?? go.AddComponent(type);
         if (made is PlayMakerFSM listener && set.Length > 1 && member.Length == 1)
         {
             FsmState idle = listener.Fsm.AddState("Idle");
@@ -382,16 +413,23 @@ static class Program
         }
         else if (member.Length > 1)
         {
-            PropertyInfo p = type.GetProperty(member[1]);
-            FieldInfo f = type.GetField(member[1]);
+            PropertyInfo p = type.GetProperty(member[1], kind);
+            FieldInfo f = type.GetField(member[1], kind);
             if (p != null) p.SetValue(made, Parse(p.PropertyType, set[1], f));
             else if (f != null) f.SetValue(made, Parse(f.FieldType, set[1], f));
             else
             {
                 // A method takes its arguments a;b.
                 string[] given = set[1].Split(';');
-                MethodInfo m = type.GetMethods().First(x => x.Name == member[1] && x.GetParameters().Length == given.Length);
-                Action call = () => m.Invoke(made, m.GetParameters().Select((x, i) => Parse(x.ParameterType, given[i], null)).ToArray());
+                MethodInfo m = type.GetMethods(kind).FirstOrDefault(x => x.Name == member[1] && x.GetParameters().Length == given.Length)
+                    ?? throw new ArgumentException("no " + (go == null ? "static " : "") + "member " + member[1] + " of " + type.Name + " taking " + given.Length);
+                Action call = () =>
+                {
+                    object[] handed = m.GetParameters().Select((x, i) => Parse(x.ParameterType, given[i], null)).ToArray();
+                    object result = m.Invoke(made, handed);
+                    if (go == null) Console.WriteLine(type.Name + "." + m.Name + (m.ReturnType == typeof(void) ? "" : " returned " + Shown(result))
+                        + string.Concat(handed.Select(h => "\n  handed " + Shown(h))));
+                };
                 if (go == null || go.activeInHierarchy) call();
                 else awakeCalls.Add(call);
             }
@@ -420,6 +458,10 @@ static class Program
         return t.gameObject;
     }
 
+    /// <summary>A transform with its place, a material with its shader, properties and keywords.</summary>
+    static string Shown(object value) => value is Transform t
+        ? Show(t.gameObject) + " at " + t.position + " rotated " + t.eulerAngles + " scale " + t.localScale : Show(value);
+
     static string ScreenState() => Screen.orientation + ", autorotate to portrait " + Screen.autorotateToPortrait + "/"
         + Screen.autorotateToPortraitUpsideDown + ", to landscape " + Screen.autorotateToLandscapeLeft + "/" + Screen.autorotateToLandscapeRight;
 
@@ -428,13 +470,14 @@ static class Program
         switch (value)
         {
             case null: return "null";
-            case FsmArray a: return string.Join("|", a.Values.Select(Show));
+            case FsmArray a when !a.IsNone: return string.Join("|", a.Values.Select(Show));
             case NamedVariable v: return v.IsNone ? "None" : Show(v.RawValue);
             case FsmOwnerDefault od: return od.OwnerOption == OwnerDefaultOption.UseOwner ? "Owner" : Show(od.GameObject);
             case FsmEventTarget et: return Show(et.gameObject);
             case GameObject go: return go ? string.Join("/", Ancestors(go.transform).Reverse()) : "null";
             case Material m: return m ? m.name + " (" + (m.shader ? m.shader.name : "no shader")
-                + string.Concat(EngineLoop.MaterialProperties(m).Select(p => ", " + p.Key + " " + Show(p.Value))) + ")" : "null";
+                + string.Concat(EngineLoop.MaterialProperties(m).Select(p => ", " + p.Key + " " + Show(p.Value)))
+                + string.Concat(EngineLoop.MaterialKeywords(m).Select(k => ", keyword " + k)) + ")" : "null";
             case Object o: return o ? o.name : "null";
             case string s: return s;
             case IEnumerable list: return string.Join("|", list.Cast<object>().Select(Show));

@@ -183,6 +183,8 @@ namespace HutongGames.PlayMaker
 
         public void Event(string eventName)
         {
+            // In the scene every FSM has started by the time another one sends it an event.
+            if (ActiveState == null && Owner != null && Owner.isActiveAndEnabled) Start();
             string to = ActiveState?.TransitionFor(eventName);
             FsmState target = to == null ? null : GetState(to);
             if (target != null) SwitchState(target);

@@ -35,6 +35,8 @@ namespace UnityEngine
         /// <summary>The named properties a material holds.</summary>
         public static IReadOnlyDictionary<string, object> MaterialProperties(Material material) => material.properties;
 
+        public static IEnumerable<string> MaterialKeywords(Material material) => material.keywords;
+
         /// <summary>Runs one frame as the engine does: the answers services owe, Start for
         /// components that have not started, Update, coroutines and Invoke calls that are due, the
         /// plug-ins' steps (tweens), the engine's own component work, LateUpdate, OnGUI, the frame's

@@ -41,6 +41,9 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>A copy's renderer makes its own instance on first use.</summary>
+        internal override void AfterCopy(Dictionary<Object, Object> map) => hasInstance = false;
+
         /// <summary>The world box around the object's mesh (its MeshFilter's) as its transform
         /// places it; a point at the object's position without a mesh.</summary>
         public Bounds bounds
@@ -93,7 +96,7 @@ namespace UnityEngine
     public class Material : Object
     {
         internal readonly Dictionary<string, object> properties = new Dictionary<string, object>();
-        readonly HashSet<string> keywords = new HashSet<string>();
+        internal readonly HashSet<string> keywords = new HashSet<string>();
 
         public Material(Shader shader) => this.shader = shader;
 
