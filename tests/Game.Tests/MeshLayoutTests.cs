@@ -348,6 +348,25 @@ public class MeshLayoutTests : EngineTest
     }
 
     [Fact]
+    public void SevenSlicesAreCutEvenlyAndCoverTheWholePizza()
+    {
+        var pizza = Piece("Pizza", null, 512, 512);
+        pizza.GetComponent<Renderer>().sharedMaterial.mainTexture = new Texture { width = 512, height = 512 };
+        var lines = Make("Lines");
+        var dots = new Material(Shader.Find("Dots")) { mainTexture = new Texture { width = 64, height = 32 } };
+        Run(New<AG_PIC_GenerateDotLines>(x => { x.Pizza = Target(pizza); x.angle = 0; x.count = 7; x.ParentForLines = lines; x.ExMat = dots; }));
+        // 360/7 degrees apart, clockwise from up.
+        Assert.Equal(new[] { 90f, 39f, 347f, 296f, 244f, 193f, 141f }, lines.transform.Cast<Transform>().Select(l => Mathf.Round(l.eulerAngles.z)));
+        FsmInt num = 0;
+        var template = ScriptableObject.CreateInstance<FsmTemplate>();
+        for (int i = 0; i <= 7; i++)
+            Run(New<AG_PIC_StartSlice>(x => { x.Pizza = Target(pizza); x.ParentForLines = lines; x.angle = 0; x.num = num; x.count = 7; x.LineTemplate = template; x.LineTex = new Texture(); }));
+        // The last slice closes the circle at the top, where the first one began.
+        Vector3[] last = pizza.transform.Find("Part_7").GetComponent<MeshFilter>().sharedMesh.vertices;
+        Assert.Equal(0f, last[last.Length - 1].x, 3);
+    }
+
+    [Fact]
     public void DotLineSliceWantsASwipeFromOneEndToTheOther()
     {
         MainCamera();

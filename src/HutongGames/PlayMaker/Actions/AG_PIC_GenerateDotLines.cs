@@ -14,8 +14,8 @@ namespace HutongGames.PlayMaker.Actions
         public override void OnEnter()
         {
             Transform go = Fsm.GetOwnerDefaultTarget(Pizza).transform;
-            // Count 6 gives 60 degrees between lines; a count of 0 throws DivideByZeroException.
-            float ang = 360 / count.Value;
+            // Count 6 gives 60 degrees between lines.
+            float ang = 360f / count.Value;
             Texture tex = go.GetComponent<MeshRenderer>().material.mainTexture;
             Vector2 size = new Vector2(tex.width, tex.height);
             AG_MeshGen AGM = AG_MeshGen.instance;

@@ -30,8 +30,8 @@ namespace HutongGames.PlayMaker.Actions
             go = Fsm.GetOwnerDefaultTarget(Pizza).transform;
             pizzaMat = go.GetComponent<MeshRenderer>().material;
             MeshFilter mesh = go.GetComponent<MeshFilter>();
-            // With count 4, dAngle is 90; a count of 0 throws.
-            dAngle = 360 / count.Value;
+            // With count 4, dAngle is 90.
+            dAngle = 360f / count.Value;
             _MG = AG_MeshGen.instance;
             Texture tex = pizzaMat.mainTexture;
             size = new Vector2(tex.width, tex.height);
