@@ -186,6 +186,22 @@ public class CameraMaterialPhysicsTests : EngineTest
     }
 
     [Fact]
+    public void StartPlanterKeepsPlanetsApartAtAnyDepth()
+    {
+        EngineLoop.SetScreen(2000, 1000);
+        MainCamera();
+        // Waiting far off, so that only the planets placed count.
+        var planets = Enumerable.Range(0, 15).Select(i => Make("P" + i).transform).ToArray();
+        foreach (Transform p in planets) p.position = new Vector3(100 + 10 * p.GetSiblingIndex(), 0, 0);
+        Run(New<AN_SPA_STARTPlanter>(x =>
+        {
+            x.posiblePlanet = new FsmArray { Values = planets.Select(p => (object)p.gameObject).ToArray() };
+            x.activePlanets = new FsmArray(); x.planetCount = 15; x.minDistance = 3; x.distance = 10; x.zPos = 5;
+        }));
+        Assert.All(planets, p => Assert.All(planets.Where(q => q != p), q => Assert.True(Vector3.Distance(p.position, q.position) >= 3, p.position + " " + q.position)));
+    }
+
+    [Fact]
     public void MoveControlStoresTheDirectionAndStepsOrSnapsThePlate()
     {
         MainCamera(new Vector3(0, 0, -10));

@@ -72,6 +72,7 @@ namespace HutongGames.PlayMaker.Actions
                     // y 2.
                     position = RotateV2(Vector2.up, Random.Range(0, 360)) * distance.Value * Random.Range(0.1f, 1.5f);
                     position.y /= Camera.main.aspect;
+                    position.z = zPos.Value;
 
                     // The candidate is checked against every other planet's current position,
                     // including planets not yet placed. After 2000 tries the last candidate is
@@ -83,9 +84,6 @@ namespace HutongGames.PlayMaker.Actions
                         break;
                     }
                 }
-
-                // z is set only after the check, so the check used a candidate with z 0.
-                position.z = zPos.Value;
 
                 bufTrans = (Transform)planets[i];
 
