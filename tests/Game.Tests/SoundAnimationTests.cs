@@ -179,11 +179,14 @@ public class SoundAnimationTests : EngineTest
         Animation anim = Clips(cat, ("idle", 0.25f), ("jump", 0.5f));
         anim.Play("idle");
         Clip("Sounds/jump", 0.5f);
-        var deferred = New<RZ_PlayWithSound>(x => { x.gameObject = Target(cat); x.animationName = "jump"; x.waitForEndAnim = true; });
-        Run(deferred);
+        var deferred = New<RZ_PlayWithSound>(x => { x.gameObject = Target(cat); x.animationName = "jump"; x.waitForEndAnim = true; x.finishEvent = Done; });
+        var waiting = Run(deferred);
         Assert.False(anim.IsPlaying("jump"));
         Frames(20);
-        Assert.True(anim.IsPlaying("jump") && deferred.Finished);
+        Assert.True(anim.IsPlaying("jump"));
+        Frames(40);
+        // Once the clip has played, DONE is sent and nothing starts again.
+        Assert.Equal(("DONE", true, false), (waiting.ActiveStateName, deferred.Finished, anim.isPlaying || Sounds().Any(s => s.isPlaying)));
         var fsm = Run(New<RZ_PlayWithSound>(x => { x.gameObject = Target(cat); x.animationName = "jump"; x.loopMode = true; x.stopOnExit = true; x.finishEvent = Done; }), frames: 60);
         Assert.True(anim.IsPlaying("jump") && Sounds().Last().loop);
         fsm.Fsm.GetState("State").AddTransition("GO", "Away");

@@ -139,6 +139,7 @@ namespace HutongGames.PlayMaker.Actions
 				if(finishEvent != null)
 					Fsm.Event(finishEvent);
 				Finish();
+				return;
 			}
 			
 			// Starts the deferred clip once the earlier animation has stopped.
