@@ -52,7 +52,7 @@ public class SoundAnimationTests : EngineTest
     }
 
     [Fact]
-    public void PlaySoundPlaysAtTheCameraAndWaitsForTheSourceIfAsked()
+    public void PlaySoundPlaysAtTheCameraWaitsForTheSourceIfAskedAndEndsOnAMissingClip()
     {
         MainCamera(new Vector3(1, 2, -10));
         var clip = new AudioClip { name = "boom", length = 0.25f };
@@ -70,6 +70,9 @@ public class SoundAnimationTests : EngineTest
         Run(loop, frames: 60);
         Assert.True(loop.Finished);
         Assert.True(Sounds().Single().isPlaying);
+        var missing = New<RZ_PlaySound>(x => x.waitForEnd = true);
+        Run(missing, frames: 2);
+        Assert.Equal((true, 0), (missing.Finished, EngineLoop.Errors.Count));
     }
 
     [Fact]

@@ -49,6 +49,7 @@ namespace HutongGames.PlayMaker.Actions
 			if(playClip == null)
 			{
 				LogWarning("Missing Audio Clip!");
+				Finish();
 				return;
 			}
 
