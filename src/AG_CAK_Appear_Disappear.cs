@@ -12,7 +12,7 @@ public class AG_CAK_Appear_Disappear : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
         mat = GetComponent<Renderer>().material;
-        mat.SetColor("_Color", appear ? new Color(1.0f, 1.0f, 1.0f, 0.0f) : Color.white);
+        mat.SetColor(colorPropName, appear ? new Color(1.0f, 1.0f, 1.0f, 0.0f) : Color.white);
         t = Time.timeSinceLevelLoad;
     }
 	
@@ -24,10 +24,10 @@ public class AG_CAK_Appear_Disappear : MonoBehaviour {
         if (t1 < 0)
             return;
         if (t1 < 1)
-            mat.SetColor("_Color", Color.Lerp(new Color(1.0f, 1.0f, 1.0f, 0.0f), Color.white, appear ? t1 : 1 - t1));
+            mat.SetColor(colorPropName, Color.Lerp(new Color(1.0f, 1.0f, 1.0f, 0.0f), Color.white, appear ? t1 : 1 - t1));
         else
         {
-            mat.SetColor("_Color", appear ? Color.white : new Color(1.0f, 1.0f, 1.0f, 0.0f));
+            mat.SetColor(colorPropName, appear ? Color.white : new Color(1.0f, 1.0f, 1.0f, 0.0f));
             // Only this component is removed; the final colour stays on the material.
             DestroyObject(this);
         }

@@ -429,11 +429,11 @@ public class MeshLayoutTests : EngineTest
     {
         var r = Piece("Cream", null, 1, 1).GetComponent<Renderer>();
         var fade = r.gameObject.AddComponent<AG_CAK_Appear_Disappear>();
-        fade.time = 2; fade.delay = 0.5f;
+        fade.time = 2; fade.delay = 0.5f; fade.colorPropName = "_TintColor";
         Frames(7, 0.25f);
-        Assert.Equal(new Color(1, 1, 1, 0.5f), r.sharedMaterial.color);
+        Assert.Equal(new Color(1, 1, 1, 0.5f), r.sharedMaterial.GetColor("_TintColor"));
         Frames(5, 0.25f);
-        Assert.Equal((new Color(1, 1, 1, 0), false), (r.sharedMaterial.color, (bool)r.GetComponent<AG_CAK_Appear_Disappear>()));
+        Assert.Equal((new Color(1, 1, 1, 0), false), (r.sharedMaterial.GetColor("_TintColor"), (bool)r.GetComponent<AG_CAK_Appear_Disappear>()));
     }
 
     static GameObject PathOf(string name, GameObject parent, Vector3 at, params Vector3[] wps)
