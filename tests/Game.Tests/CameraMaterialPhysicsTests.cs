@@ -407,6 +407,9 @@ public class CameraMaterialPhysicsTests : EngineTest
         Material m = child.material;
         Assert.Equal((1f, Color.red, 3f, 0.5f), (a.R.Value, m.color, m.GetFloat("_OutlineSize"), m.GetFloat("_TexInfluence")));
         Assert.Equal(new Vector4(0, 1, 0, 1), m.GetVector("_OutlineColor"));
+        // Every frame repeats the owner-only write.
+        Run(New<SetOutlineShaderParameters>(x => { x.objs = new FsmGameObject[] { root.gameObject }; x.R = 0; x.G = 0; x.B = 1; x.A = 1; x.recursive = false; x.everyFrame = true; }), frames: 3);
+        Assert.Equal((new Color(0, 0, 1, 1), Color.red), (root.material.color, m.color));
     }
 
     [Fact]

@@ -40,10 +40,13 @@ namespace HutongGames.PlayMaker.Actions
         public override void OnUpdate()
         {
             
-         // Per-frame updates always walk the hierarchy, whatever recursive is set to.
+         // Per-frame updates repeat what OnEnter did, down the hierarchy only if recursive is set.
          for (int i = 0; i < objs.Length; i++)
          {
-             RecursiveSetParam(objs[i].Value.gameObject);
+             if (recursive.Value)
+                 RecursiveSetParam(objs[i].Value.gameObject);
+             else
+                 SetParam(objs[i].Value.gameObject);
          }
         }
         
