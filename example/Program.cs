@@ -92,7 +92,18 @@ static class Program
             state = fsm.Fsm.AddState("State", action);
         }
         else target = owner.AddComponent(type);
-        var leftNone = new System.Collections.Generic.HashSet<FieldInfo>();
+        // Variable fields left unset are bound to FSM variables of their own names, as the scene
+        // would bind them, so that what the action stores shows; a field given on the command line
+        // (None included) replaces its binding.
+        foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public))
+            if (typeof(NamedVariable).IsAssignableFrom(f.FieldType) && f.IsDefined(typeof(UIHintAttribute))
+                && !(f.GetValue(target) is NamedVariable { IsNone: false }))
+            {
+                var v = (NamedVariable)Activator.CreateInstance(f.FieldType);
+                v.Name = f.Name;
+                v.UseVariable = true;
+                f.SetValue(target, v);
+            }
         for (int i = 1; i < args.Length; i++)
         {
             if (args[i] == "--frames")
@@ -217,7 +228,6 @@ static class Program
                 var none = (NamedVariable)Activator.CreateInstance(field.FieldType);
                 none.UseVariable = true;
                 field.SetValue(target, none);
-                leftNone.Add(field);
                 continue;
             }
             object value = Parse(field.FieldType, text, field);
@@ -231,17 +241,6 @@ static class Program
                     LeadTo(state, e.Name);
             field.SetValue(target, value);
         }
-        // Variable fields left unset are bound to FSM variables of their own names, as the scene
-        // would bind them, so that what the action stores shows.
-        foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public))
-            if (typeof(NamedVariable).IsAssignableFrom(f.FieldType) && f.IsDefined(typeof(UIHintAttribute))
-                && !(f.GetValue(target) is NamedVariable { IsNone: false }) && !leftNone.Contains(f))
-            {
-                var v = (NamedVariable)Activator.CreateInstance(f.FieldType);
-                v.Name = f.Name;
-                v.UseVariable = true;
-                f.SetValue(target, v);
-            }
         string screen = ScreenState(), scene = SceneManager.GetActiveScene().name;
         owner.SetActive(true);
         foreach (Action call in awakeCalls) call();
