@@ -306,7 +306,7 @@ static class Program
         if (type == typeof(FsmEvent)) return new FsmEvent(text);
         if (type == typeof(FsmOwnerDefault))
             return new FsmOwnerDefault { OwnerOption = OwnerDefaultOption.SpecifyGameObject, GameObject = new FsmGameObject { Value = Path(text) } };
-        if (type == typeof(FsmEventTarget)) return new FsmEventTarget { gameObject = (FsmOwnerDefault)Parse(typeof(FsmOwnerDefault), text, field) };
+        if (type == typeof(FsmEventTarget)) return new FsmEventTarget { target = FsmEventTarget.EventTarget.GameObject, gameObject = (FsmOwnerDefault)Parse(typeof(FsmOwnerDefault), text, field) };
         if (type == typeof(FsmTemplate))
         {
             var template = ScriptableObject.CreateInstance<FsmTemplate>();

@@ -64,11 +64,13 @@ public class AG_CAK_Hand_PathContainer : MonoBehaviour
 
 	public void Stop()
 	{
-		// Ends the move sequence, then fades out almost at once.
+		// Ends the move sequence and any fade still running, then fades out almost at once.
 		StopAllCoroutines();
 		var rends = GetComponentsInChildren<Renderer>();
 		foreach(var r in rends)
 		{
+			foreach(var old in r.GetComponents<AG_CAK_Appear_Disappear>())
+				Destroy(old);
 			var app = r.gameObject.AddComponent<AG_CAK_Appear_Disappear>();
 			app.appear = false;
 			app.time = 0.01f;			

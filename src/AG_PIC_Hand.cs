@@ -26,10 +26,12 @@ public class AG_PIC_Hand : MonoBehaviour
 
     public void Stop()
     {
-        // Only coroutines stop here; a DOMove already started keeps running.
+        // Only coroutines and fades stop here; a DOMove already started keeps running.
         StopAllCoroutines();
         foreach (Renderer item in GetComponentsInChildren<Renderer>())
         {
+            foreach (AG_CAK_Appear_Disappear old in item.GetComponents<AG_CAK_Appear_Disappear>())
+                Destroy(old);
             AG_CAK_Appear_Disappear an = item.gameObject.AddComponent<AG_CAK_Appear_Disappear>();
             an.appear = false;
             // Near-instant fade, unlike the appearTime fade in DisAppear.

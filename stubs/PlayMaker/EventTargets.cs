@@ -4,11 +4,15 @@ using UnityEngine;
 
 namespace HutongGames.PlayMaker
 {
-    /// <summary>The FSMs on a GameObject: the one its gameObject names, or the owner when that
-    /// says UseOwner.</summary>
+    /// <summary>The sending FSM itself (the default), or the FSMs on a GameObject: the one its
+    /// gameObject names, or the owner when that says UseOwner (the default).</summary>
     public class FsmEventTarget
     {
-        public FsmOwnerDefault gameObject = new FsmOwnerDefault { OwnerOption = OwnerDefaultOption.SpecifyGameObject };
+        public enum EventTarget { Self, GameObject }
+
+        public EventTarget target;
+
+        public FsmOwnerDefault gameObject = new FsmOwnerDefault();
     }
 
     public class DelayedEvent

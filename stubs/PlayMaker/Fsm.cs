@@ -193,7 +193,7 @@ namespace HutongGames.PlayMaker
         /// <summary>To every FSM on the target's GameObject; no target means this FSM.</summary>
         public void Event(FsmEventTarget eventTarget, FsmEvent fsmEvent)
         {
-            if (eventTarget == null)
+            if (eventTarget == null || eventTarget.target == FsmEventTarget.EventTarget.Self)
             {
                 Event(fsmEvent);
                 return;

@@ -162,7 +162,7 @@ public class CameraMaterialPhysicsTests : EngineTest
     }
 
     [Fact]
-    public void StartPlanterPlacesTheFirstPlanetsAndStoresTheirTransforms()
+    public void StartPlanterPlacesTheFirstPlanetsAndStoresThem()
     {
         EngineLoop.SetScreen(2000, 1000);
         MainCamera();
@@ -174,7 +174,7 @@ public class CameraMaterialPhysicsTests : EngineTest
             x.activePlanets = new FsmArray(); x.planetCount = 2; x.minDistance = 1; x.distance = 10; x.zPos = 5;
         });
         Run(a);
-        Assert.Equal(new object[] { planets[0].transform, planets[1].transform, null, null }, a.activePlanets.Values);
+        Assert.Equal(new object[] { planets[0], planets[1], null, null }, a.activePlanets.Values);
         foreach (GameObject p in planets.Take(2))
         {
             Vector3 v = p.transform.position;

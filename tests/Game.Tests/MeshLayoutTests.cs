@@ -92,7 +92,7 @@ public class MeshLayoutTests : EngineTest
         Assert.Equal((3, 30f), (a.Count.Value, a.angle.Value));
         var wide = Fan(GameObject.Find("Other"));
         Run(wide);
-        Assert.Equal((31.9f, new Vector3(2, 2, 0.01f)), (wide.angle.Value, GameObject.Find("Wide").transform.localScale));
+        Assert.Equal((30f, 20f, new Vector3(2, 2, 0.01f)), (wide.angle.Value, wide.angleSecond.Value, GameObject.Find("Wide").transform.localScale));
     }
 
     [Fact]
@@ -106,8 +106,7 @@ public class MeshLayoutTests : EngineTest
             food.AddComponent<BoxCollider>().size = new Vector3(100, 100, 1);
             Piece("Pic", Make("Img", food), 100, 100);
         }
-        // Made as the game loads it: the editor's Reset, which clears the slot table, runs only in the editor.
-        var a = new AN_SPA_FoodMaskCompose_V2 { FoodGroup = Target(group), ComposeMask = Mask(), Count = 0, curveDelta = 10, localZPos = 0, resize = false, vectorArray = new FsmArray() };
+        var a = New<AN_SPA_FoodMaskCompose_V2>(x => { x.FoodGroup = Target(group); x.ComposeMask = Mask(); x.Count = 0; x.curveDelta = 10; x.localZPos = 0; x.resize = false; x.vectorArray = new FsmArray(); });
         Run(a);
         Near(new[] { new Vector3(100, 0, 8), new Vector3(200, 0, 16), new Vector3(300, 0, 24) }, Vectors(a.vectorArray));
         Near(new[] { new Vector3(115, -10, 8), new Vector3(230, 0, 16), new Vector3(345, -10, 24) }, Local(group));
@@ -405,6 +404,12 @@ public class MeshLayoutTests : EngineTest
         Frames(70, 0.025f);
         Near(new[] { new Vector3(1, 1, -3) }, hand.transform.position);
         Assert.Equal(0f, finger.GetComponent<Renderer>().sharedMaterial.color.a);
+        // Stopped while it fades in, it fades out and stays hidden.
+        h.go();
+        Frames(5);
+        h.Stop();
+        Frames(40);
+        Assert.Equal(0f, finger.GetComponent<Renderer>().sharedMaterial.color.a);
     }
 
     [Fact]
@@ -485,6 +490,11 @@ public class MeshLayoutTests : EngineTest
         Near(new[] { new Vector3(4, 0, -1) }, pc.transform.position);
         Frames(100, 0.025f);
         Near(new[] { new Vector3(0, 6, -1) }, pc.transform.position);
+        pc.StartMove();
+        Frames(5);
+        pc.Stop();
+        Frames(40);
+        Assert.Equal(0f, pc.GetComponentInChildren<Renderer>().sharedMaterial.color.a);
     }
 
     [Fact]
@@ -555,7 +565,8 @@ public class MeshLayoutTests : EngineTest
         // On the path, about a piece's spacing apart.
         Assert.Equal(new[] { "(0.0, 0.0, 0.0)", "(0.5, 0.0, -0.1)", "(1.0, 0.0, -0.2)" }, Local(cake).Select(v => v.ToString()));
         Trace(1, 0.2f, false);
-        var (near, _) = Draw(-3, pc, x => x.FinishMouseUpDistance = 3);
+        // With no hand given, as the action allows.
+        var (near, _) = Draw(-3, pc, x => { x.FinishMouseUpDistance = 3; x.Hand.Value = null; });
         Trace(1, -3);
         Trace(1.7f, -3);
         Trace(2.3f, -3);

@@ -361,7 +361,7 @@ public class PurchasePushReviewLinkTests : EngineTest, IDisposable
     public void FirstLaunchEventsGoOncePerSessionAndPurchaseTimesGoInBuckets()
     {
         PlayerPrefs.SetString("Total/FirstLaunch", "True");
-        PlayerPrefs.SetString("Total/FirstLaunchTime", DateTime.Now.AddDays(-2.5).ToString());
+        PlayerPrefs.SetString("Total/FirstLaunchTime", DateTime.Now.AddHours(-27).ToString());
         PlayerPrefs.SetInt("Total/IAPwait", 200);
         foreach (EventVariants v in new[] { EventVariants.FirstLaunchMiniGame, EventVariants.FirstLaunchMiniGame,
             EventVariants.TimeBetweenInstallAndPurchase, EventVariants.PlayingTimeBeforePurchase })

@@ -83,6 +83,8 @@ public class RemainingActionTests : EngineTest
         var a = New<RZ_GetLastChild>(x => { x.gameObject = Target(root); x.store = new FsmGameObject(); });
         Run(a);
         Assert.Equal((2, kids[2]), (a.lastChildIndex.Value, a.store.Value));
+        Run(New<RZ_GetLastChild>(x => { x.gameObject = Target(kids[0]); x.store = a.store; x.lastChildIndex = a.lastChildIndex; }));
+        Assert.Equal((-1, null), (a.lastChildIndex.Value, a.store.Value));
     }
 
     [Fact]
@@ -427,6 +429,9 @@ public class RemainingActionTests : EngineTest
         var a = New<RZ_RandFoodAnim>(x => { x.PERS_URA = true; x.storeString = ""; });
         Run(a);
         Assert.Equal("PERS_URA", a.storeString.Value);
+        var none = New<RZ_RandFoodAnim>(x => x.storeString = a.storeString);
+        Run(none);
+        Assert.Equal((true, "PERS_URA"), (none.Finished, a.storeString.Value));
     }
 
     [Fact]
@@ -460,13 +465,14 @@ public class RemainingActionTests : EngineTest
         Frames(1);
         RZ_CustomSendEvent Send(GameObject to, Action<RZ_CustomSendEvent> set) => New<RZ_CustomSendEvent>(x =>
         {
-            x.eventTarget = new FsmEventTarget { gameObject = Target(to) };
+            x.eventTarget = new FsmEventTarget { target = FsmEventTarget.EventTarget.GameObject, gameObject = Target(to) };
             x.sendEvent = Ping;
             set(x);
         });
         Run(Send(target, x => x.SendToParent = true));
-        Run(Send(target, x => x.SendToChildName = "Kid"));
-        Assert.Equal(("Got", "Got"), (parent.ActiveStateName, child.ActiveStateName));
+        var named = Run(Send(target, x => x.SendToChildName = "Kid"));
+        // The last send still goes to the target, not to the sender's own FSM.
+        Assert.Equal(("Got", "Got", "State"), (parent.ActiveStateName, child.ActiveStateName, named.ActiveStateName));
         var delayed = Send(later.gameObject, x => x.delay = 0.5f);
         Run(delayed, frames: 20);
         Assert.Equal("Idle", later.ActiveStateName);
@@ -546,11 +552,13 @@ public class RemainingActionTests : EngineTest
     public void BezierMoveArcsAboveTheLineAndEndsOnTheTarget()
     {
         var go = Make("Ball");
-        var fsm = Run(New<DK_Quadratic_Bezier_Moving>(x => { x.gameObject = Target(go); x.TargetPosition = new Vector3(10, 0, 0); x.Heigh = 5f; x.Speed = 20f; x.FinishEvent = new FsmEvent("LANDED"); }), frames: 10);
-        Assert.True(go.transform.position.y > 0f);
-        Frames(60);
+        var fsm = Run(New<DK_Quadratic_Bezier_Moving>(x => { x.gameObject = Target(go); x.TargetPosition = new Vector3(20, 0, 0); x.Heigh = 5f; x.Speed = 10f; x.FinishEvent = new FsmEvent("LANDED"); }), frames: 62);
+        // Half the time along the arc, about 20.8 long, is half the way.
+        Assert.InRange(go.transform.position.x, 9f, 11f);
+        Assert.True(go.transform.position.y > 2f);
+        Frames(80);
         Assert.Equal("LANDED", fsm.ActiveStateName);
-        Assert.True((go.transform.position - new Vector3(10, 0, 0)).magnitude < 1e-3f);
+        Assert.True((go.transform.position - new Vector3(20, 0, 0)).magnitude < 1e-3f);
     }
 
     [Fact]
@@ -562,7 +570,7 @@ public class RemainingActionTests : EngineTest
         var fsm = Run(New<DK_Quadratic_Bezier_Moving_JUMP>(x =>
         {
             (x.gameObject, x.TargetPosition, x.Heigh, x.Speed, x.ImitateJump) = (Target(go), new Vector3(10, 0, 0), 5f, 60f, false);
-            (x.JumpEventTarget, x.JumpOnGroundEvent, x.FinishEvent) = (new FsmEventTarget { gameObject = Target(ground.gameObject) }, Ping, new FsmEvent("LANDED"));
+            (x.JumpEventTarget, x.JumpOnGroundEvent, x.FinishEvent) = (new FsmEventTarget { target = FsmEventTarget.EventTarget.GameObject, gameObject = Target(ground.gameObject) }, Ping, new FsmEvent("LANDED"));
         }), frames: 60);
         Assert.Equal(("LANDED", "Got"), (fsm.ActiveStateName, ground.ActiveStateName));
         Assert.True((go.transform.position - new Vector3(10, 0, 0)).magnitude < 1e-3f);
@@ -594,7 +602,7 @@ public class RemainingActionTests : EngineTest
         Run(New<AN_SPA_PlanerFoodCreator>(x =>
         {
             x.posibleObj = new FsmArray { Values = planets };
-            x.activePlanetsGO = new FsmArray { Values = new object[] { planets[5].transform } };
+            x.activePlanetsGO = new FsmArray { Values = new object[] { planets[5] } };
             (x.foodBuf, x.level, x.foodCount, x.truePlanetWithFood, x.destoyChild) = (buf, 0, 3, 1, false);
         }));
         int[] counts = planets.Select(p => p.transform.GetChild(0).GetChild(0).childCount).ToArray();

@@ -130,12 +130,14 @@ public class SoundAnimationTests : EngineTest
     }
 
     [Fact]
-    public void PlayFoodNameByTagSaysTheOwnersNameAndSendsFinishOnTheFirstUpdate()
+    public void PlayFoodNameByTagSaysTheOwnersNameAndSendsFinishOnceItIsSaid()
     {
         GlobalSingletonBehaviour<AppState>.instance.currentLang = MageAppUILang.de;
         Clip("Sounds/de/PEAR", 2f);
-        var fsm = Run(New<AN_COO_PlayFoodNameByTag>(x => x.finishEvent = Done), Make("PEAR_1"));
-        Assert.Equal(("PEAR", "DONE"), (Sounds().Single().clip.name, fsm.ActiveStateName));
+        var fsm = Run(New<AN_COO_PlayFoodNameByTag>(x => x.finishEvent = Done), Make("PEAR_1"), 60);
+        Assert.Equal(("PEAR", "State"), (Sounds().Single().clip.name, fsm.ActiveStateName));
+        Frames(61);
+        Assert.Equal("DONE", fsm.ActiveStateName);
     }
 
     [Fact]
@@ -286,6 +288,12 @@ public class SoundAnimationTests : EngineTest
         }).ToArray();
         Assert.All(picks, p => Assert.Contains(p, new[] { "A", "B", "C", "D" }));
         for (int i = 0; i + 4 <= picks.Length; i++) Assert.Equal(4, picks.Skip(i).Take(4).Distinct().Count());
+        // Five children leave three to pick, all among the last three picks by the fourth: it still ends.
+        var five = Make("Five");
+        foreach (string child in new[] { "A", "B", "C", "Y", "Z" }) Clips(Make("Face", Make("MASK", Make(child, five))), ("idle", 1f));
+        var b = New<RZ_START_GetRandomAnim>();
+        for (int i = 0; i < 4; i++) Run(b, five);
+        Assert.True(b.Finished);
     }
 
     [Fact]

@@ -294,7 +294,7 @@ namespace Beldero.Utils
             float _BorderBlur   = src.GetFloat(id_BorderBlur  );
             Texture _DisplaceTex = src.GetTexture(id_DisplaceTex);
             Vector4 _DisplaceUVCF = (Vector4)src.GetVector(id_DisplaceUVCF);
-            bool _UseDisplace = _DisplaceUVCF.z != 0.0f || _DisplaceUVCF.w != 0.0f;
+            bool _UseDisplace = _DisplaceUVCF.w != 0.0f;
             Color _ShadowColor = src.GetColor(id_ShadowColor);
             Vector4 _ShadowXYSB = (Vector4)src.GetVector(id_ShadowXYSB);
 

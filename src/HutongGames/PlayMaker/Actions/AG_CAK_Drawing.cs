@@ -143,7 +143,8 @@ namespace HutongGames.PlayMaker.Actions
 						// end point, or within the last three points.
 						if ((LastWaypointIndex > fwps.Length - MaxPointsJump.Value && possibleDist<DistanceForSpawningObj.Value*FinishDragDistance.Value) || LastWaypointIndex > fwps.Length - 4)
 						{
-							HandPC.Index = 0;
+							if(HandPC!=null)
+								HandPC.Index = 0;
 							Fsm.Event(DrawingFinished);
 							Finish();
 						}
@@ -154,7 +155,8 @@ namespace HutongGames.PlayMaker.Actions
 			{
 				if (LastWaypointIndex > fwps.Length - MaxPointsJump.Value && possibleDist<DistanceForSpawningObj.Value*FinishMouseUpDistance.Value)
 				{
-					HandPC.Index = 0;
+					if(HandPC!=null)
+						HandPC.Index = 0;
 					Fsm.Event(DrawingFinished);
 				}
 				else

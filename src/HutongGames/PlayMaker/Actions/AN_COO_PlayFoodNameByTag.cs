@@ -54,7 +54,10 @@ namespace HutongGames.PlayMaker.Actions
 
     public override void OnUpdate()
     {
-            // Fires finishEvent on the first update frame and does not wait for length to pass.
+            // Fires finishEvent once the clip's length has passed.
+            this.time += Time.deltaTime;
+            if (this.time < this.length)
+                return;
             if (this.finishEvent != null)
         this.Fsm.Event(this.finishEvent);
           this.Finish();

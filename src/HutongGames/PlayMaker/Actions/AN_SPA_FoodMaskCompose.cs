@@ -32,6 +32,7 @@ namespace HutongGames.PlayMaker.Actions
             GameObject group = base.Fsm.GetOwnerDefaultTarget(this.FoodGroup);
             Transform mask = this.ComposeMask.Value.transform;
             bool smallFood = false;
+            float angleAtEntry = this.angle.Value, angleSecondAtEntry = this.angleSecond.Value;
             // T holds every child of the mask and needs at least two, because T[1] is read for the
             // step; fewer children throws.
             this.T = new Transform[mask.childCount];
@@ -99,7 +100,7 @@ namespace HutongGames.PlayMaker.Actions
                 {
                     // Wider food widens both arcs. For example, a width of 120, a threshold of 100
                     // and a changer of 10 give a shift of 2, so angle grows by 1.9 and angleSecond
-                    // by 1.8.
+                    // by 1.8 for this layout.
                     float angleShift = (bounds.size.x - this.minSizeToChangeAngle.Value) / this.angleDeltaChanger.Value;
                     this.angle.Value += 0.95f * angleShift;
                     this.angleSecond.Value += 0.9f * angleShift;
@@ -112,7 +113,7 @@ namespace HutongGames.PlayMaker.Actions
             foreach (Transform child in group.transform)
             {
                 // Flipping the sign on every item makes consecutive items alternate sides of the
-                // vertical axis; the Abs after the loop restores only angle, not angleSecond.
+                // vertical axis; both angles are restored after the loop.
                 this.angle.Value = -this.angle.Value;
                 this.angleSecond.Value = -this.angleSecond.Value;
                 Vector3 pos = Vector3.zero ;
@@ -200,7 +201,10 @@ namespace HutongGames.PlayMaker.Actions
                 child.gameObject.SetActive(true);
                 index++;
             }
-            this.angle.Value = Mathf.Abs(this.angle.Value);
+            // The widened angles hold for this layout only, so each entry starts from the same
+            // angles.
+            this.angle.Value = angleAtEntry;
+            this.angleSecond.Value = angleSecondAtEntry;
             base.Finish();
         }
 

@@ -28,9 +28,7 @@ namespace HutongGames.PlayMaker.Actions
             this.curveDelta = null;
             this.ComposeMask = null;
             this.Count = null;
-            // Reset nulls T, so a later OnEnter would fail on T[j] unless T has been assigned
-            // again.
-            this.T = null;
+            this.T = new Transform[10];
             this.maxScale = new Vector2();
         }
 

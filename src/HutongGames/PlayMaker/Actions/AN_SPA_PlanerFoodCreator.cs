@@ -85,7 +85,7 @@ namespace HutongGames.PlayMaker.Actions
 
                 for (int j = 0; j < activePlanetsGO.Length; j++)
                 {
-                    Transform bufTrans = (Transform)activePlanetsGO.Values[j];
+                    Transform bufTrans = ((GameObject)activePlanetsGO.Values[j]).transform;
 
                     if (_go.name == bufTrans.name)
                     {

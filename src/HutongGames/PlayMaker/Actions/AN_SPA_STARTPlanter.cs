@@ -87,7 +87,7 @@ namespace HutongGames.PlayMaker.Actions
 
                 bufTrans = (Transform)planets[i];
 
-                activePlanets.Values[i] = bufTrans;
+                activePlanets.Values[i] = bufTrans.gameObject;
 
                 bufTrans.position = position;
 

@@ -92,14 +92,11 @@ namespace HutongGames.PlayMaker.Actions
 
         public void MoveBezier()
 		{          
-            float distCovered = (Time.time - startTime) * speed;
+            // Travels speed units per second toward the next point, so the whole curve is run at
+            // an even pace.
+            float distCovered = Time.deltaTime * speed;
 
-			// The fraction is measured from the action's start time, not per segment, so each
-			// segment is interpolated by the total progress and later segments start partway
-			// along.
-			float fracJourney = distCovered / journeyLength;
-
-            go.transform.position = Vector3.Lerp(Positions[_currentPointIndex], Positions[_currentPointIndex + 1], fracJourney);
+            go.transform.position = Vector3.MoveTowards(go.transform.position, Positions[_currentPointIndex + 1], distCovered);
             
           float distanc =(go.transform.position - Positions[_currentPointIndex + 1]).magnitude;
            

@@ -52,7 +52,7 @@ namespace HutongGames.PlayMaker.Actions
                 // settings skip all redirects and trigger the warning below.
                 if (SendToParent.Value && SendToChildNum.Value == -1 && SendToChildName.Value == string.Empty)
                 {
-                    var Etarget = new FsmEventTarget();
+                    var Etarget = new FsmEventTarget { target = FsmEventTarget.EventTarget.GameObject, gameObject = { OwnerOption = OwnerDefaultOption.SpecifyGameObject } };
                     // The parent is taken from the GameObject set in eventTarget, not from the
                     // owner, so that field must hold an object.
                     Etarget.gameObject.GameObject.Value = eventTarget.gameObject.GameObject.Value.transform.parent.gameObject;
@@ -62,17 +62,13 @@ namespace HutongGames.PlayMaker.Actions
                 }
                 if (!SendToParent.Value && SendToChildNum.Value >= 0 && SendToChildName.Value == string.Empty)
                 {
-                    // This change stays on the action's field, so it also affects the final send
-                    // below and every later entry into the state.
-                    eventTarget.gameObject.OwnerOption = OwnerDefaultOption.UseOwner;
-                    var Etarget = new FsmEventTarget();
+                    var Etarget = new FsmEventTarget { target = FsmEventTarget.EventTarget.GameObject, gameObject = { OwnerOption = OwnerDefaultOption.SpecifyGameObject } };
                     Etarget.gameObject.GameObject.Value = eventTarget.gameObject.GameObject.Value.transform.GetChild(SendToChildNum.Value).gameObject;
                     Fsm.Event(Etarget, sendEvent);
                 }
                 if (!SendToParent.Value && SendToChildNum.Value == -1 && SendToChildName.Value != string.Empty)
                 {
-                    eventTarget.gameObject.OwnerOption = OwnerDefaultOption.UseOwner;
-                    var Etarget = new FsmEventTarget();
+                    var Etarget = new FsmEventTarget { target = FsmEventTarget.EventTarget.GameObject, gameObject = { OwnerOption = OwnerDefaultOption.SpecifyGameObject } };
                     Etarget.gameObject.GameObject.Value = eventTarget.gameObject.GameObject.Value.transform.Find(SendToChildName.Value).gameObject;
                     Fsm.Event(Etarget, sendEvent);
                 }

@@ -40,10 +40,11 @@ namespace HutongGames.PlayMaker.Actions
 				return null;
 			}
 
-			// Example: with 3 children this stores 2, and 2 % 3 keeps it 2.
+			// Example: with 3 children this stores 2, and 2 % 3 keeps it 2. With none it stores -1
+			// and null.
 			lastChildIndex.Value = go.transform.childCount - 1;
 
-			return (go == null) ? null : go.transform.GetChild(lastChildIndex.Value % go.transform.childCount).gameObject;
+			return (go.transform.childCount == 0) ? null : go.transform.GetChild(lastChildIndex.Value % go.transform.childCount).gameObject;
 		}
 	}
 }

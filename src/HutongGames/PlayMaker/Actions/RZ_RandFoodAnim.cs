@@ -170,8 +170,9 @@ namespace HutongGames.PlayMaker.Actions {
                 allChoices.Add("PERS_TARASHCHIT_1");
             }
 
-            //Generate random choise
-            storeString.Value = allChoices[Random.Range(0, allChoices.Count)].Value;
+            //Generate random choise; with none ticked storeString is left as it was
+            if (allChoices.Count > 0)
+                storeString.Value = allChoices[Random.Range(0, allChoices.Count)].Value;
         }
     }
 }

@@ -22,6 +22,8 @@ namespace HutongGames.PlayMaker.Actions
                 float leftEdge = Camera.main.transform.position.x - (Camera.main.orthographicSize * Camera.main.aspect);
                 float rightEdge = Camera.main.transform.position.x + (Camera.main.orthographicSize * Camera.main.aspect);
 
+                // After 2000 draws the last one is taken, allowed or not, as there may be none.
+                int tries = 0;
                 switch (randIndexes.Count)
                 {
                     case 0:
@@ -32,7 +34,7 @@ namespace HutongGames.PlayMaker.Actions
                                 // never picked.
                                 randIndex = UnityEngine.Random.Range(0, Owner.transform.childCount - 2);
                             } while (!(Owner.transform.GetChild(randIndex).transform.position.x > leftEdge
-                                && Owner.transform.GetChild(randIndex).transform.position.x < rightEdge));
+                                && Owner.transform.GetChild(randIndex).transform.position.x < rightEdge) && ++tries < 2000);
                             break;
                         }
                     case 1:
@@ -42,7 +44,7 @@ namespace HutongGames.PlayMaker.Actions
                                 randIndex = UnityEngine.Random.Range(0, Owner.transform.childCount - 2);                            
                             } while (!(randIndexes[randIndexes.Count - 1] != randIndex
                                 && Owner.transform.GetChild(randIndex).transform.position.x > leftEdge
-                                && Owner.transform.GetChild(randIndex).transform.position.x < rightEdge));
+                                && Owner.transform.GetChild(randIndex).transform.position.x < rightEdge) && ++tries < 2000);
                             break;
                         }
                     case 2:
@@ -53,7 +55,7 @@ namespace HutongGames.PlayMaker.Actions
                             } while (!(randIndexes[randIndexes.Count - 1] != randIndex
                                 && randIndexes[randIndexes.Count - 2] != randIndex                                
                                 && Owner.transform.GetChild(randIndex).transform.position.x > leftEdge
-                                && Owner.transform.GetChild(randIndex).transform.position.x < rightEdge));
+                                && Owner.transform.GetChild(randIndex).transform.position.x < rightEdge) && ++tries < 2000);
                             break;
                         }
                     default:
@@ -66,7 +68,7 @@ namespace HutongGames.PlayMaker.Actions
                                 || randIndexes[randIndexes.Count - 3] == randIndex)
 
                                 && Owner.transform.GetChild(randIndex).transform.position.x > leftEdge
-                                && Owner.transform.GetChild(randIndex).transform.position.x < rightEdge));
+                                && Owner.transform.GetChild(randIndex).transform.position.x < rightEdge) && ++tries < 2000);
                             break;
                         }
                 }

@@ -69,10 +69,9 @@ namespace HutongGames.PlayMaker.Actions
 			{
 				DateTime dateTime3 = DateTime.Parse(PlayerPrefs.GetString("Total/FirstLaunchTime"));
 				string text = string.Empty;
-				// Hours is the hour part, not the total, so the hour buckets apply only while Days
-				// is 0 or 1; at Days 1 and Hours 0 the result is "0-1 hour". Hours of 0 and 1 both
-				// give "0-1 hour".
-				if ((DateTime.Now - dateTime3).Days <= 1)
+				// The hour buckets cover the first day, where Hours is the whole count. Hours of 0
+				// and 1 both give "0-1 hour".
+				if ((DateTime.Now - dateTime3).Days < 1)
 				{
 					if ((DateTime.Now - dateTime3).Hours <= 1)
 					{
