@@ -798,10 +798,10 @@ public class AppSettings : FullInspector.BaseScriptableObject<FullInspector.Full
                     __InitShortBundlesId();
                 }
 
-                // Returns the freemium short id only when the lite/full model is on and the active
-                // edition is freemium. Every other case returns the paid short id. This condition
-                // is not the same as the one fullVersionAppId uses.
-                return _usingLiteFullModel && _activeAppType == MageAppType.freemium ? _shortBundleIds[MageAppType.freemium] : _shortBundleIds[MageAppType.paid];
+                // Returns the freemium short id only when the lite/full model is off and the active
+                // edition is freemium, as fullVersionAppId does. Every other case returns the paid
+                // short id.
+                return !_usingLiteFullModel && _activeAppType == MageAppType.freemium ? _shortBundleIds[MageAppType.freemium] : _shortBundleIds[MageAppType.paid];
             }
         }
 

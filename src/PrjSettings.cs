@@ -91,7 +91,7 @@ public class PrjSettings : BaseScriptableObject<FullSerializerSerializer>
 	public PrjPlatformSettings activePlatformSettings {
 		get {
 			var _platform = MgUnityHelper.platform;
-			return _platformSettings[_platform];
+			return _platformSettings.SafeGet(_platform, _defaultSettings);
 		}
 		private set {
 			var _platform = MgUnityHelper.platform;

@@ -30,8 +30,8 @@ namespace LanraRo
                 catch
                 {
                     _instance = ScriptableObject.CreateInstance<LanguageData>();
-                    // In the fallback, languageDataContainer is unset, so this throws out of the
-                    // getter.
+                    // The fallback's tables are all filled with HE.
+                    _instance.languageDataContainer = new LanguageDataContainer();
                     _instance.InitializeDictionaries();
                 }
 

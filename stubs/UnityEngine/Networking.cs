@@ -33,6 +33,9 @@ namespace UnityEngine
 
         public override bool keepWaiting => !isDone;
 
+        /// <summary>Lets go of the downloaded bytes.</summary>
+        public void Dispose() => data = null;
+
         /// <summary>Reads a PNG's size into the texture; any other data gives Unity's 8x8
         /// question-mark image. The pixels are not kept.</summary>
         public void LoadImageIntoTexture(Texture2D texture)
@@ -79,6 +82,9 @@ namespace UnityEngine.Networking
             });
             return operation;
         }
+
+        /// <summary>Lets go of the downloaded bytes.</summary>
+        public void Dispose() => downloadHandler.data = null;
 
         /// <summary>The error of a request for the address, or null with the bytes of the local
         /// file it names.</summary>

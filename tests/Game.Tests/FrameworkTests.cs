@@ -22,7 +22,7 @@ public class FrameworkTests : EngineTest
         AppSettings.AppInformation info = AppSettings.instance.appInfo;
         Assert.Equal(MageAppType.freemium, info.activeAppType);
         Assert.Equal("example.studio.kidsgame.freemium", info.bundleIdentifier);
-        Assert.Equal("example.studio.kidsgame.freemium", info.fullVersionAppId);
+        Assert.Equal(("example.studio.kidsgame.freemium", "kidsgame.freemium"), (info.fullVersionAppId, info.fullVersionShortBundleId));
         Assert.Equal("market://details?id=example.studio.kidsgame", info.GetFullVersionUri());
         Assert.Equal("en", AppSettings.instance.ui.defaultLangStr);
         Assert.Equal(19, AppSettings.instance.ui.supportedLang.Count);
@@ -115,6 +115,12 @@ public class FrameworkTests : EngineTest
         Assert.Equal(3, data.GetFoodSex("uk").Count);
         Assert.Null(data.GetFoodSex("en"));
         Assert.Null(data.GetFoodSex(null));
+        // An asset that does not load gives an empty instance, its tables all HE.
+        EngineLoop.Reset();
+        EngineLoop.SetAsset("LangData/LanraRo.LanguageData", new TextAsset(""));
+        LanguageData empty = LanguageData.Instance;
+        Assert.Equal(Sex.HE, empty.GetFoodSex("ru")[GameElements.APPLE]);
+        UnityEngine.Object.DestroyImmediate(empty);
     }
 
     [Fact]

@@ -303,10 +303,10 @@ public class PurchasePushReviewLinkTests : EngineTest, IDisposable
         Assert.False(view);
         Assert.Equal(MageAppUIViewMode.None, AppState.instance.uiViewMode);
 
+        // After a show the count starts again: the fifth event passes the retry threshold of 4.
         UnityEngine.Object.DestroyImmediate(prefab);
-        Request();
-        Request();
-        Assert.Equal(new[] { "break", "break", "done MageReviewButton", "break", "error" }, calls);
+        for (int i = 0; i < 5; i++) Request();
+        Assert.Equal(new[] { "break", "break", "done MageReviewButton", "break", "break", "break", "break", "error" }, calls);
     }
 
     [Fact]

@@ -251,7 +251,7 @@ namespace RENNOVIA.Services.DynamicLinks
                 codeVersion = RemoteSettings.GetInt(codeVersionKey);
 
             if (codeVersion > 0) {
-                if (_state.isEqualVersion(codeVersion))
+                if (_state != null && _state.isEqualVersion(codeVersion))
                     return;
                 else
                     StartCoroutine(AsyncRemoteUpdateAppLinks(codeVersion));
@@ -292,6 +292,7 @@ namespace RENNOVIA.Services.DynamicLinks
                         UpdateAppLinks();
                     }
             }
+            request.request.Dispose();
 
             yield break;
         }

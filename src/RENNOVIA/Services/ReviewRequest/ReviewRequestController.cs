@@ -95,8 +95,7 @@ namespace RENNOVIA.Services.ReviewRequest
 			// threshold of 4.
 			_countEvent++;
 
-			// _countEvent is never reset after a show, so once it passes the threshold every later
-			// call in the session passes too.
+			// A show starts the count again.
 			return (!_isRetryShowing) ? _firstShowReview < _countEvent : _retryShowReview < _countEvent ;
 		}
 
@@ -117,6 +116,7 @@ namespace RENNOVIA.Services.ReviewRequest
 			// The show is counted and saved before the view is built, so it still counts if
 			// building the view fails.
 			_countShow++;
+			_countEvent = 0;
 			SaveData();
 
 			_uiReviewPrefab = Instantiate(_uiReviewPrefab);

@@ -184,6 +184,7 @@ namespace ZalteRex.Services.Push
                     ? Texture2D.blackTexture
                     : banner2D;
             }
+            www.Dispose();
             _bannerInProcess = false;
 
             if (PushNotificationState.banner != null &&
