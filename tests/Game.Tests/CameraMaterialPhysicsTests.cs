@@ -233,7 +233,7 @@ public class CameraMaterialPhysicsTests : EngineTest
         MainCamera(new Vector3(10, 0, -10));
         EngineLoop.MousePosition = new Vector3(768, 192);
         var norm = New<RZ_GetMouseXY>(x => { x.storeResultX = 0; x.storeResultY = 0; x.everyFrame = true; x.ScreenToWorldPoint = false; });
-        var world = New<RZ_GetMouseXY>(x => { x.storeResultX = 0; x.storeResultY = 0; x.normalize = false; x.everyFrame = false; x.ScreenToWorldPoint = true; });
+        var world = New<RZ_GetMouseXY>(x => { x.storeResultX = 0; x.storeResultY = 0; x.everyFrame = false; x.ScreenToWorldPoint = true; });
         Run(norm);
         Run(world);
         Assert.Equal((0.75f, 0.25f), (norm.storeResultX.Value, norm.storeResultY.Value));
@@ -362,9 +362,14 @@ public class CameraMaterialPhysicsTests : EngineTest
         var image = Make("Image", parent.gameObject).AddComponent<Image>();
         image.material = new Material(Shader.Find("UI/Default")) { color = Color.white };
         image.color = new Color(0, 1, 0, 1);
-        Run(New<RZ_SetColor>(x => { x.GO = Target(parent.gameObject); x.FromSelfColor = true; x.isRecursive = true; x.ToColor = Color.red; x.time = 1; }), frames: 0);
+        var both = Run(New<RZ_SetColor>(x => { x.GO = Target(parent.gameObject); x.FromSelfColor = true; x.isRecursive = true; x.ToColor = Color.red; x.time = 1; x.finishEvent = Done; }), frames: 0);
+        both.Fsm.GetState("DONE").AddTransition("DONE", "AGAIN");
+        both.Fsm.AddState("AGAIN");
         Frames(2, 0.25f);
         Assert.Equal((new Color(0.125f, 0.875f, 0, 1), new Color(0.25f, 0.75f, 0, 1)), (parent.material.color, image.material.color));
+        // The parent reaches the colour first in a frame, and the finish event still goes once.
+        Frames(2, 0.5f);
+        Assert.Equal((Color.red, Color.red, "DONE"), (parent.material.color, image.material.color, both.ActiveStateName));
     }
 
     [Fact]
@@ -494,12 +499,13 @@ public class CameraMaterialPhysicsTests : EngineTest
         root.sharedMaterial.mainTexture = tex;
         var extra = Rend("Extra", root.gameObject);
         var plain = Make("Plain", root.gameObject);
+        Material before = root.material;
         Run(New<RZ_CreateShadowObject>(x => { x.obj = Target(root.gameObject); x.color = Color.black; x.namesForDestroy = new FsmArray { Values = new object[] { "Extra" } }; }), frames: 0);
         Frames(1);
         Material m = root.sharedMaterial;
         Assert.Equal(("SHADOW", Silhouette, Color.black, tex), (root.name, m.shader.name, m.color, m.mainTexture));
         Assert.Matches("^SHADOW_ID[0-9]+_mat$", m.name);
-        Assert.Equal(("Plain", false), (plain.name, (bool)extra));
+        Assert.Equal(("Plain", false, false), (plain.name, (bool)extra, (bool)before));
     }
 
     [Fact]
@@ -509,12 +515,16 @@ public class CameraMaterialPhysicsTests : EngineTest
         var slots = Enumerable.Range(0, 3).Select(i => Make("Slot" + i).AddComponent<Image>()).ToArray();
         slots[2].material = new Material(Shader.Find("UI/Default"));
         Material num = new Material(Shader.Find("UI/Default")) { name = "NUM" }, fun = new Material(num) { name = "FUN" };
-        Run(New<Total_IAPGamesOrder>(x =>
+        var order = New<Total_IAPGamesOrder>(x =>
         {
             x.gameObjects = slots.Select(s => (FsmGameObject)s.gameObject).ToArray();
             x.gameMaterials = new FsmMaterial[] { num, fun };
-        }));
+        });
+        Run(order);
         Assert.Equal(new[] { fun, num, slots[0].defaultMaterial }, slots.Select(s => s.material));
+        PlayerPrefs.SetString("Total/GamesOrder", "NUM_FUN_PIZ");
+        Run(order);
+        Assert.Equal(new[] { num, fun }, slots.Take(2).Select(s => s.material));
     }
 
     [Fact]

@@ -241,6 +241,9 @@ public class PlainActionTests : EngineTest
         Assert.Equal(("Idle", "Got", "Idle"), (grandparent.ActiveStateName, parent.ActiveStateName, self.ActiveStateName));
         Run(New<RZ_SendEventToParent>(x => { x.gameObject = Target(self.gameObject); x.sendEvent = new FsmEvent("PING"); x.parentLevel = 2; }));
         Assert.Equal("Got", grandparent.ActiveStateName);
+        var root = New<RZ_SendEventToParent>(x => { x.gameObject = Target(grandparent.gameObject); x.sendEvent = new FsmEvent("PING"); x.parentLevel = 1; });
+        Run(root);
+        Assert.True(root.Finished);
     }
 
     [Fact]

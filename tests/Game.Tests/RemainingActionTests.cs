@@ -204,6 +204,8 @@ public class RemainingActionTests : EngineTest
         }
         Assert.Equal(3, Draw(true, true));
         Assert.Equal(7, Draw(true, false));
+        // A range holding only the exception gives the exception.
+        Assert.Equal(2, Draw(false, true));
     }
 
     [Fact]
@@ -244,13 +246,17 @@ public class RemainingActionTests : EngineTest
     }
 
     [Fact]
-    public void NessesaryArrayAppendsZerosAndMarksDistinctSlotsBeforeTheLast()
+    public void NessesaryArrayAppendsZerosAndMarksDistinctSlots()
     {
         var a = New<DK_CON_GenerateNessesaryArray>(x => { x.nessesaryCount = 5; x.CountInCycle = 8; x.NessesaryArray = new FsmArray(); });
         Run(a);
         object[] v = Values(a.NessesaryArray);
-        Assert.Equal((8, 0), (v.Length, v[7]));
+        Assert.Equal(8, v.Length);
         Assert.Equal(5, v.Count(x => (int)x == 1));
+        // As many marks as slots: every slot, the last too, is marked.
+        var full = New<DK_CON_GenerateNessesaryArray>(x => { x.nessesaryCount = 3; x.CountInCycle = 4; x.NessesaryArray = new FsmArray(); });
+        Run(full);
+        Assert.Equal(new object[] { 1, 1, 1, 1 }, Values(full.NessesaryArray));
     }
 
     [Fact]
@@ -315,6 +321,11 @@ public class RemainingActionTests : EngineTest
         Assert.True(val[0] < box[0] && box[1] < val[1] && val[2] < box[2]);
         Assert.Equal(6, box.Concat(val).Distinct().Count());
         Assert.All(box.Zip(val, (b, v) => Math.Abs(b - v)), d => Assert.InRange(d, 2, 5));
+        // Entered again, it draws three more; at 2 the third box can't be told apart, yet it ends.
+        Run(a);
+        var two = New<DK_CON_GenerateConveyerValues>(x => { x.maxValue = 2; x.ConvValuesArray = new FsmArray(); x.BoxBaluesArray = new FsmArray(); });
+        Run(two);
+        Assert.Equal((6, true), (Values(a.ConvValuesArray).Length, two.Finished));
     }
 
     [Fact]
@@ -540,9 +551,12 @@ public class RemainingActionTests : EngineTest
     public void WaterBobsFirstDownLevelledAfterADropThenUp()
     {
         var go = Make("Box");
-        Run(New<DK_CON_WaterBehaviour>(x => { x.gameObject = Target(go); x.speed = 6000f; x.dropped = true; }), frames: 2);
+        FsmBool dropped = true;
+        Run(New<DK_CON_WaterBehaviour>(x => { x.gameObject = Target(go); x.speed = 6000f; x.dropped = dropped; }), frames: 2);
         Vector3 low = go.transform.localPosition;
         Assert.True(low.x == 0f && low.y >= -100f && low.y <= -50f);
+        // The drop is cleared on the variable the FSM holds, so it sees the next one.
+        Assert.False(dropped.Value);
         Assert.Equal(0f, go.transform.localRotation.z, 4);
         Frames(2);
         Assert.InRange(go.transform.localPosition.y, 50f, 100f);
@@ -574,6 +588,10 @@ public class RemainingActionTests : EngineTest
         }), frames: 60);
         Assert.Equal(("LANDED", "Got"), (fsm.ActiveStateName, ground.ActiveStateName));
         Assert.True((go.transform.position - new Vector3(10, 0, 0)).magnitude < 1e-3f);
+        // Imitating the jump with no landing event, it lands, settles its scale and finishes.
+        var still = Make("Still");
+        var jump = Run(New<DK_Quadratic_Bezier_Moving_JUMP>(x => (x.gameObject, x.TargetPosition, x.Heigh, x.Speed, x.ImitateJump, x.FinishEvent) = (Target(still), new Vector3(10, 0, 0), 5f, 60f, true, new FsmEvent("LANDED"))), frames: 120);
+        Assert.Equal(("LANDED", Vector3.one), (jump.ActiveStateName, still.transform.localScale));
     }
 
     [Fact]

@@ -255,7 +255,7 @@ public class SoundAnimationTests : EngineTest
     }
 
     [Fact]
-    public void GetAnimTimeStoresTheNormalizedTimeOrTheLengthAndSkipsWhatIsMissing()
+    public void GetAnimTimeStoresTheNormalizedTimeOrTheTimeAndSkipsWhatIsMissing()
     {
         var cat = Make("Cat");
         Clips(cat, ("walk", 2f))["walk"].time = 0.5f;
@@ -265,7 +265,7 @@ public class SoundAnimationTests : EngineTest
             Run(a);
             return a.time.Value;
         }
-        Assert.Equal((0.25f, 2f, -1f), (Get("walk", true), Get("walk", false), Get("run", false)));
+        Assert.Equal((0.25f, 0.5f, -1f), (Get("walk", true), Get("walk", false), Get("run", false)));
     }
 
     [Fact]

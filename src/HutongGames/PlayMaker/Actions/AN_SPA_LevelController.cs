@@ -46,9 +46,8 @@ namespace HutongGames.PlayMaker.Actions
                 }
                 else
                 {
-                    // Without the +1 here, firstLevel itself is never picked, and a firstLevel of
-                    // 1 gives a count of 1.
-                    this.foodCount.Value = UnityEngine.Random.Range(1, this.firstLevel.Value);
+                    // As in game mode, the +1 lets firstLevel itself be picked.
+                    this.foodCount.Value = UnityEngine.Random.Range(1, this.firstLevel.Value + 1);
                 }
                 this.trueFoodBuffer.Value.transform.GetChild(i).gameObject.name = this.foodCount.Value + string.Empty;
                 GameObject original = this.FoodContainter.Value.transform.GetChild(UnityEngine.Random.Range(0, this.FoodContainter.Value.transform.childCount)).gameObject;

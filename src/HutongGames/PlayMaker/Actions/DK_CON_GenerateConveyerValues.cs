@@ -19,6 +19,7 @@ namespace HutongGames.PlayMaker.Actions
         public FsmInt maxValue;
         int[] checkBuff = new int[6];
         int k;
+        int redraws;
 
         public override void Reset()
         {
@@ -35,6 +36,8 @@ namespace HutongGames.PlayMaker.Actions
             int first = 0;
             int second = 0;
             int third = 0;
+            k = 0;
+            checkBuff = new int[6];
             
             MakeValues(first);
             // Stages 0 and 2 use val < box, and stage 1 uses box < val.
@@ -68,14 +71,15 @@ namespace HutongGames.PlayMaker.Actions
             // box 7 with val 3 is accepted.
             if (maxValue.Value >= 6)
             {
-                if (checkBuff.Contains(box) || checkBuff.Contains(val) || dif > 5 || dif < 2)
+                if ((checkBuff.Contains(box) || checkBuff.Contains(val) || dif > 5 || dif < 2) && redraws++ < 1000)
                 {
-                    // Redraws by recursion until the rules hold. This can recurse without end if
-                    // no valid pair exists.
+                    // Redraws by recursion until the rules hold. As no valid pair may be left, the
+                    // 1000th redraw is taken as it is.
                     MakeValues(etap);
                 }
                 else
                 {
+                    redraws = 0;
                     checkBuff[k] = box;
                     checkBuff[k + 1] = val;
 
@@ -90,12 +94,13 @@ namespace HutongGames.PlayMaker.Actions
             else
             {
                 // Below 6, only the box values must be distinct.
-                if (checkBuff.Contains(box))
+                if (checkBuff.Contains(box) && redraws++ < 1000)
                 {
                     MakeValues(etap);
                 }
                 else
                 {
+                    redraws = 0;
                     checkBuff[k] = box;
 
                     ConvValuesArray.Resize(ConvValuesArray.Length + 1);

@@ -47,11 +47,11 @@ namespace HutongGames.PlayMaker.Actions
         {
             int newInRow;
 
-            // The upper bound is exclusive, so the last slot is never marked.
-            newInRow = Random.Range(0, NessesaryArray.Length - 1);
+            // The upper bound is exclusive, so every slot can be marked.
+            newInRow = Random.Range(0, NessesaryArray.Length);
             if((int)NessesaryArray.Get(newInRow) == 1)
             {
-                // Retries until it hits an unmarked slot. It needs more eligible slots than marks
+                // Retries until it hits an unmarked slot. It needs at least as many slots as marks
                 // to finish.
                 MakePos();
             }

@@ -87,7 +87,7 @@ namespace HutongGames.PlayMaker.Actions
             if (dropped.Value)
             {
                 // Cleared so only the first trip after a drop levels the rotation to 0.
-                dropped = false;
+                dropped.Value = false;
                 _newRotation = Quaternion.Euler(new Vector3(0, 0, 0));
                 
             }

@@ -129,13 +129,11 @@ namespace HutongGames.PlayMaker.Actions
             }
             else
             {
-                // With ImitateJump the action does not finish on arrival; TransformJump finishes
-                // it once the scale settles. Without both JumpOnGroundEvent and JumpEventTarget,
-                // grounded is never set here, and finishing then depends only on how the scale
-                // settles.
+                // With ImitateJump the action does not finish on arrival; it lands here, and
+                // TransformJump finishes it once the scale settles.
                 if (ImitateJump.Value)
                 {
-                    if (JumpOnGroundEvent != null && JumpEventTarget != null && !groundChecked)
+                    if (!groundChecked)
                     {
                         groundChecked = true;
                         grounded = true;

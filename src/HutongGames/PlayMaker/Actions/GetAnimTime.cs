@@ -69,7 +69,7 @@ namespace HutongGames.PlayMaker.Actions
             if (normalized)
                 time.Value = anim.normalizedTime;
             else
-                time.Value = anim.length;
+                time.Value = anim.time;
 		}	
 	}
 }

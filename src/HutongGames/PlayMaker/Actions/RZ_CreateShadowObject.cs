@@ -86,6 +86,8 @@ namespace HutongGames.PlayMaker.Actions {
                 newMat.color = color.Value;
                 newMat.mainTexture = oldMat.mainTexture;
                 thisRenderer.material = newMat;
+                // The replaced instance is no longer used.
+                Object.Destroy(oldMat);
             }
         }
 

@@ -10,14 +10,14 @@ namespace HutongGames.PlayMaker.Actions {
         public FsmString[] ExcludedNamesGo;
 
         /// <summary>
-        /// The list is never cleared, so names from earlier entries into the state still exclude
-        /// children.
+        /// The names excluded on this entry into the state.
         /// </summary>
         List<string>_lstString=new List<string>();
 
 
         public override void OnEnter()
         {
+            _lstString.Clear();
             for(int i=0;i<ExcludedNamesGo.Length;i++)
             {
                 _lstString.Add(ExcludedNamesGo[i].Value);

@@ -50,12 +50,11 @@ namespace HutongGames.PlayMaker.Actions
 					value /= UnityEngine.Screen.height;
 			   	}
 
-				// ScreenToWorldPoint receives the value as given, already divided by screen size
-				// when normalize is set.
+				// ScreenToWorldPoint takes the pixel position, so normalize does not apply to it.
 				if(ScreenToWorldPoint.Value)
 				{
 					// Only y is taken from the result. x and z are passed as 0.
-					storeResultY.Value =   UnityEngine.Camera.main.ScreenToWorldPoint(new UnityEngine.Vector3(0, value, 0)).y;
+					storeResultY.Value =   UnityEngine.Camera.main.ScreenToWorldPoint(new UnityEngine.Vector3(0, UnityEngine.InputMT.mousePosition.y, 0)).y;
 				}
 				else
 				{
@@ -77,7 +76,7 @@ namespace HutongGames.PlayMaker.Actions
 
 				if(ScreenToWorldPoint.Value)
 				{
-					storeResultX.Value = UnityEngine.Camera.main.ScreenToWorldPoint(new UnityEngine.Vector3(value, 0, 0)).x;
+					storeResultX.Value = UnityEngine.Camera.main.ScreenToWorldPoint(new UnityEngine.Vector3(UnityEngine.InputMT.mousePosition.x, 0, 0)).x;
 				}
 				else
 				{

@@ -82,6 +82,7 @@ namespace HutongGames.PlayMaker.Actions
 					{
 						LogWarning("Missing animName or no GO!");
 						Finish();
+						return;
 					}
 
 					anim = animComponent[animationName.Value];

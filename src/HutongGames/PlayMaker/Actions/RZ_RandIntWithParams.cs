@@ -37,8 +37,8 @@ namespace HutongGames.PlayMaker.Actions {
             // When on is false, storeResult keeps its old value and the action just finishes.
             if (on.Value)
             {
-                // Draws again until the value differs from except, so except is never stored while
-                // on is true.
+                // Draws again until the value differs from except, so except is stored only when
+                // the range holds nothing else.
                 do
                 {
                     // Integer Range excludes its max, so +1 lets max itself come up: min 0, max
@@ -46,7 +46,7 @@ namespace HutongGames.PlayMaker.Actions {
                     storeResult.Value = inclusiveMax? 
                         UnityEngine.Random.Range(min.Value, max.Value+1): 
                         UnityEngine.Random.Range(min.Value, max.Value);
-                }while( storeResult.Value == except.Value);
+                }while( storeResult.Value == except.Value && (inclusiveMax ? max.Value + 1 : max.Value) - min.Value > 1);
             }
 
             Finish();

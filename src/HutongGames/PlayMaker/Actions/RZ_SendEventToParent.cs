@@ -38,7 +38,7 @@ namespace HutongGames.PlayMaker.Actions
 			else
 			{
 				// Level 1 or below sends to the direct parent's FSM.
-				if(GO.transform.parent.GetComponent<PlayMakerFSM>())
+				if(GO.transform.parent && GO.transform.parent.GetComponent<PlayMakerFSM>())
 				{
 					GO.transform.parent.GetComponent<PlayMakerFSM>().SendEvent(sendEvent.Name);
 				}

@@ -137,9 +137,9 @@ public class RZ_SetColor : FsmStateAction
                     B = Mathf.Lerp(fromB, ToColor.Value.b, lerpTime);
                     A = Mathf.Lerp(fromA, ToColor.Value.a, lerpTime);
                     material.color = new Color(R, G, B, A);
-                    // Once lerpTime reaches 1, each further object in the same frame also calls
-                    // CustomFinish.
-                    if (lerpTime >= 1f)
+                    // Once lerpTime reaches 1 the action finishes once; further objects in the same
+                    // frame only take the colour.
+                    if (lerpTime >= 1f && !Finished)
                     {
                         CustomFinish();
                     }

@@ -44,7 +44,7 @@ namespace HutongGames.PlayMaker.Actions
 		void DoResetAnimations()
 		{
 			//value less than 0 will throw an error, so just set to 0 here
-			if (animTime.Value < 0) animTime = 0;
+			if (animTime.Value < 0) animTime.Value = 0;
 			
 			Animation animation = go.GetComponent<Animation>();
 			string name;

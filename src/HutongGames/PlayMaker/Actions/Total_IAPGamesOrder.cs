@@ -33,15 +33,13 @@ namespace HutongGames.PlayMaker.Actions
       {"TRI","SPACE_TRIP"},
     };
     string gamesOrder = string.Empty;
-    /// <summary>
-    /// Kept between entries, so a second entry adds duplicate keys and throws inside the catch,
-    /// leaving icons unchanged.
-    /// </summary>
     Dictionary<string,int> gamesOrderDictionary = new Dictionary<string, int>();
     private int index = 0;
     public override void OnEnter()
     {
         try {
+            gamesOrderDictionary.Clear();
+            index = 0;
             gamesOrder = PlayerPrefs.GetString("Total/GamesOrder");
             for (int i = 0; i < gamesOrder.Length; i++) {
               if (gamesOrder[i] == '_') {
