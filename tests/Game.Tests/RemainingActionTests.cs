@@ -316,16 +316,21 @@ public class RemainingActionTests : EngineTest
     public void ConveyerValuesAlternateTheOrderAndKeepTheGapsAndValuesDistinct()
     {
         var a = New<DK_CON_GenerateConveyerValues>(x => { x.maxValue = 9; x.ConvValuesArray = new FsmArray(); x.BoxBaluesArray = new FsmArray(); });
-        Run(a);
-        int[] box = Values(a.ConvValuesArray).Cast<int>().ToArray(), val = Values(a.BoxBaluesArray).Cast<int>().ToArray();
-        Assert.True(val[0] < box[0] && box[1] < val[1] && val[2] < box[2]);
-        Assert.Equal(6, box.Concat(val).Distinct().Count());
-        Assert.All(box.Zip(val, (b, v) => Math.Abs(b - v)), d => Assert.InRange(d, 2, 5));
-        // Entered again, it draws three more; at 2 the third box can't be told apart, yet it ends.
-        Run(a);
+        // Entered again and again, then at 6, where a stage may find no legal pair left: each
+        // entry appends three more pairs that keep the rules.
+        for (int n = 1; n <= 20; n++)
+        {
+            if (n == 3) a.maxValue = 6;
+            Run(a);
+            int[] box = Values(a.ConvValuesArray).Cast<int>().Skip(3 * n - 3).ToArray(), val = Values(a.BoxBaluesArray).Cast<int>().Skip(3 * n - 3).ToArray();
+            Assert.True(val[0] < box[0] && box[1] < val[1] && val[2] < box[2]);
+            Assert.Equal(6, box.Concat(val).Distinct().Count());
+            Assert.All(box.Zip(val, (b, v) => Math.Abs(b - v)), d => Assert.InRange(d, 2, 5));
+        }
+        // At 2 the third box can't be told apart, yet it ends.
         var two = New<DK_CON_GenerateConveyerValues>(x => { x.maxValue = 2; x.ConvValuesArray = new FsmArray(); x.BoxBaluesArray = new FsmArray(); });
         Run(two);
-        Assert.Equal((6, true), (Values(a.ConvValuesArray).Length, two.Finished));
+        Assert.True(two.Finished);
     }
 
     [Fact]

@@ -20,6 +20,7 @@ namespace HutongGames.PlayMaker.Actions
         int[] checkBuff = new int[6];
         int k;
         int redraws;
+        bool stuck;
 
         public override void Reset()
         {
@@ -36,8 +37,10 @@ namespace HutongGames.PlayMaker.Actions
             int first = 0;
             int second = 0;
             int third = 0;
+            int start = ConvValuesArray.Length;
             k = 0;
             checkBuff = new int[6];
+            stuck = false;
             
             MakeValues(first);
             // Stages 0 and 2 use val < box, and stage 1 uses box < val.
@@ -45,6 +48,13 @@ namespace HutongGames.PlayMaker.Actions
             MakeValues(first);
             first++;
             MakeValues(first);
+            // A stage with no legal pair left starts the three again.
+            if (stuck)
+            {
+                ConvValuesArray.Resize(start);
+                BoxBaluesArray.Resize(start);
+                Calculate();
+            }
         }
 
         private void MakeValues(int etap)
@@ -73,12 +83,13 @@ namespace HutongGames.PlayMaker.Actions
             {
                 if ((checkBuff.Contains(box) || checkBuff.Contains(val) || dif > 5 || dif < 2) && redraws++ < 1000)
                 {
-                    // Redraws by recursion until the rules hold. As no valid pair may be left, the
-                    // 1000th redraw is taken as it is.
+                    // Redraws by recursion until the rules hold, 1000 times at most, as no valid
+                    // pair may be left.
                     MakeValues(etap);
                 }
                 else
                 {
+                    stuck |= redraws > 1000;
                     redraws = 0;
                     checkBuff[k] = box;
                     checkBuff[k + 1] = val;
@@ -93,7 +104,8 @@ namespace HutongGames.PlayMaker.Actions
             }
             else
             {
-                // Below 6, only the box values must be distinct.
+                // Below 6, only the box values must be distinct. With few values no distinct box
+                // may be left, so the 1000th redraw is taken as it is.
                 if (checkBuff.Contains(box) && redraws++ < 1000)
                 {
                     MakeValues(etap);
