@@ -79,8 +79,8 @@ namespace HutongGames.PlayMaker.Actions
 				t += 0.1f;
                 if ( i > 0)
 				{
-					// Sums the chord lengths as an approximation of the arc length, used to set
-					// the travel time.
+					// Sums the chord lengths as an approximation of the arc length. As in the JUMP
+					// version, the move runs by speed alone and does not time itself by it.
 					curveLenght += Vector3.Distance( Positions[ i ], Positions[ i - 1 ] );
 				}
 			}
