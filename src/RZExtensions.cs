@@ -59,20 +59,19 @@ public static class RZExtensions
 	/// </summary>
 	public static bool IsAnimationPlaying(this GameObject go, string name = "", bool isRecursive = false)
 	{
-		bool flag = false;
-		flag = IsAnimationPlay(go, name);
-		if (flag)
+		bool playing = IsAnimationPlay(go, name);
+		if (playing)
 		{
-			return flag;
+			return playing;
 		}
 		if (isRecursive)
 		{
 			for (int i = 0; i < go.transform.childCount; i++)
 			{
-				flag = IsAnimationPlaying(go.transform.GetChild(i).gameObject, name, isRecursive: true);
-				if (flag)
+				playing = IsAnimationPlaying(go.transform.GetChild(i).gameObject, name, isRecursive: true);
+				if (playing)
 				{
-					return flag;
+					return playing;
 				}
 			}
 		}
@@ -81,40 +80,40 @@ public static class RZExtensions
 
 	private static bool IsAnimationPlay(GameObject go, string name = "")
 	{
-		Animation component = go.GetComponent<Animation>();
-		if (component != null)
+		Animation animation = go.GetComponent<Animation>();
+		if (animation != null)
 		{
 			if (!string.IsNullOrEmpty(name))
 			{
-				return component.IsPlaying(name);
+				return animation.IsPlaying(name);
 			}
-			return component.isPlaying;
+			return animation.isPlaying;
 		}
 		return false;
 	}
 
 	public static void SetAlpha(this GameObject go, float alpha)
 	{
-		if ((bool)go)
+		if (go)
 		{
-			MeshRenderer component = go.GetComponent<MeshRenderer>();
-			if (component != null)
+			MeshRenderer renderer = go.GetComponent<MeshRenderer>();
+			if (renderer != null)
 			{
 				// Materials without _Color get their shader swapped so color alpha can be written.
-				if (!component.material.HasProperty("_Color"))
+				if (!renderer.material.HasProperty("_Color"))
 				{
-					component.material.shader = Shader.Find("Unlit/AlphaSelfIllumWithFade");
+					renderer.material.shader = Shader.Find("Unlit/AlphaSelfIllumWithFade");
 				}
-				Color color = component.material.color;
+				Color color = renderer.material.color;
 				color.a = alpha;
-				component.material.color = color;
+				renderer.material.color = color;
 			}
 		}
 	}
 
 	public static void RecursiveSetAlpha(this GameObject go, float alpha)
 	{
-		if ((bool)go)
+		if (go)
 		{
 			SetAlpha(go, alpha);
 			for (int i = 0; i < go.transform.childCount; i++)
@@ -129,26 +128,26 @@ public static class RZExtensions
 
 	public static void ResetAnimation(this GameObject go)
 	{
-		if (!(go != null))
+		if (go == null)
 		{
 			return;
 		}
-		Animation component = go.GetComponent<Animation>();
-		if (!(component != null))
+		Animation animation = go.GetComponent<Animation>();
+		if (animation == null)
 		{
 			return;
 		}
 		// Rewinds only clips that are playing, samples frame zero, then disables them, leaving the
 		// pose at the start.
-		foreach (AnimationState item in component)
+		foreach (AnimationState state in animation)
 		{
-			string name = item.name;
-			if (component.IsPlaying(name))
+			string name = state.name;
+			if (animation.IsPlaying(name))
 			{
-				component[name].time = 0f;
-				component[name].enabled = true;
-				component.Sample();
-				component[name].enabled = false;
+				animation[name].time = 0f;
+				animation[name].enabled = true;
+				animation.Sample();
+				animation[name].enabled = false;
 			}
 		}
 	}
@@ -158,7 +157,7 @@ public static class RZExtensions
 	/// </summary>
 	public static void RecursiveResetAnimation(this GameObject go)
 	{
-		if ((bool)go)
+		if (go)
 		{
 			ResetAnimation(go);
 			for (int i = 0; i < go.transform.childCount; i++)
@@ -170,12 +169,12 @@ public static class RZExtensions
 
 	public static void SendEventToGameObject(this GameObject go, string eventName)
 	{
-		if ((bool)go && !string.IsNullOrEmpty(eventName))
+		if (go && !string.IsNullOrEmpty(eventName))
 		{
-			PlayMakerFSM component = go.GetComponent<PlayMakerFSM>();
-			if ((bool)component)
+			PlayMakerFSM fsm = go.GetComponent<PlayMakerFSM>();
+			if (fsm)
 			{
-				component.SendEvent(eventName);
+				fsm.SendEvent(eventName);
 			}
 		}
 	}
@@ -185,7 +184,7 @@ public static class RZExtensions
 	/// </summary>
 	public static void RecursiveSendEventToGameObject(this GameObject go, string eventName)
 	{
-		if ((bool)go && !string.IsNullOrEmpty(eventName))
+		if (go && !string.IsNullOrEmpty(eventName))
 		{
 			SendEventToGameObject(go, eventName);
 			for (int i = 0; i < go.transform.childCount; i++)
@@ -203,13 +202,13 @@ public static class RZExtensions
 		}
 		// Depth-first: a child's subtree is searched before its later siblings. An empty name
 		// never matches.
-		foreach (Transform item in go.transform)
+		foreach (Transform child in go.transform)
 		{
-			if (!string.IsNullOrEmpty(name) && item.name == name)
+			if (!string.IsNullOrEmpty(name) && child.name == name)
 			{
-				return item.gameObject;
+				return child.gameObject;
 			}
-			GameObject childByName = item.gameObject.GetChildByName(name);
+			GameObject childByName = child.gameObject.GetChildByName(name);
 			if (childByName != null)
 			{
 				return childByName;
