@@ -165,7 +165,7 @@ namespace Beldero.Utils
             // unit rectangle (0, 0, 1, 1) instead of src, so the half that is not overridden gets
             // defaults.
             Vector4 _GradientXYWH = (overrides & mask_GradientXYWH) == Overrides.none
-                ? (Vector4)src.GetVector(id_GradientXYWH)
+                ? src.GetVector(id_GradientXYWH)
                 : new Vector4(0.0f, 0.0f, 1.0f, 1.0f);
             if ((overrides & Overrides.gradientPosition) != Overrides.none)
             { _GradientXYWH.x = gradientPosition.x; _GradientXYWH.y = gradientPosition.y; }
@@ -194,7 +194,7 @@ namespace Beldero.Utils
             // As with the gradient, overriding any displacement component resets the others to
             // zero instead of taking them from src.
             Vector4 _DisplaceUVCF = (overrides & mask_DisplaceUVCF) == Overrides.none
-                    ? (Vector4)src.GetVector(id_DisplaceUVCF)
+                    ? src.GetVector(id_DisplaceUVCF)
                     : new Vector4(0.0f, 0.0f, 0.0f, 0.0f);
             if ((overrides & Overrides.displaceUV) != Overrides.none)
             { _DisplaceUVCF.x = displaceUV.x; _DisplaceUVCF.y = displaceUV.y; }
@@ -209,7 +209,7 @@ namespace Beldero.Utils
                     ? shadowColor   : src.GetColor(id_ShadowColor);
             // Overriding any shadow component starts all four from zero.
             Vector4 _ShadowXYSB = (overrides & mask_ShadowXYSB) == Overrides.none
-                    ? (Vector4)src.GetVector(id_ShadowXYSB)
+                    ? src.GetVector(id_ShadowXYSB)
                     : new Vector4(0.0f, 0.0f, 0.0f, 0.0f);
             if ((overrides & Overrides.shadowPosition) != Overrides.none)
             { _ShadowXYSB.x = shadowPosition.x; _ShadowXYSB.y = shadowPosition.y; }
@@ -286,17 +286,17 @@ namespace Beldero.Utils
             float _GradientRelative = src.GetFloat(id_GradientRelative);
             Color _GradientColor0 = src.GetColor(id_GradientColor0);
             Color _GradientColor1 = src.GetColor(id_GradientColor1);
-            Vector4 _GradientXYWH = (Vector4)src.GetVector(id_GradientXYWH);
+            Vector4 _GradientXYWH = src.GetVector(id_GradientXYWH);
             float _gradientAngle  = src.GetFloat(id_GradientAngle);
             Color _BorderColor = src.GetColor(id_BorderColor);
             float _BorderRadius = src.GetFloat(id_BorderRadius);
             float _BorderSize   = src.GetFloat(id_BorderSize  );
             float _BorderBlur   = src.GetFloat(id_BorderBlur  );
             Texture _DisplaceTex = src.GetTexture(id_DisplaceTex);
-            Vector4 _DisplaceUVCF = (Vector4)src.GetVector(id_DisplaceUVCF);
+            Vector4 _DisplaceUVCF = src.GetVector(id_DisplaceUVCF);
             bool _UseDisplace = _DisplaceUVCF.w != 0.0f;
             Color _ShadowColor = src.GetColor(id_ShadowColor);
-            Vector4 _ShadowXYSB = (Vector4)src.GetVector(id_ShadowXYSB);
+            Vector4 _ShadowXYSB = src.GetVector(id_ShadowXYSB);
 
             mat.SetVector(id_QuadXYWH, src.GetVector(id_QuadXYWH));
             mat.SetTexture(id_MainTex, _Texture);
