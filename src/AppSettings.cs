@@ -911,8 +911,7 @@ public class AppSettings : FullInspector.BaseScriptableObject<FullInspector.Full
                 }
 
                 // A missing edition reads as false instead of throwing.
-                bool value = _splitBinary.SafeGet(_activeAppType, false);
-                return value;
+                return _splitBinary.SafeGet(_activeAppType, false);
             }
 
             private set {
@@ -1201,7 +1200,7 @@ public class AppSettings : FullInspector.BaseScriptableObject<FullInspector.Full
         /// </summary>
         [FullInspector.InspectorRange(-2f, 300f)]
         [FullInspector.InspectorComment(FullInspector.CommentType.None, "Screen SleepTimeout.NeverSleep = -1 or SleepTimeout.SystemSetting = -2")]
-        public int sleepTimeout = (int) UnityEngine.SleepTimeout.NeverSleep;
+        public int sleepTimeout = UnityEngine.SleepTimeout.NeverSleep;
 
         [FullInspector.ShowInInspector]
         [FullInspector.InspectorComment(FullInspector.CommentType.None, "!R")]
