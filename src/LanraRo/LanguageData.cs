@@ -118,66 +118,65 @@ namespace LanraRo
             public void RefreshDictionaries()
             {
                 //FOOD
-                var values = System.Enum.GetValues(typeof(GameElements));
                 // Enum.GetValues returns an array of the enum type, so this cast gives
                 // GameElements[].
-                var values2 = values as GameElements[];
+                var elements = System.Enum.GetValues(typeof(GameElements)) as GameElements[];
                 // Only empty or missing tables are filled, with HE for every element; filled
                 // tables are kept, and elements added later to the enum are not appended.
                 if (foodSexRU == null || foodSexRU.Count == 0)
                 {
                     foodSexRU = new Dictionary<GameElements, Sex>();
-                    for (int iLanguage = 0; iLanguage < values2.Length; iLanguage++)
+                    for (int iElement = 0; iElement < elements.Length; iElement++)
                     {
-                        foodSexRU.Add(values2[iLanguage], Sex.HE);
+                        foodSexRU.Add(elements[iElement], Sex.HE);
                     }
                 }
                 if (foodSexDE == null || foodSexDE.Count == 0)
                 {
                     foodSexDE = new Dictionary<GameElements, Sex>();
-                    for (int iLanguage = 0; iLanguage < values2.Length; iLanguage++)
+                    for (int iElement = 0; iElement < elements.Length; iElement++)
                     {
-                        foodSexDE.Add(values2[iLanguage], Sex.HE);
+                        foodSexDE.Add(elements[iElement], Sex.HE);
                     }
                 }
                 if (foodSexFR == null || foodSexFR.Count == 0)
                 {
                     foodSexFR = new Dictionary<GameElements, Sex>();
-                    for (int iLanguage = 0; iLanguage < values2.Length; iLanguage++)
+                    for (int iElement = 0; iElement < elements.Length; iElement++)
                     {
-                        foodSexFR.Add(values2[iLanguage], Sex.HE);
+                        foodSexFR.Add(elements[iElement], Sex.HE);
                     }
                 }
                 if (foodSexSP == null || foodSexSP.Count == 0)
                 {
                     foodSexSP = new Dictionary<GameElements, Sex>();
-                    for (int iLanguage = 0; iLanguage < values2.Length; iLanguage++)
+                    for (int iElement = 0; iElement < elements.Length; iElement++)
                     {
-                        foodSexSP.Add(values2[iLanguage], Sex.HE);
+                        foodSexSP.Add(elements[iElement], Sex.HE);
                     }
                 }
                 if (foodSexPT == null || foodSexPT.Count == 0)
                 {
                     foodSexPT = new Dictionary<GameElements, Sex>();
-                    for (int iLanguage = 0; iLanguage < values2.Length; iLanguage++)
+                    for (int iElement = 0; iElement < elements.Length; iElement++)
                     {
-                        foodSexPT.Add(values2[iLanguage], Sex.HE);
+                        foodSexPT.Add(elements[iElement], Sex.HE);
                     }
                 }
                 if (foodSexIT == null || foodSexIT.Count == 0)
                 {
                     foodSexIT = new Dictionary<GameElements, Sex>();
-                    for (int iLanguage = 0; iLanguage < values2.Length; iLanguage++)
+                    for (int iElement = 0; iElement < elements.Length; iElement++)
                     {
-                        foodSexIT.Add(values2[iLanguage], Sex.HE);
+                        foodSexIT.Add(elements[iElement], Sex.HE);
                     }
                 }
                 if (foodSexUK == null || foodSexUK.Count == 0)
                 {
                     foodSexUK = new Dictionary<GameElements, Sex>();
-                    for (int iLanguage = 0; iLanguage < values2.Length; iLanguage++)
+                    for (int iElement = 0; iElement < elements.Length; iElement++)
                     {
-                        foodSexUK.Add(values2[iLanguage], Sex.HE);
+                        foodSexUK.Add(elements[iElement], Sex.HE);
                     }
                 }
             }
