@@ -62,15 +62,14 @@ namespace RENNOVIA.Services.DynamicLinks
             List<AppIdentifierInfo> appIdentifiers = _state.identifiers;
 
             string bundleID = AppSettings.instance.appInfo.shortBundleId;
-            bool bundleIDEmpty = string.IsNullOrEmpty(AppSettings.instance.appInfo.appTag);
+            bool appTagEmpty = string.IsNullOrEmpty(AppSettings.instance.appInfo.appTag);
 
             string appTag = null;
             string appTagFound = null;
 
             if (appIdentifiers != null) {
 
-                int i = 0;
-                for (; i < appIdentifiers.Count; i++) {
+                for (int i = 0; i < appIdentifiers.Count; i++) {
                     appTag = appIdentifiers[i].tag;
 
                     // Duplicate tags keep only the first entry's result; Add alone would throw on
@@ -81,7 +80,7 @@ namespace RENNOVIA.Services.DynamicLinks
                     //
                     // Search Active App Tag
                     //
-                    if (bundleIDEmpty && appTagFound == null)
+                    if (appTagEmpty && appTagFound == null)
                         if (appIdentifiers[i].shortBundleId == bundleID) {
                             appTagFound = appIdentifiers[i].tag;
                             AppSettings.instance.appInfo.UpdateAppTag(appTagFound);

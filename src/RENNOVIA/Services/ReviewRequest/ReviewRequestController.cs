@@ -101,15 +101,12 @@ namespace RENNOVIA.Services.ReviewRequest
 
 		private void CallRequest(Action<MonoBehaviour> doneRequestReviewHandler, Action errorRequestReviewHandler)
 		{
-			Action _errorHandler;
-
 			GameObject _uiReviewPrefab = MgCommonUtils.LoadCustomizePrefab(uriReviewPrefab);
 
 			// A missing prefab calls only the error handler and leaves _countShow unchanged.
 			if (_uiReviewPrefab == null) {
-				_errorHandler = errorRequestReviewHandler;
-				if (_errorHandler != null)
-					_errorHandler();
+				if (errorRequestReviewHandler != null)
+					errorRequestReviewHandler();
 				return;
 			}
 
@@ -134,12 +131,9 @@ namespace RENNOVIA.Services.ReviewRequest
 		public void RequestReview(Action<MonoBehaviour> doneRequestReviewHandler,
 			Action breakRequestReviewHandler, Action errorRequestReviewHandler = null)
 		{
-			Action _breakHandler;
-
 			if (CanShowReview() == false) {
-				_breakHandler = breakRequestReviewHandler;
-				if (_breakHandler != null)
-					_breakHandler();
+				if (breakRequestReviewHandler != null)
+					breakRequestReviewHandler();
 				return;
 			}
 
