@@ -565,7 +565,7 @@ public class IAPProxyController : GlobalSingletonBehaviour<IAPProxyController>, 
 		if(prefab == null)
 			return false;
 		
-		_iapUIViewInstance = GameObject.Instantiate(prefab) as GameObject;
+		_iapUIViewInstance = GameObject.Instantiate(prefab);
 		_iapUIViewMode = AppSettings.instance.iap.uiViewMode;
 		
 		//AppState

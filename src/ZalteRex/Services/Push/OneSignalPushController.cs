@@ -298,8 +298,7 @@ namespace ZalteRex.Services.Push
 
                 bool updatingTag = !PlayerPrefs.HasKey(tagAppTypeKey);
                 if (!updatingTag)
-                    updatingTag = PlayerPrefs.GetString(tagAppTypeKey, string.Empty) != AppSettings.instance.appInfo.activeAppTypeStr ?
-                        true : false;
+                    updatingTag = PlayerPrefs.GetString(tagAppTypeKey, string.Empty) != AppSettings.instance.appInfo.activeAppTypeStr;
 
                 if (updatingTag) {
                     PlayerPrefs.SetString(tagAppTypeKey, AppSettings.instance.appInfo.activeAppTypeStr);
