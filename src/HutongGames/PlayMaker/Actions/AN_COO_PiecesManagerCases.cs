@@ -9,27 +9,23 @@ namespace HutongGames.PlayMaker.Actions
   /// </summary>
   public class AN_COO_PiecesManagerCases : FsmStateAction
   {
-    public AN_COO_PiecesManagerCases()
-    {
-    }
-
     public override void OnEnter()
     {
-      GameObject targetByExpression = this.Fsm.GetOwnerDefaultTarget(this.owner);
+      GameObject bowl = this.Fsm.GetOwnerDefaultTarget(this.owner);
       try
       {
-        if (targetByExpression.name.Contains("KASTR") || targetByExpression.name.Contains("BLEND"))
+        if (bowl.name.Contains("KASTR") || bowl.name.Contains("BLEND"))
         {
-          this.childInFirstCase.Value = targetByExpression.transform.childCount;
+          this.childInFirstCase.Value = bowl.transform.childCount;
           // The target is the previous count plus the number of pieces in this food's row under
           // zadnik. The row index is foodNumber + 1, so child 0 of each branch is not a food row.
-          if (targetByExpression.transform.childCount < this.prevChildCount.Value + this.zadnik.Value.transform.GetChild(1).GetChild(this.foodNumber.Value + 1).GetChild(1).childCount)
+          if (bowl.transform.childCount < this.prevChildCount.Value + this.zadnik.Value.transform.GetChild(1).GetChild(this.foodNumber.Value + 1).GetChild(1).childCount)
           {
             // Each piece below the target tells the next colour slot to update, then advances the
             // index.
             if (this.sendEventToColor.Value)
             {
-              ((Component) this.zadnik.Value.transform.GetChild(1).GetChild(this.foodNumber.Value + 1).GetChild(1).GetChild(this.curColorPiece1.Value)).GetComponent<PlayMakerFSM>().SendEvent("AN/COO/SetColorValue");
+              this.zadnik.Value.transform.GetChild(1).GetChild(this.foodNumber.Value + 1).GetChild(1).GetChild(this.curColorPiece1.Value).GetComponent<PlayMakerFSM>().SendEvent("AN/COO/SetColorValue");
               this.curColorPiece1.Value = this.curColorPiece1.Value + 1;
             }
             this.Finish();
@@ -38,15 +34,15 @@ namespace HutongGames.PlayMaker.Actions
           {
             if (this.checkFull.Value)
             {
-              Debug.Log((object) (targetByExpression.transform.childCount - (this.prevChildCount.Value + this.zadnik.Value.transform.GetChild(1).GetChild(this.foodNumber.Value + 1).GetChild(1).childCount)));
+              Debug.Log(bowl.transform.childCount - (this.prevChildCount.Value + this.zadnik.Value.transform.GetChild(1).GetChild(this.foodNumber.Value + 1).GetChild(1).childCount));
               // full is set only on an exact match; going past the target still completes the bowl
               // but leaves full unchanged.
-              if (targetByExpression.transform.childCount == this.prevChildCount.Value + this.zadnik.Value.transform.GetChild(1).GetChild(this.foodNumber.Value + 1).GetChild(1).childCount)
+              if (bowl.transform.childCount == this.prevChildCount.Value + this.zadnik.Value.transform.GetChild(1).GetChild(this.foodNumber.Value + 1).GetChild(1).childCount)
                 this.full.Value = true;
             }
             if (this.sendEventToColor.Value)
             {
-              ((Component) this.zadnik.Value.transform.GetChild(1).GetChild(this.foodNumber.Value + 1).GetChild(1).GetChild(this.curColorPiece1.Value)).GetComponent<PlayMakerFSM>().SendEvent("AN/COO/SetColorValue");
+              this.zadnik.Value.transform.GetChild(1).GetChild(this.foodNumber.Value + 1).GetChild(1).GetChild(this.curColorPiece1.Value).GetComponent<PlayMakerFSM>().SendEvent("AN/COO/SetColorValue");
               // The colour index goes back to 0 once the bowl completes, ready for the next round.
               this.curColorPiece1.Value = 0;
             }
@@ -56,14 +52,14 @@ namespace HutongGames.PlayMaker.Actions
         }
         else
         {
-          if (!targetByExpression.name.Contains("MISK"))
+          if (!bowl.name.Contains("MISK"))
             return;
-          this.childInSecondCase.Value = targetByExpression.transform.childCount;
-          if (targetByExpression.transform.childCount < this.prevChildCount.Value + this.zadnik.Value.transform.GetChild(2).GetChild(this.foodNumber.Value + 1).GetChild(1).childCount)
+          this.childInSecondCase.Value = bowl.transform.childCount;
+          if (bowl.transform.childCount < this.prevChildCount.Value + this.zadnik.Value.transform.GetChild(2).GetChild(this.foodNumber.Value + 1).GetChild(1).childCount)
           {
             if (this.sendEventToColor.Value)
             {
-              ((Component) this.zadnik.Value.transform.GetChild(2).GetChild(this.foodNumber.Value + 1).GetChild(1).GetChild(this.curColorPiece2.Value)).GetComponent<PlayMakerFSM>().SendEvent("AN/COO/SetColorValue");
+              this.zadnik.Value.transform.GetChild(2).GetChild(this.foodNumber.Value + 1).GetChild(1).GetChild(this.curColorPiece2.Value).GetComponent<PlayMakerFSM>().SendEvent("AN/COO/SetColorValue");
               this.curColorPiece2.Value = this.curColorPiece2.Value + 1;
             }
             this.Finish();
@@ -72,13 +68,13 @@ namespace HutongGames.PlayMaker.Actions
           {
             if (this.checkFull.Value)
             {
-              Debug.Log((object) (targetByExpression.transform.childCount - (this.prevChildCount.Value + this.zadnik.Value.transform.GetChild(2).GetChild(this.foodNumber.Value + 1).GetChild(1).childCount)));
-              if (targetByExpression.transform.childCount == this.prevChildCount.Value + this.zadnik.Value.transform.GetChild(2).GetChild(this.foodNumber.Value + 1).GetChild(1).childCount)
+              Debug.Log(bowl.transform.childCount - (this.prevChildCount.Value + this.zadnik.Value.transform.GetChild(2).GetChild(this.foodNumber.Value + 1).GetChild(1).childCount));
+              if (bowl.transform.childCount == this.prevChildCount.Value + this.zadnik.Value.transform.GetChild(2).GetChild(this.foodNumber.Value + 1).GetChild(1).childCount)
                 this.full.Value = true;
             }
             if (this.sendEventToColor.Value)
             {
-              ((Component) this.zadnik.Value.transform.GetChild(2).GetChild(this.foodNumber.Value + 1).GetChild(1).GetChild(this.curColorPiece2.Value)).GetComponent<PlayMakerFSM>().SendEvent("AN/COO/SetColorValue");
+              this.zadnik.Value.transform.GetChild(2).GetChild(this.foodNumber.Value + 1).GetChild(1).GetChild(this.curColorPiece2.Value).GetComponent<PlayMakerFSM>().SendEvent("AN/COO/SetColorValue");
               this.curColorPiece2.Value = 0;
             }
             this.secondComplete.Value = true;
@@ -86,7 +82,7 @@ namespace HutongGames.PlayMaker.Actions
           }
         }
       }
-      catch (Exception ex)
+      catch (Exception)
       {
         // Any exception, including an index past the last colour slot, sends enoughtChildren
         // instead.

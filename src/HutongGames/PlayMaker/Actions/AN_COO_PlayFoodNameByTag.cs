@@ -7,7 +7,7 @@ namespace HutongGames.PlayMaker.Actions
   [Tooltip("Plays an Audio Clip at a position defined by a Game Object or Vector3. If a position is defined, it takes priority over the game object. This action doesn't require an Audio Source component, but offers less control than Audio actions.")]
   public class AN_COO_PlayFoodNameByTag : FsmStateAction
   {
-    public FsmFloat speed = (FsmFloat) 1f;
+    public FsmFloat speed = 1f;
     public MuteTypes MuteType;
     public FsmEvent finishEvent;
     private string name;
@@ -18,24 +18,24 @@ namespace HutongGames.PlayMaker.Actions
             switch (this.MuteType)
       {
         case MuteTypes.FoodName:
-          string str = ((Component) this.Owner.transform).name;
-          if (str.Contains("_"))
+          string ownerName = this.Owner.transform.name;
+          if (ownerName.Contains("_"))
           {
             // Only the text before the first underscore is used, so "APPLE_2" plays "APPLE".
-            this.name = str.Substring(0, str.IndexOf("_"));
+            this.name = ownerName.Substring(0, ownerName.IndexOf("_"));
                         break;
           }
-          this.name = str;
+          this.name = ownerName;
           break;
         case MuteTypes.PersName:
           // The character name comes from the tag of the fourth ancestor with the _ANIMALS/ prefix
           // removed; a shallower hierarchy throws.
-          this.name = ((Component) this.Owner.transform.parent.parent.parent.parent).tag.Replace("_ANIMALS/", string.Empty);
+          this.name = this.Owner.transform.parent.parent.parent.parent.tag.Replace("_ANIMALS/", string.Empty);
           break;
       }
       AudioClip clip = Resources.Load($"Sounds/{GlobalSingletonBehaviour<AppState>.instance.currentLangStr.ToLower()}/" + this.name) as AudioClip;
       // A missing clip finishes silently, so a clip without a matching name never plays.
-      if ((Object) clip == (Object) null)
+      if (clip == null)
       {
                 this.Finish();
 
@@ -44,7 +44,7 @@ namespace HutongGames.PlayMaker.Actions
       {
         this.length = clip.length;
         this.time = 0.0f;
-                Audio.PlaySound(clip, 1f, this.speed.Value, false, false, new float?(), (string) null);
+                Audio.PlaySound(clip, 1f, this.speed.Value, false, false, null, null);
                 if (this.finishEvent == null) this.Finish();
 
             }

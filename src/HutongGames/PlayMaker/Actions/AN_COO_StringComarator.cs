@@ -24,17 +24,13 @@ namespace HutongGames.PlayMaker.Actions
         [Tooltip("The String variable to test.")]
         public FsmString stringVariable;
 
-        public AN_COO_StringComarator()
-    {
-    }
-
     public override void Reset()
     {
-      this.stringVariable = (FsmString) null;
-      this.containsString = (FsmArray) null;
-      this.trueEvent = (FsmEvent) null;
-      this.falseEvent = (FsmEvent) null;
-      this.storeResult = (FsmBool) null;
+      this.stringVariable = null;
+      this.containsString = null;
+      this.trueEvent = null;
+      this.falseEvent = null;
+      this.storeResult = null;
       this.everyFrame = false;
     }
 
@@ -53,7 +49,7 @@ namespace HutongGames.PlayMaker.Actions
 
     private void DoStringContains()
     {
-      bool flag = false;
+      bool found = false;
       // If either input is None the method returns early, so no result is stored and no event is
       // sent.
       if (this.stringVariable.IsNone || this.containsString.IsNone)
@@ -65,20 +61,20 @@ namespace HutongGames.PlayMaker.Actions
       // matches.
       foreach (string str in strArray)
       {
-        flag = this.stringVariable.Value.Contains(str);
-        if (flag)
+        found = this.stringVariable.Value.Contains(str);
+        if (found)
           break;
       }
       if (this.storeResult != null)
-        this.storeResult.Value = flag;
-      if (flag && this.trueEvent != null)
+        this.storeResult.Value = found;
+      if (found && this.trueEvent != null)
       {
         this.Fsm.Event(this.trueEvent);
       }
       else
       {
         // With no matching event set, nothing is sent, but storeResult has already been updated.
-        if (flag || this.falseEvent == null)
+        if (found || this.falseEvent == null)
           return;
         this.Fsm.Event(this.falseEvent);
       }

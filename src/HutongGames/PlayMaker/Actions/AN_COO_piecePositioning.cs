@@ -8,23 +8,19 @@ namespace HutongGames.PlayMaker.Actions
   /// </summary>
   public class AN_COO_piecePositioning : FsmStateAction
   {
-    public AN_COO_piecePositioning()
-    {
-    }
-
     public override void OnEnter()
     {
       this.go = this.Fsm.GetOwnerDefaultTarget(this.owner);
-      this.bounds = ((Component) this.go.transform.GetChild(0)).GetComponent<Renderer>().bounds;
+      this.bounds = this.go.transform.GetChild(0).GetComponent<Renderer>().bounds;
       // Wide boards divide each axis into 7 slots; tall boards use 5.5 across and 9 down. Example:
       // a 700 by 350 board gives 100 by 50 per slot.
-      if ((double) this.bounds.size.x > (double) this.bounds.size.y)
+      if (this.bounds.size.x > this.bounds.size.y)
         this.piecesSpace = new Vector2(this.bounds.size.x / 7f, this.bounds.size.y / 7f);
       else
         this.piecesSpace = new Vector2(this.bounds.size.x / 5.5f, this.bounds.size.y / 9f);
             // The loop runs countOfPieces + 1 times because slot 0 holds the food itself, so 3
             // pieces means 4 calls.
-            while (this.i < (int)this.countOfPieces.Value + 1)
+            while (this.i < this.countOfPieces.Value + 1)
       {
         if (this.i == 0)
           this.isntant(this.i, true);
@@ -46,7 +42,7 @@ namespace HutongGames.PlayMaker.Actions
     {
       // These offsets depend on board shape. Wide boards shift 40 left and use 93.5% of the top
       // edge; tall boards shift 10 and use 88.5%.
-      if ((double) this.bounds.size.x > (double) this.bounds.size.y)
+      if (this.bounds.size.x > this.bounds.size.y)
       {
         this.deltaX = 40f;
         this.deltaY = 0.935f;
@@ -60,59 +56,59 @@ namespace HutongGames.PlayMaker.Actions
       }
       if (!originFood)
       {
-        this.inst = Object.Instantiate<GameObject>(this.pieces.Value);
-        this.plus = Object.Instantiate<GameObject>(this.plusGO.Value);
-        GameObject gameObject1;
-        GameObject gameObject2;
+        this.inst = Object.Instantiate(this.pieces.Value);
+        this.plus = Object.Instantiate(this.plusGO.Value);
+        GameObject piecesHolder;
+        GameObject plusHolder;
         // A food row with only one child has no Pieces or Plus holders yet, so they are created on
         // the first copy and looked up by name afterwards.
-        if ((int) this.go.transform.GetChild(this.foodNumber.Value).childCount == 1)
+        if (this.go.transform.GetChild(this.foodNumber.Value).childCount == 1)
         {
-          gameObject1 = new GameObject();
-          gameObject1.name = "Pieces";
-          gameObject1.transform.parent = this.go.transform.GetChild(this.foodNumber.Value);
-          gameObject2 = new GameObject();
-          gameObject2.name = "Plus";
-          gameObject2.transform.parent = this.go.transform.GetChild(this.foodNumber.Value);
+          piecesHolder = new GameObject();
+          piecesHolder.name = "Pieces";
+          piecesHolder.transform.parent = this.go.transform.GetChild(this.foodNumber.Value);
+          plusHolder = new GameObject();
+          plusHolder.name = "Plus";
+          plusHolder.transform.parent = this.go.transform.GetChild(this.foodNumber.Value);
         }
         else
         {
-          gameObject1 = ((Component) this.go.transform.GetChild(this.foodNumber.Value).Find("Pieces")).gameObject;
-          gameObject2 = ((Component) this.go.transform.GetChild(this.foodNumber.Value).Find("Plus")).gameObject;
+          piecesHolder = this.go.transform.GetChild(this.foodNumber.Value).Find("Pieces").gameObject;
+          plusHolder = this.go.transform.GetChild(this.foodNumber.Value).Find("Plus").gameObject;
         }
         // x moves one slot per index starting at slot 1, so copies sit to the right of the food. y
         // drops one slot per foodNumber; subtracting 0.85 keeps row 0 slightly above the top line.
-        this.inst.transform.position = new Vector3(this.bounds.min.x - this.deltaX + this.piecesSpace.x * (float) (i + 1) + this.piecesSpace.x * this.startTabX.Value, this.bounds.max.y * this.deltaY - this.piecesSpace.y * ((float) this.foodNumber.Value - 0.85f) * this.startTabY.Value, this.go.transform.position.z - 10f);
+        this.inst.transform.position = new Vector3(this.bounds.min.x - this.deltaX + this.piecesSpace.x * (i + 1) + this.piecesSpace.x * this.startTabX.Value, this.bounds.max.y * this.deltaY - this.piecesSpace.y * (this.foodNumber.Value - 0.85f) * this.startTabY.Value, this.go.transform.position.z - 10f);
         // The last copy gets no plus sign because nothing follows it. Its plus object still exists
         // and is left at its spawn position.
-        if ((double) i < (double) this.countOfPieces.Value)
+        if (i < this.countOfPieces.Value)
         {
-          this.plus.transform.position = new Vector3(this.bounds.min.x - this.deltaX + this.piecesSpace.x * ((float) i + this.PlusOffset.Value.x) + this.piecesSpace.x * this.startTabX.Value, this.bounds.max.y * this.offY - this.piecesSpace.y * ((float) this.foodNumber.Value - 0.85f) * this.startTabY.Value, this.go.transform.position.z - 10f);
+          this.plus.transform.position = new Vector3(this.bounds.min.x - this.deltaX + this.piecesSpace.x * (i + this.PlusOffset.Value.x) + this.piecesSpace.x * this.startTabX.Value, this.bounds.max.y * this.offY - this.piecesSpace.y * (this.foodNumber.Value - 0.85f) * this.startTabY.Value, this.go.transform.position.z - 10f);
         }
-        this.inst.transform.SetParent(gameObject1.transform);
-        this.plus.transform.SetParent(gameObject2.transform);
+        this.inst.transform.SetParent(piecesHolder.transform);
+        this.plus.transform.SetParent(plusHolder.transform);
         this.inst.transform.localScale = new Vector3(this.InstScale.Value, this.InstScale.Value, 0.1f);
         Material material = this.pieces.Value.GetComponent<MeshRenderer>().material;
-        MeshRenderer component = this.inst.GetComponent<MeshRenderer>();
+        MeshRenderer instRenderer = this.inst.GetComponent<MeshRenderer>();
         // Each copy gets a new material made from the prefab's shader, with texture, offset, scale
         // and _Line copied over, so copies do not share one material instance.
-        component.material = new Material(this.pieces.Value.GetComponent<MeshRenderer>().material.shader);
-        ((Renderer) component).material.mainTexture = material.mainTexture;
-        ((Renderer) component).material.mainTextureOffset = material.mainTextureOffset;
-        ((Renderer) component).material.mainTextureScale = material.mainTextureScale;
-        ((Renderer) component).material.SetTexture("_Line", material.GetTexture("_Line"));
+        instRenderer.material = new Material(this.pieces.Value.GetComponent<MeshRenderer>().material.shader);
+        instRenderer.material.mainTexture = material.mainTexture;
+        instRenderer.material.mainTextureOffset = material.mainTextureOffset;
+        instRenderer.material.mainTextureScale = material.mainTextureScale;
+        instRenderer.material.SetTexture("_Line", material.GetTexture("_Line"));
       }
       else
       {
         // The food sits 25 units right of the board edge and 50 units toward the camera, which
         // places it in front of its pieces at -10.
-        this.food.Value.transform.position = new Vector3(this.bounds.min.x + 25f + this.piecesSpace.x * (float) i + this.piecesSpace.x * (this.startTabX.Value + 0.15f), this.bounds.max.y * this.deltaY - this.piecesSpace.y * ((float) this.foodNumber.Value - 0.85f) * this.startTabY.Value, this.go.transform.position.z - 50f);
+        this.food.Value.transform.position = new Vector3(this.bounds.min.x + 25f + this.piecesSpace.x * i + this.piecesSpace.x * (this.startTabX.Value + 0.15f), this.bounds.max.y * this.deltaY - this.piecesSpace.y * (this.foodNumber.Value - 0.85f) * this.startTabY.Value, this.go.transform.position.z - 50f);
         if (this.isHorizontal.Value)
           this.food.Value.transform.Rotate(0.0f, 0.0f, -90f);
         this.food.Value.transform.SetParent(this.go.transform.GetChild(this.foodNumber.Value));
         // Shader.Find returns null when the shader is not included in the build.
         this.food.Value.GetComponent<Renderer>().material.shader = Shader.Find("BelderoUber/RGBA/T/Blend: Alpha");
-        Debug.Log((object) this.food.Value.GetComponent<Renderer>().material.shader.name);
+        Debug.Log(this.food.Value.GetComponent<Renderer>().material.shader.name);
       }
     }
 

@@ -4,10 +4,6 @@ namespace HutongGames.PlayMaker.Actions
 {
   public class AN_COO_randomValue : FsmStateAction
   {
-    public AN_COO_randomValue()
-    {
-    }
-
     public override void OnEnter()
     {
       GameObject proxy = this.Fsm.GetOwnerDefaultTarget(this.owner);

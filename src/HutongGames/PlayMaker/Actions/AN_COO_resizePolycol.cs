@@ -4,10 +4,6 @@ namespace HutongGames.PlayMaker.Actions
 {
   public class AN_COO_resizePolycol : FsmStateAction
   {
-    public AN_COO_resizePolycol()
-    {
-    }
-
     public override void OnEnter()
     {
       GameObject proxy = this.Fsm.GetOwnerDefaultTarget(this.owner);
@@ -21,9 +17,9 @@ namespace HutongGames.PlayMaker.Actions
         proxy.GetComponent<PolygonCollider2D>().SetPath(0, path);
         this.Finish();
       }
-      catch (System.Exception ex)
+      catch (System.Exception)
       {
-        Debug.Log((object) "noPolyCol!");
+        Debug.Log("noPolyCol!");
         this.Finish();
       }
     }
