@@ -10,10 +10,6 @@ namespace HutongGames.PlayMaker.Actions
     private GameObject _go;
     private Transform trans;
 
-    public AN_SPA_CountControlo()
-    {
-    }
-
     /// <summary>
     /// Moves one item from foodBuffer into each active child, scaled to 0.1 and placed 10 units
     /// forward.
@@ -23,7 +19,7 @@ namespace HutongGames.PlayMaker.Actions
       this._go = this.Fsm.GetOwnerDefaultTarget(this.owner);
       for (int index = 0; index < this._go.transform.childCount; ++index)
       {
-        if (((Component) this._go.transform.GetChild(index)).gameObject.activeInHierarchy)
+        if (this._go.transform.GetChild(index).gameObject.activeInHierarchy)
         {
           // GetChild(0) is taken again each pass because reparenting removes it from the buffer.
           // If the buffer runs out before the active children do, this throws.
@@ -31,7 +27,7 @@ namespace HutongGames.PlayMaker.Actions
           this.trans.SetParent(this._go.transform.GetChild(index));
           this.trans.localPosition = new Vector3(0.0f, 0.0f, -10f);
           this.trans.localScale = Vector3.one * 0.1f;
-          ((Component) this.trans).gameObject.SetActive(true);
+          this.trans.gameObject.SetActive(true);
         }
       }
       this.Finish();

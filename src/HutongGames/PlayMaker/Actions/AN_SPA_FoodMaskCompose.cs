@@ -17,14 +17,14 @@ namespace HutongGames.PlayMaker.Actions
         public FsmInt Count;
         public FsmFloat distance;
         public FsmFloat distanceSecond;
-        [RequiredField, TooltipAttribute("The GameObject to position.")]
+        [RequiredField, Tooltip("The GameObject to position.")]
         public FsmOwnerDefault FoodGroup;
         public FsmFloat localZPos;
         public FsmFloat minSizeToChangeAngle;
         private Vector2 maxScale;
         public FsmFloat scale;
         private Transform[] T;
-        [TooltipAttribute("The Array Variable to use."), UIHint(UIHint.Variable), RequiredField]
+        [Tooltip("The Array Variable to use."), UIHint(UIHint.Variable), RequiredField]
         public FsmArray vectorArray;
 
         public override void OnEnter()
@@ -44,7 +44,7 @@ namespace HutongGames.PlayMaker.Actions
             float halfStep = (this.T[1].position.x - firstX) / this.T[0].localScale.x / 2f;
             float stepX = this.T[1].position.x - firstX;
             float stepY = this.T[this.T.Length - 1].position.y - this.T[0].position.y;
-            this.maxScale = (Vector2) (this.T[this.T.Length - 1].position - this.T[0].position);
+            this.maxScale = this.T[this.T.Length - 1].position - this.T[0].position;
             int index = 0;
             this.Count.Value = group.transform.childCount;
             int rowCount = this.Count.Value;
@@ -91,11 +91,11 @@ namespace HutongGames.PlayMaker.Actions
             {
                 base.Finish();
             }
-            if (group.transform.childCount != 0x0)
+            if (group.transform.childCount != 0)
             {
                 // Only the first food item is measured, and its width sets the spread for all
                 // items.
-                Bounds bounds = this.getBounds(group.transform.GetChild(0x0));
+                Bounds bounds = this.getBounds(group.transform.GetChild(0));
                 if (this.minSizeToChangeAngle.Value < bounds.size.x)
                 {
                     // Wider food widens both arcs. For example, a width of 120, a threshold of 100
@@ -124,7 +124,7 @@ namespace HutongGames.PlayMaker.Actions
                         // Integer division pairs the items: indices 0,1,2,3,4 give steps
                         // 0,1,1,2,2, so with an odd count item 0 sits in the centre and the rest
                         // form mirrored pairs.
-                        pos = (Vector3) (this.RotateV2(Vector3.up, ((index + 1) / 2) * this.angle.Value) * this.distanceSecond.Value);
+                        pos = this.RotateV2(Vector3.up, ((index + 1) / 2) * this.angle.Value) * this.distanceSecond.Value;
                     }
                     else
                     {
@@ -133,11 +133,11 @@ namespace HutongGames.PlayMaker.Actions
                             // With an even count there is no centre item; the first pair sits at
                             // step 1 divided by 1.5 so it is closer to the middle than the later
                             // pairs.
-                            pos = (Vector3) (this.RotateV2(Vector3.up, ((float) ((index / 2) + 1)) * this.angle.Value / 1.5f) * this.distanceSecond.Value);
+                            pos = this.RotateV2(Vector3.up, ((index / 2) + 1) * this.angle.Value / 1.5f) * this.distanceSecond.Value;
                         }
                         else
                         {
-                            pos = (Vector3) (this.RotateV2(Vector3.up, ((float) ((index / 2) + 1)) * this.angle.Value) * this.distanceSecond.Value);
+                            pos = this.RotateV2(Vector3.up, ((index / 2) + 1) * this.angle.Value) * this.distanceSecond.Value;
                         }
                     }
                 }
@@ -145,17 +145,17 @@ namespace HutongGames.PlayMaker.Actions
                 {
                     if (((group.transform.childCount == 6) || (group.transform.childCount == 7)) || (group.transform.childCount == 10))
                     {
-                        pos = (Vector3) (this.RotateV2(Vector3.up, ((index + 1) / 2) * this.angle.Value) * this.distance.Value);
+                        pos = this.RotateV2(Vector3.up, ((index + 1) / 2) * this.angle.Value) * this.distance.Value;
                     }
                     else
                     {
                         if (index <= 1)
                         {
-                            pos = (Vector3) (this.RotateV2(Vector3.up, ((float) ((index / 2) + 1)) * this.angle.Value / 1.65f / 1.4f) * this.distance.Value);
+                            pos = this.RotateV2(Vector3.up, ((index / 2) + 1) * this.angle.Value / 1.65f / 1.4f) * this.distance.Value;
                         }
                         else
                         {
-                            pos = (Vector3) (this.RotateV2(Vector3.up, ((float) ((index / 2) + 1)) * this.angle.Value / 1.4f) * this.distance.Value);
+                            pos = this.RotateV2(Vector3.up, ((index / 2) + 1) * this.angle.Value / 1.4f) * this.distance.Value;
                         }
                     }
                 }
@@ -163,15 +163,15 @@ namespace HutongGames.PlayMaker.Actions
                 {
                     // Index is rebased to the start of the second half so that the inner arc is
                     // spaced from its own centre.
-                    pos = (Vector3) (this.RotateV2(Vector3.up, (((index - (group.transform.childCount / 2)) + 1) / 2) * this.angleSecond.Value) * this.distanceSecond.Value);
+                    pos = this.RotateV2(Vector3.up, (((index - (group.transform.childCount / 2)) + 1) / 2) * this.angleSecond.Value) * this.distanceSecond.Value;
                 }
                 else if ((index - (group.transform.childCount / 2)) <= 1)
                 {
-                    pos = (Vector3) (this.RotateV2(Vector3.up, ((float) (((index - (group.transform.childCount / 2)) / 2) + 1)) * this.angleSecond.Value / 1.55f) * this.distanceSecond.Value);
+                    pos = this.RotateV2(Vector3.up, (((index - (group.transform.childCount / 2)) / 2) + 1) * this.angleSecond.Value / 1.55f) * this.distanceSecond.Value;
                 }
                 else
                 {
-                    pos = (Vector3) (this.RotateV2(Vector3.up, ((float) (((index - (group.transform.childCount / 2)) / 2) + 1)) * this.angleSecond.Value) * this.distanceSecond.Value);
+                    pos = this.RotateV2(Vector3.up, (((index - (group.transform.childCount / 2)) / 2) + 1) * this.angleSecond.Value) * this.distanceSecond.Value;
                 }
                 // Z is offset by 8 per item to set draw order; in the first row of a two-row
                 // layout, earlier items get larger z.
@@ -214,9 +214,9 @@ namespace HutongGames.PlayMaker.Actions
         /// </summary>
         private Vector2 RotateV2(Vector3 p, float angle)
         {
-            float f = Mathf.Sin((angle * 3.1415927f) / 180f);
-            float num2 = Mathf.Cos((angle * 3.1415927f) / 180f);
-            return new Vector3(((p.x * num2) + (p.y * f)), ((-p.x * f) + (p.y * num2)), p.z);
+            float sin = Mathf.Sin((angle * Mathf.PI) / 180f);
+            float cos = Mathf.Cos((angle * Mathf.PI) / 180f);
+            return new Vector3(((p.x * cos) + (p.y * sin)), ((-p.x * sin) + (p.y * cos)), p.z);
         }
 
         /// <summary>
@@ -225,8 +225,8 @@ namespace HutongGames.PlayMaker.Actions
         /// </summary>
         private Bounds getBounds(Transform t)
         {
-            MeshRenderer[] renderers = ((Component) t).GetComponentsInChildren<MeshRenderer>();
-            Bounds bounds = new Bounds(((Component) t).transform.position, Vector3.zero);
+            MeshRenderer[] renderers = t.GetComponentsInChildren<MeshRenderer>();
+            Bounds bounds = new Bounds(t.position, Vector3.zero);
             if (renderers.Length >= 1)
             {
                 foreach (Renderer renderer in renderers)
@@ -241,9 +241,9 @@ namespace HutongGames.PlayMaker.Actions
         /// </summary>
         private Bounds add(Bounds b1, Bounds b2)
         {
-            Vector3 vector = new Vector3(Mathf.Min(b1.min.x, b2.min.x), Mathf.Min(b1.min.y, b2.min.y), Mathf.Min(b1.min.z, b2.min.z));
-            Vector3 vector2 = new Vector3(Mathf.Max(b1.max.x, b2.max.x), Mathf.Max(b1.max.y, b2.max.y), Mathf.Max(b1.max.z, b2.max.z));
-            return new Bounds((vector2 + vector) / 2f, vector2 - vector);
+            Vector3 min = new Vector3(Mathf.Min(b1.min.x, b2.min.x), Mathf.Min(b1.min.y, b2.min.y), Mathf.Min(b1.min.z, b2.min.z));
+            Vector3 max = new Vector3(Mathf.Max(b1.max.x, b2.max.x), Mathf.Max(b1.max.y, b2.max.y), Mathf.Max(b1.max.z, b2.max.z));
+            return new Bounds((max + min) / 2f, max - min);
         }
     }
 }

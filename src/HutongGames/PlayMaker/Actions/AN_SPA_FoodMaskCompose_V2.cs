@@ -12,13 +12,13 @@ namespace HutongGames.PlayMaker.Actions
         public FsmGameObject ComposeMask;
         public FsmInt Count;
         public FsmFloat curveDelta;
-        [TooltipAttribute("The GameObject to position."), RequiredField]
+        [Tooltip("The GameObject to position."), RequiredField]
         public FsmOwnerDefault FoodGroup;
         public FsmFloat localZPos;
         private Vector2 maxScale;
         public FsmBool resize;
         private Transform[] T = new Transform[10];
-        [TooltipAttribute("The Array Variable to use."), UIHint(UIHint.Variable), RequiredField]
+        [Tooltip("The Array Variable to use."), UIHint(UIHint.Variable), RequiredField]
         public FsmArray vectorArray;
 
         public override void Reset()
@@ -122,18 +122,18 @@ namespace HutongGames.PlayMaker.Actions
                         Transform slot = this.T[index - 1];
                         if (index == 1)
                         {
-                            Bounds bounds2 = this.getBounds(food.transform);
+                            Bounds firstBounds = this.getBounds(food.transform);
                             // A single scale from the first item is used for every item: the
                             // smaller of 1.5 times the reference width and 1.8 times the reference
                             // height, each divided by that item's size, so the item fits both.
-                            foodScale = Mathf.Min((float) (this.maxScale.x * 1.5f) / bounds2.size.x, (float) (this.maxScale.y * 1.8f) / bounds2.size.y);
+                            foodScale = Mathf.Min(this.maxScale.x * 1.5f / firstBounds.size.x, this.maxScale.y * 1.8f / firstBounds.size.y);
                         }
                         food.transform.localScale = new Vector3(foodScale, foodScale, 0.01f);
                         food.gameObject.SetActive(true);
                         // Horizontal shift to centre the row, in half-step units. For 3 items it
                         // is 2 half steps; for 7, items before index 5 shift by 1 and later items
                         // by 2. The z of index times 10 is overwritten below.
-                        pos = (((Vector3.right * halfStep) * ((float) ((this.Count.Value > 5) ? (((this.Count.Value % 2) != 0) ? ((index >= ((this.Count.Value + 3) / 2)) ? (5 - (this.Count.Value / 2)) : (4 - (this.Count.Value / 2))) : (5 - (this.Count.Value / 2))) : (5 - this.Count.Value)))) + ((Vector3.forward * ((float) index)) * 10f));
+                        pos = (((Vector3.right * halfStep) * ((this.Count.Value > 5) ? (((this.Count.Value % 2) != 0) ? ((index >= ((this.Count.Value + 3) / 2)) ? (5 - (this.Count.Value / 2)) : (4 - (this.Count.Value / 2))) : (5 - (this.Count.Value / 2))) : (5 - this.Count.Value))) + ((Vector3.forward * index) * 10f));
                         if (pos.x < 0f)
                         {
                             posX = slot.localPosition.x - pos.x;
@@ -169,7 +169,7 @@ namespace HutongGames.PlayMaker.Actions
                         this.vectorArray.Set(this.vectorArray.Length - 1, pos);
                         food.transform.localPosition = pos;
                         food.transform.localRotation = Quaternion.Euler(0f, 0f, 0f);
-                        Bounds bounds = food.GetChild(0x0).GetChild(0x0).GetComponent<MeshFilter>().mesh.bounds;
+                        Bounds bounds = food.GetChild(0).GetChild(0).GetComponent<MeshFilter>().mesh.bounds;
                         foodWidth = bounds.size.x * foodScale;
                         // The width is taken from the BoxCollider, replacing the mesh value on the
                         // line before; each food needs a BoxCollider and a child-of-child
@@ -184,13 +184,13 @@ namespace HutongGames.PlayMaker.Actions
                         {
                             // This expression reduces to the absolute value of stepX, so each
                             // later item in the first row adds one slot step.
-                            totalWidth += Math.Abs((float) (foodWidth - (foodWidth - stepX)));
+                            totalWidth += Math.Abs(foodWidth - (foodWidth - stepX));
                         }
                         lastY = posY;
                         totalHeight = foodHeight;
                         if (this.Count.Value > 5)
                         {
-                            totalHeight = foodHeight + Math.Abs((float) (foodHeight - (foodHeight - stepY)));
+                            totalHeight = foodHeight + Math.Abs(foodHeight - (foodHeight - stepY));
                             lastY = 0f;
                         }
                         index++;
@@ -226,11 +226,9 @@ namespace HutongGames.PlayMaker.Actions
                             child.transform.localPosition = new Vector3(child.transform.localPosition.x * 1.15f, child.transform.localPosition.y, child.transform.localPosition.z);
                         }
                     }
-                    Transform childTrans = group.transform;
-                    int childCount = childTrans.childCount;
                     // Curving is applied in world space after the final positions are set, so it
                     // shifts the already spread items.
-                    this.curveChecker(this.curveDelta.Value, childTrans);
+                    this.curveChecker(this.curveDelta.Value, group.transform);
                     // Dividing by the scale of one leaves the collider size unchanged.
                     collider.size = collider.size / group.transform.localScale.x;
                     base.Finish();
@@ -240,8 +238,8 @@ namespace HutongGames.PlayMaker.Actions
 
         private Bounds getBounds(Transform t)
         {
-            Renderer[] renderers = ((Component) t).GetComponentsInChildren<Renderer>();
-            Bounds bounds = new Bounds(((Component) t).transform.position, Vector3.zero);
+            Renderer[] renderers = t.GetComponentsInChildren<Renderer>();
+            Bounds bounds = new Bounds(t.position, Vector3.zero);
             if (renderers.Length >= 1)
             {
                 foreach (Renderer renderer in renderers)
@@ -253,13 +251,13 @@ namespace HutongGames.PlayMaker.Actions
         }
         private Bounds add(Bounds b1, Bounds b2)
         {
-            Vector3 vector = new Vector3(Mathf.Min(b1.min.x, b2.min.x), Mathf.Min(b1.min.y, b2.min.y), Mathf.Min(b1.min.z, b2.min.z));
-            Vector3 vector2 = new Vector3(Mathf.Max(b1.max.x, b2.max.x), Mathf.Max(b1.max.y, b2.max.y), Mathf.Max(b1.max.z, b2.max.z));
-            return new Bounds((vector2 + vector) / 2f, vector2 - vector);
+            Vector3 min = new Vector3(Mathf.Min(b1.min.x, b2.min.x), Mathf.Min(b1.min.y, b2.min.y), Mathf.Min(b1.min.z, b2.min.z));
+            Vector3 max = new Vector3(Mathf.Max(b1.max.x, b2.max.x), Mathf.Max(b1.max.y, b2.max.y), Mathf.Max(b1.max.z, b2.max.z));
+            return new Bounds((max + min) / 2f, max - min);
         }
 
         /// <summary>
-        /// Lowers items symmetrically from both ends by curveDelta times (num/2 - i), so the outer
+        /// Lowers items symmetrically from both ends by curveDelta times (count/2 - i), so the outer
         /// items drop more; for more than five items both rows are handled, working from their
         /// ends.
         /// </summary>
@@ -267,56 +265,55 @@ namespace HutongGames.PlayMaker.Actions
         {
             if (trans.childCount > 2)
             {
-                int num = trans.childCount;
-                for (int i = 0; i < num; i++)
+                int count = trans.childCount;
+                for (int i = 0; i < count; i++)
                 {
                     // For fewer than six items, stop at the centre so the middle item is not moved
                     // twice.
-                    if ((i == ((num - i) - 1)) && (num < 6))
+                    if ((i == ((count - i) - 1)) && (count < 6))
                     {
                         break;
                     }
                     // With four items only the outer pair moves; the middle two stay put.
-                    if ((i == 1) && (num == 4))
+                    if ((i == 1) && (count == 4))
                     {
                         break;
                     }
                     Vector3 position = trans.GetChild(i).position;
-                    position.y -= curveDelta * (num / 2 - i);
+                    position.y -= curveDelta * (count / 2 - i);
                     trans.GetChild(i).position = position;
                     if (trans.childCount == 4)
                     {
-                        Debug.Log(string.Concat(new object[] { i, " 444 ", curveDelta * (num / 2 - i) }));
+                        Debug.Log(i + " 444 " + curveDelta * (count / 2 - i));
                     }
-                    position = trans.GetChild((num - i) - 1).position;
-                    position.y -= curveDelta * (num / 2 - i);
-                    if ((num == 9) & (i == 1))
+                    position = trans.GetChild((count - i) - 1).position;
+                    position.y -= curveDelta * (count / 2 - i);
+                    if ((count == 9) && (i == 1))
                     {
                         position.y += curveDelta * 2f;
                     }
-                    trans.GetChild((num - i) - 1).position = position;
-                    if (num > 5)
+                    trans.GetChild((count - i) - 1).position = position;
+                    if (count > 5)
                     {
-                        float half = num / 2f;
-                        if (i != (((num - 1) / 2) - i))
+                        if (i != (((count - 1) / 2) - i))
                         {
-                            position = trans.GetChild(((num - 1) / 2) - i).position;
-                            position.y -= curveDelta * (num / 2 - i);
-                            trans.GetChild(((num - 1) / 2) - i).position = position;
+                            position = trans.GetChild(((count - 1) / 2) - i).position;
+                            position.y -= curveDelta * (count / 2 - i);
+                            trans.GetChild(((count - 1) / 2) - i).position = position;
                         }
-                        if ((num - i) - 1 != (Mathf.CeilToInt(num / 2f) + i))
+                        if ((count - i) - 1 != (Mathf.CeilToInt(count / 2f) + i))
                         {
-                            position = trans.GetChild(Mathf.CeilToInt(num / 2f) + i).position;
-                            position.y -= curveDelta * (num / 2 - i);
-                            if ((num == 9) & (i == 1))
+                            position = trans.GetChild(Mathf.CeilToInt(count / 2f) + i).position;
+                            position.y -= curveDelta * (count / 2 - i);
+                            if ((count == 9) && (i == 1))
                             {
                                 position.y += curveDelta * 2f;
                             }
-                            trans.GetChild(Mathf.CeilToInt(num / 2f) + i).position = position;
+                            trans.GetChild(Mathf.CeilToInt(count / 2f) + i).position = position;
                         }
-                        // For two rows, stop after floor((num-1)/4)+1 passes; for example, num 9
+                        // For two rows, stop after floor((count-1)/4)+1 passes; for example, count 9
                         // gives passes 0, 1 and 2.
-                        if (Mathf.Floor((float) ((num - 1) / 4)) <= i)
+                        if (Mathf.Floor((count - 1) / 4) <= i)
                         {
                             return;
                         }

@@ -9,14 +9,14 @@ namespace HutongGames.PlayMaker.Actions
     public class AN_SPA_FoodToTarelka : FsmStateAction
     {
         public FsmOwnerDefault FoodGroup;
-        [ArrayEditor(VariableType.GameObject, "", 0, 0, 0x10000)]
+        [ArrayEditor(VariableType.GameObject, "", 0, 0, 65536)]
         public FsmArray originalArray;
         public FsmEvent lessChild;
         public FsmEvent moreChild;
         public FsmEvent equelChild;
         public FsmBool resize;
         public FsmBool trueCount;
-        [ArrayEditor(VariableType.GameObject, "", 0, 0, 0x10000)]
+        [ArrayEditor(VariableType.GameObject, "", 0, 0, 65536)]
         public FsmArray vectorArray;
         public FsmInt windowsCount;
 

@@ -22,16 +22,16 @@ namespace HutongGames.PlayMaker.Actions
             this.finishPos.Value = this.RotateV2(Vector3.up * this.radius.Value, angle);
             if (this.checkStart.Value)
             {
-                this.startPos.Value = this.RotateV2(this.finishPos.Value, (float) (180f - this.delta.Value));
+                this.startPos.Value = this.RotateV2(this.finishPos.Value, 180f - this.delta.Value);
             }
             base.Finish();
         }
 
         public Vector3 RotateV2(Vector3 p, float angle)
         {
-            float f = Mathf.Sin((angle * 3.1415927f) / 180f);
-            float num2 = Mathf.Cos((angle * 3.1415927f) / 180f);
-            return new Vector3(((p.x * num2) + (p.y * f)), ((-p.x * f) + (p.y * num2)), p.z);
+            float sin = Mathf.Sin((angle * Mathf.PI) / 180f);
+            float cos = Mathf.Cos((angle * Mathf.PI) / 180f);
+            return new Vector3(((p.x * cos) + (p.y * sin)), ((-p.x * sin) + (p.y * cos)), p.z);
         }
     }
 }

@@ -11,7 +11,7 @@ namespace HutongGames.PlayMaker.Actions
     {
         public FsmGameObject trueFoodBuffer;
         public FsmGameObject FoodContainter;
-        [ArrayEditor(VariableType.Int, "", 0, 0, 0x10000)]
+        [ArrayEditor(VariableType.Int, "", 0, 0, 65536)]
         public FsmInt firstLevel;
         public FsmInt secondLevel;
         public FsmInt thirdLevel;
@@ -59,8 +59,8 @@ namespace HutongGames.PlayMaker.Actions
                     {
                         original = this.FoodContainter.Value.transform.GetChild(UnityEngine.Random.Range(0, this.FoodContainter.Value.transform.childCount)).gameObject;
                     }
-                    GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(original);
-                    gameObject.transform.parent = this.trueFoodBuffer.Value.transform.GetChild(i);
+                    GameObject copy = UnityEngine.Object.Instantiate(original);
+                    copy.transform.parent = this.trueFoodBuffer.Value.transform.GetChild(i);
                 }
                 original.transform.parent = null;
                 // The last chosen template is detached and destroyed, and so removed from the

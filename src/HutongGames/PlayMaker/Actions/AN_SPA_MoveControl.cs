@@ -35,7 +35,7 @@ namespace HutongGames.PlayMaker.Actions
             this._mousePos.y = this.CameraY.Value;
             if (!this.everyFrame.Value)
             {
-                this.direction.Value = Vector3.Normalize((Vector3) (this._mousePos - (Vector2) Camera.main.transform.position));
+                this.direction.Value = Vector3.Normalize(this._mousePos - (Vector2) Camera.main.transform.position);
                 base.Finish();
             }
         }
@@ -44,7 +44,7 @@ namespace HutongGames.PlayMaker.Actions
         {
             this._mousePos.x = this.CameraX.Value;
             this._mousePos.y = this.CameraY.Value;
-            this.direction.Value = Vector3.Normalize((Vector3) (this._mousePos - (Vector2) Camera.main.transform.position));
+            this.direction.Value = Vector3.Normalize(this._mousePos - (Vector2) Camera.main.transform.position);
             // delta grows from zero to the full direction as startTime reaches timeToMaxDelta;
             // timeToMaxDelta must not be zero.
             this.delta = this.direction.Value * (this.startTime.Value / this.timeToMaxDelta.Value);
@@ -85,7 +85,7 @@ namespace HutongGames.PlayMaker.Actions
                 else
                 {
                     this.bufPos = this.trans.position;
-                    this.bufPos += Vector3.Normalize((Vector3)((this.direction.Value * this.radius.Value) - this.trans.position)) * 30f;
+                    this.bufPos += Vector3.Normalize((this.direction.Value * this.radius.Value) - this.trans.position) * 30f;
                     this.bufPos.z = this.zPos.Value;
                     this.trans.position = this.bufPos;
                 }
