@@ -62,7 +62,7 @@ namespace HutongGames.PlayMaker
                 go = GameObject.Find(names[i]);
                 if (go != null)
                 {
-                    MgUnityExtension.FindChild(go, "CLOSE").GetComponent<PlayMakerFSM>().SendEvent("Total/SystemCloseForm");
+                    go.FindChild("CLOSE").GetComponent<PlayMakerFSM>().SendEvent("Total/SystemCloseForm");
                     break;
                 }
             }

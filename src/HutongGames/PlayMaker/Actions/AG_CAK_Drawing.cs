@@ -177,7 +177,7 @@ namespace HutongGames.PlayMaker.Actions
 			// Rotation builds up: each piece copies the previous one's rotation, then turns
 			// RotateAngle about -Z, scaled by 0.8–1.2 when RandomRotate is set.
 			var rot = own.childCount > 0? own.GetChild(own.childCount - 1).rotation : own.rotation;
-			GameObject spawned = UnityEngine.Object.Instantiate(SpawningObj.Value, point, own.rotation, own) as GameObject;			
+			GameObject spawned = UnityEngine.Object.Instantiate(SpawningObj.Value, point, own.rotation, own);			
 			spawned.transform.rotation = rot;
 			spawned.transform.Rotate(Vector3.back * RotateAngle.Value * (RandomRotate.Value? UnityEngine.Random.Range(0.8f, 1.2f) : 1));
 			// The collider follows the newest piece.

@@ -31,9 +31,9 @@ namespace HutongGames.PlayMaker.Actions
             p2 = p1 + v2 * length * go.lossyScale.x;
             // The end nearer the press is the start and the far end is the target. A press 0.1
             // from p1 and 3 from p2 makes p2 the target.
-            bool bb = (p2 - mousePos).magnitude > (p1 - mousePos).magnitude;
-            Vector2 p = bb ? p1 : p2;
-            P = bb ? p2 : p1;
+            bool p1Nearer = (p2 - mousePos).magnitude > (p1 - mousePos).magnitude;
+            Vector2 p = p1Nearer ? p1 : p2;
+            P = p1Nearer ? p2 : p1;
             // Pressing farther than range from both ends fails at once.
             if(((p - mousePos).magnitude) > range.Value)
             {

@@ -100,7 +100,7 @@ namespace HutongGames.PlayMaker.Actions
                 // 3 pieces the shift is 2, for 5 it is 0. For 7 pieces it is 1 for pieces 1 to 4
                 // and 2 from piece 5 on.
                 newPos = Vector3.right * length * ((Count.Value > 5) && ((Count.Value % 2) != 0) ? (i >= (Count.Value + 3) / 2 ? (5 - (Count.Value / 2)) : (4 - (Count.Value / 2))) : (5 - (Count.Value > 5 ? Count.Value / 2 : Count.Value)));
-                newPos += Vector3.forward * (float)i * 10;
+                newPos += Vector3.forward * i * 10;
                 if (newPos.x < 0)
                     X = buffer.localPosition.x - newPos.x;
                 else

@@ -90,7 +90,7 @@ namespace HutongGames.PlayMaker.Actions
 
             int counting = 0;
 
-            float dif = width* ingredientScale * (float)(_foodCount) + 100;
+            float dif = width* ingredientScale * _foodCount + 100;
 
             float tempScaleWidth = ingredientScale * width * GOPlateGameScale;
 

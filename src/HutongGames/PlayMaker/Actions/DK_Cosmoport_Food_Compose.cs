@@ -108,7 +108,7 @@ namespace HutongGames.PlayMaker.Actions
                 if (i < iMax)
                 {
                     // First Round Compose
-                    vrect3.x = (float)start;
+                    vrect3.x = start;
                     vrect3.y = 0f;
 
                     // Only first-row items add to the width, so the group collider spans iMax
@@ -118,11 +118,11 @@ namespace HutongGames.PlayMaker.Actions
                 else
                 {
                     // Second Round Compose
-                    vrect3.x = (float)startSecond;
-                    vrect3.y = (float)childHeigh;
+                    vrect3.x = startSecond;
+                    vrect3.y = childHeigh;
                 }
 
-                vrect3.z = (float)0;
+                vrect3.z = 0;
 
                 vectorArray.Resize(vectorArray.Length + 1);
                 vectorArray.Set(vectorArray.Length - 1, vrect3);

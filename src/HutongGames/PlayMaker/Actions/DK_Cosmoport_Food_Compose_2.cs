@@ -144,18 +144,18 @@ namespace HutongGames.PlayMaker.Actions
                 if (i < iMax)
                 {
                     // First Round Compose
-                    vrect3.x = (float)start;
+                    vrect3.x = start;
                     // Drops the first row by the scaled height of one marker inside the item
                     // template.
-                    vrect3.y = (float)(0 - heigh0Shape);
+                    vrect3.y = 0 - heigh0Shape;
 
                     overallX = overallX + step;
                 }
                 else
                 {
                     // Second Round Compose
-                    vrect3.x = (float)startSecond;
-                    vrect3.y = (float)childHeigh * +0.5f;
+                    vrect3.x = startSecond;
+                    vrect3.y = childHeigh * +0.5f;
                 }
 
                 // Each item gets a depth 10 deeper than the one before, so overlapping items keep

@@ -135,8 +135,7 @@ namespace HutongGames.PlayMaker.Actions
             Bounds foodAllMesh = getBounds(foodUI.transform);
             // Fits the item into 1.5 times the mask's horizontal span and 1.8 times its vertical
             // span; an item with no renderers gives zero size and division by zero.
-            float scale1 = Mathf.Min(maxScale.x * 1.5f / foodAllMesh.size.x, maxScale.y * 1.8f / foodAllMesh.size.y);
-            scale = scale1;
+            scale = Mathf.Min(maxScale.x * 1.5f / foodAllMesh.size.x, maxScale.y * 1.8f / foodAllMesh.size.y);
           }
           
           if (resetScale.Value)

@@ -34,11 +34,11 @@ namespace HutongGames.PlayMaker.Actions
 		private int _currentPointIndex;
         private bool grounded = false;
         private bool jumping = false;
-        bool kek = false;
+        bool scaleRestored = false;
 
         public override void OnEnter()
 		{
-            kek = false;
+            scaleRestored = false;
             grounded = false; 
             jumping = true;
             _currentPointIndex = 0;   
@@ -150,7 +150,7 @@ namespace HutongGames.PlayMaker.Actions
 
                     if(go.transform.localScale.x == 1f)
                     {
-                        kek = true;
+                        scaleRestored = true;
                     }
                 }
 
@@ -192,7 +192,7 @@ namespace HutongGames.PlayMaker.Actions
 
                 if (go.transform.localScale.x == 1f)
                 {
-                    kek = true;
+                    scaleRestored = true;
                 }
             }
 

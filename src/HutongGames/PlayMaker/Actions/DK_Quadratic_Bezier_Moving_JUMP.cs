@@ -103,7 +103,6 @@ namespace HutongGames.PlayMaker.Actions
 			// Frame-based travel of speed units per second; journeyLength is not used for timing
 			// here.
 			float distCovered = Time.deltaTime * speed;
-            float distanc = distCovered;
 
             if (ImitateJump.Value)
             {
