@@ -14,8 +14,7 @@ namespace HutongGames.PlayMaker.Actions
 
 		public override void OnEnter()
 		{
-			EventVariants eventVariants = eventVariable;
-			switch (eventVariants)
+			switch (eventVariable)
 			{
 			case EventVariants.TimeBetweenFirstLaunchAndFirstMiniGame:
 				// Sent once per session: the global flag stops repeats, but it is not saved in
@@ -24,13 +23,13 @@ namespace HutongGames.PlayMaker.Actions
 				{
 					// Needs "Total/FirstLaunchTime" in a format DateTime.Parse reads, otherwise it
 					// throws.
-					DateTime dateTime = DateTime.Parse(PlayerPrefs.GetString("Total/FirstLaunchTime"));
-					Debug.Log("TimeBetweenFirstLaunchAndFirstMiniGame: " + (int)(DateTime.Now - dateTime).TotalSeconds + " seconds");
+					DateTime firstLaunchTime = DateTime.Parse(PlayerPrefs.GetString("Total/FirstLaunchTime"));
+					Debug.Log("TimeBetweenFirstLaunchAndFirstMiniGame: " + (int)(DateTime.Now - firstLaunchTime).TotalSeconds + " seconds");
 					Analytics.CustomEvent("TimeBetweenFirstLaunchAndFirstMiniGame", new System.Collections.Generic.Dictionary<string, object>
 					{
 						{
 							"Time",
-							((int)(DateTime.Now - dateTime).TotalSeconds).ToString()
+							((int)(DateTime.Now - firstLaunchTime).TotalSeconds).ToString()
 						}
 					});
 					FsmVariables.GlobalVariables.GetFsmBool("Total/TimeBetweenFirstLaunchAndFirstMiniGame").Value = true;
@@ -67,78 +66,77 @@ namespace HutongGames.PlayMaker.Actions
 				break;
 			case EventVariants.TimeBetweenInstallAndPurchase:
 			{
-				DateTime dateTime3 = DateTime.Parse(PlayerPrefs.GetString("Total/FirstLaunchTime"));
-				string text = string.Empty;
+				DateTime firstLaunchTime = DateTime.Parse(PlayerPrefs.GetString("Total/FirstLaunchTime"));
+				string timeGroup = string.Empty;
 				// The hour buckets cover the first day, where Hours is the whole count. Hours of 0
 				// and 1 both give "0-1 hour".
-				if ((DateTime.Now - dateTime3).Days < 1)
+				if ((DateTime.Now - firstLaunchTime).Days < 1)
 				{
-					if ((DateTime.Now - dateTime3).Hours <= 1)
+					if ((DateTime.Now - firstLaunchTime).Hours <= 1)
 					{
-						text = "0-1 hour";
+						timeGroup = "0-1 hour";
 					}
-					else if ((DateTime.Now - dateTime3).Hours <= 5)
+					else if ((DateTime.Now - firstLaunchTime).Hours <= 5)
 					{
-						text = "1-5 hour";
+						timeGroup = "1-5 hour";
 					}
-					else if ((DateTime.Now - dateTime3).Hours <= 10)
+					else if ((DateTime.Now - firstLaunchTime).Hours <= 10)
 					{
-						text = "5-10 hour";
+						timeGroup = "5-10 hour";
 					}
-					else if ((DateTime.Now - dateTime3).Hours <= 23)
+					else if ((DateTime.Now - firstLaunchTime).Hours <= 23)
 					{
-						text = "10-23 hour";
+						timeGroup = "10-23 hour";
 					}
 				}
-				else if ((DateTime.Now - dateTime3).Days <= 3)
+				else if ((DateTime.Now - firstLaunchTime).Days <= 3)
 				{
-					text = "2-3 days";
+					timeGroup = "2-3 days";
 				}
-				else if ((DateTime.Now - dateTime3).Days <= 7)
+				else if ((DateTime.Now - firstLaunchTime).Days <= 7)
 				{
-					text = "3-7 days";
+					timeGroup = "3-7 days";
 				}
-				else if ((DateTime.Now - dateTime3).Days <= 10)
+				else if ((DateTime.Now - firstLaunchTime).Days <= 10)
 				{
-					text = "7-10 days";
+					timeGroup = "7-10 days";
 				}
-				else if ((DateTime.Now - dateTime3).Days <= 15)
+				else if ((DateTime.Now - firstLaunchTime).Days <= 15)
 				{
-					text = "10-15 days";
+					timeGroup = "10-15 days";
 				}
-				else if ((DateTime.Now - dateTime3).Days <= 30)
+				else if ((DateTime.Now - firstLaunchTime).Days <= 30)
 				{
-					text = "15-30 days";
+					timeGroup = "15-30 days";
 				}
-				else if ((DateTime.Now - dateTime3).Days >= 30)
+				else if ((DateTime.Now - firstLaunchTime).Days >= 30)
 				{
 					// Days 30 is caught by the branch above, so this one is reached only for 31
 					// and more.
-					text = "30+ days";
+					timeGroup = "30+ days";
 				}
-				Debug.Log("TimeBetweenInstallAndPurchase: " + text);
+				Debug.Log("TimeBetweenInstallAndPurchase: " + timeGroup);
 				Analytics.CustomEvent("TimeBetweenInstallAndPurchase", new System.Collections.Generic.Dictionary<string, object>
 				{
 					{
 						"TimeGroup",
-						text
+						timeGroup
 					}
 				});
 				break;
 			}
 			case EventVariants.PlayingTimeBeforePurchase:
 			{
-				string text2 = string.Empty;
-				float num = PlayerPrefs.GetInt("Total/IAPwait");
+				float waitSeconds = PlayerPrefs.GetInt("Total/IAPwait");
 				// Each bound is inclusive, e.g. 10 gives "0-10 seconds", 11 gives "10-30 seconds",
 				// and above 10800 gives ">3 hour".
-				text2 = ((!(num <= 10f)) ? ((!(num <= 30f)) ? ((!(num <= 180f)) ? ((!(num <= 300f)) ? ((!(num <= 600f)) ? ((!(num <= 1200f)) ? ((!(num <= 3600f)) ? ((!(num <= 10800f)) ? ">3 hour" : "1-3 hour") : "20-60 min") : "10-20 min") : "300-600 seconds") : "180-300 seconds") : "30-180 seconds") : "10-30 seconds") : "0-10 seconds");
-				Debug.Log("PlayingTimeBeforePurchase: " + text2);
+				string playingTime = waitSeconds <= 10f ? "0-10 seconds" : waitSeconds <= 30f ? "10-30 seconds" : waitSeconds <= 180f ? "30-180 seconds" : waitSeconds <= 300f ? "180-300 seconds" : waitSeconds <= 600f ? "300-600 seconds" : waitSeconds <= 1200f ? "10-20 min" : waitSeconds <= 3600f ? "20-60 min" : waitSeconds <= 10800f ? "1-3 hour" : ">3 hour";
+				Debug.Log("PlayingTimeBeforePurchase: " + playingTime);
 				Analytics.CustomEvent("PlayingTimeBeforePurchase", new System.Collections.Generic.Dictionary<string, object>
 				{
 					{
 						"PlayingTime",
-						text2
+						playingTime
 					}
 				});
 				break;

@@ -51,9 +51,8 @@ namespace HutongGames.PlayMaker.Actions
             // The last three characters are the final code; a string shorter than three throws and
             // the catch skips everything.
             gamesOrderDictionary.Add(gamesOrder.Substring(gamesOrder.Length - 3, 3), index++);
-            int j;
             Material material = null;
-            for (j = 0; j < gameObjects.Length; j++) {
+            for (int j = 0; j < gameObjects.Length; j++) {
               for (int iMaterial = 0; iMaterial < gameMaterials.Length; iMaterial++) {
                 if (getDictionaryKey(j, gamesOrderDictionary) == gameMaterials[iMaterial].Value.name) {
                   material = gameMaterials[iMaterial].Value;
