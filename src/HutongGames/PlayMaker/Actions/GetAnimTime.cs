@@ -32,7 +32,7 @@ namespace HutongGames.PlayMaker.Actions
 		{
 			// A non-owner target is read directly from its variable, so a null variable is skipped
 			// silently.
-			DoSetAnimationTime(gameObject.OwnerOption != OwnerDefaultOption.UseOwner?gameObject.GameObject.Value:Owner);
+			DoGetAnimationTime(gameObject.OwnerOption != OwnerDefaultOption.UseOwner?gameObject.GameObject.Value:Owner);
 
 			if (!everyFrame)
 			{
@@ -42,10 +42,10 @@ namespace HutongGames.PlayMaker.Actions
 
 		public override void OnUpdate()
 		{
-			DoSetAnimationTime(gameObject.OwnerOption != OwnerDefaultOption.UseOwner?gameObject.GameObject.Value:Owner);
+			DoGetAnimationTime(gameObject.OwnerOption != OwnerDefaultOption.UseOwner?gameObject.GameObject.Value:Owner);
 		}
 
-		void DoSetAnimationTime(GameObject go)
+		void DoGetAnimationTime(GameObject go)
 		{           
 			if (go == null)
 			{

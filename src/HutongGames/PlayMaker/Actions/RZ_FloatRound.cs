@@ -25,7 +25,7 @@ namespace HutongGames.PlayMaker.Actions
 
 		public override void OnEnter()
 		{
-			DoFloatAbs();
+			DoFloatRound();
 
 			if (!everyFrame)
 			{
@@ -39,10 +39,10 @@ namespace HutongGames.PlayMaker.Actions
 		 /// </summary>
 		 public override void OnUpdate()
 		{
-			DoFloatAbs();
+			DoFloatRound();
 		}
 
-		void DoFloatAbs()
+		void DoFloatRound()
 		{
             int x = 1;
             // Mathf.Round sends halves to the even number, so 2.5 becomes 2.
