@@ -4,10 +4,6 @@ namespace HutongGames.PlayMaker.Actions
 {
     public class RN_GetRemoteSettings : FsmStateAction
     {
-        public RN_GetRemoteSettings()
-        {
-        }
-
         public override void OnEnter()
         {
             // Runs only when the global first-launch flag is false; otherwise only the save

@@ -8,18 +8,18 @@ namespace HutongGames.PlayMaker.Actions
         /// Empty while the state runs, then elapsed seconds rounded to one decimal, e.g. "2.5".
         /// </summary>
         public FsmString timer;
-        private DateTime d;
+        private DateTime enterTime;
 
         public override void OnEnter()
         {
-            d = DateTime.Now;
+            enterTime = DateTime.Now;
             timer.Value = string.Empty;
         }
 
         public override void OnExit()
         {
             // Wall-clock time, so a system clock change during the state alters the result.
-            timer.Value = ((float)Math.Round((DateTime.Now - d).TotalSeconds,1)).ToString();
+            timer.Value = ((float)Math.Round((DateTime.Now - enterTime).TotalSeconds,1)).ToString();
         }
     }
 }

@@ -64,12 +64,12 @@ namespace HutongGames.PlayMaker.Actions
             if (prefab != null)
             {
                 // Unless overridden below, copies take the prefab's world position and rotation.
-                var position1 = prefab.transform.position;
+                var spawnPosition = prefab.transform.position;
                 var eulerAngles = prefab.transform.eulerAngles;
 
                 if (position != null && !position.IsNone)
                 {
-                    position1 = position.Value;
+                    spawnPosition = position.Value;
                 }
 
                 if (rotation != null && !rotation.IsNone)
@@ -83,7 +83,7 @@ namespace HutongGames.PlayMaker.Actions
                 for (var i = 0; i < newObjectCount.Value; i++)
                 {
                     // Turning on getSourceObjectRotation overrides the rotation field.
-                    var obj = Object.Instantiate(prefab, position1,
+                    var obj = Object.Instantiate(prefab, spawnPosition,
                         Quaternion.Euler(!getSourceObjectRotation.Value ? eulerAngles : prefab.transform.eulerAngles));
 
                     if (getSourceObjectName.Value)

@@ -2,8 +2,6 @@ namespace HutongGames.PlayMaker.Actions
 {
 	public class RZ_GetCurrentSceneName : FsmStateAction
 	{
-		public RZ_GetCurrentSceneName() { }
-
 		public FsmString storeResult;
 
 		public override void OnEnter()

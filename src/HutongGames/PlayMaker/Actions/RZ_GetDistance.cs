@@ -2,7 +2,6 @@ namespace HutongGames.PlayMaker.Actions
 {
 	public class RZ_GetDistance : FsmStateAction
 	{
-		public RZ_GetDistance() { }
 		public FsmOwnerDefault	GOfrom;
 		public FsmOwnerDefault	GOto;
 		public FsmFloat		targetDistance;

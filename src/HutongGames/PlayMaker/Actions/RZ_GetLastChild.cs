@@ -4,8 +4,6 @@ namespace HutongGames.PlayMaker.Actions
 	[Tooltip("Gets the last Child of a GameObject")]
 	public class RZ_GetLastChild : FsmStateAction
 	{
-		public RZ_GetLastChild() { }
-
 		[Tooltip("The GameObject to search.")]
 		[RequiredField]
 		public FsmOwnerDefault		gameObject;

@@ -3,8 +3,6 @@ namespace HutongGames.PlayMaker.Actions
 	[ActionCategory("FF2_Boris")]
 	public class RZ_GetMainCameraParam : FsmStateAction
 	{
-		public RZ_GetMainCameraParam() { }
-
 		public FsmFloat	XSize;
 		public FsmFloat	YAndOrtSize;
 		public FsmFloat	Aspect;

@@ -4,8 +4,6 @@ namespace HutongGames.PlayMaker.Actions
 	[Tooltip("Gets the pressed state of the specified Mouse Button and stores it in a Bool Variable. See Unity Input Manager doc.")]
 	public class RZ_GetMouseButton : FsmStateAction
 	{	
-		public RZ_GetMouseButton() { }
-		
 		[RequiredField]
 		[Tooltip("The mouse button to test.")]
 		public MouseButton button;

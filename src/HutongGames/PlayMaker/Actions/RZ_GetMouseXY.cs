@@ -4,8 +4,6 @@ namespace HutongGames.PlayMaker.Actions
 	[Tooltip("Gets the X,Y Position of the mouse and stores it in a Float Variables.")]
 	public class RZ_GetMouseXY : FsmStateAction
 	{
-		public RZ_GetMouseXY() { }
-
 		public FsmFloat  storeResultX;
 		public FsmFloat  storeResultY;
 		public bool 	 normalize;

@@ -4,8 +4,6 @@ namespace HutongGames.PlayMaker.Actions
 	[Tooltip("Gets the name of a Game Object and stores it in a String Variable.")]
 	public class RZ_GetName : FsmStateAction
 	{
-		public RZ_GetName() { }
-
 		[RequiredField]
 		public FsmOwnerDefault	gameObject;
 		[RequiredField]

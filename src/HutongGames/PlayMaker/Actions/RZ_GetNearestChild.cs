@@ -3,8 +3,6 @@ namespace HutongGames.PlayMaker.Actions
 	[ActionCategory("FF2_Kirill")]
 	public class RZ_GetNearestChild : FsmStateAction
 	{
-		public RZ_GetNearestChild() { }
-
 		public FsmOwnerDefault	fromObj;
 		public FsmGameObject	parent;
 		public FsmFloat		maxNeedDistance;
@@ -38,20 +36,20 @@ namespace HutongGames.PlayMaker.Actions
 		UnityEngine.GameObject CheckDistanceToAll()
 		{
 			float minDistance = float.MaxValue;
-			float temp;
-			UnityEngine.GameObject t = null;
+			float distance;
+			UnityEngine.GameObject nearest = null;
 			for (int i = 0; i < _parent.childCount; ++i)
 			{
-				temp = GetDistance(_go.position, _parent.GetChild(i).position);
+				distance = GetDistance(_go.position, _parent.GetChild(i).position);
 				// Children farther than maxNeedDistance are skipped, and null is stored if none
 				// qualify. Ties keep the earlier child because the test is strict.
-				if(temp < minDistance && temp <= maxNeedDistance.Value)
+				if(distance < minDistance && distance <= maxNeedDistance.Value)
 				{
-					minDistance = temp;
-					t = _parent.GetChild(i).gameObject;
+					minDistance = distance;
+					nearest = _parent.GetChild(i).gameObject;
 				}
 			}
-			return t;
+			return nearest;
 		}
 
 		float GetDistance(UnityEngine.Vector3 from, UnityEngine.Vector3 to) 

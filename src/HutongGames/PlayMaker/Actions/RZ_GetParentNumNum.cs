@@ -4,8 +4,6 @@ namespace HutongGames.PlayMaker.Actions
 	[ActionCategory("FF2_Anton")]
 	public class RZ_GetParentNumNum : FsmStateAction
 	{
-		public RZ_GetParentNumNum() { }
-
 		[Tooltip("The GameObject to search.")]
 		[RequiredField]
 		public FsmOwnerDefault	gameObject;

@@ -2,8 +2,6 @@ namespace HutongGames.PlayMaker.Actions
 {
 	public class RZ_GetRandomChild : FsmStateAction
 	{
-		public RZ_GetRandomChild() { }
-		
 		public FsmOwnerDefault gameObject;
 		public FsmBool noRepeat;
 		public FsmGameObject storeResult;
@@ -14,7 +12,7 @@ namespace HutongGames.PlayMaker.Actions
 		/// <summary>
 		/// Picked indices build up across entries of this action instance and are never cleared.
 		/// </summary>
-		System.Collections.Generic.List<int> tempInt = new System.Collections.Generic.List<int>();
+		System.Collections.Generic.List<int> pickedIndexes = new System.Collections.Generic.List<int>();
 		int index;
 		int counter;
 
@@ -53,7 +51,7 @@ namespace HutongGames.PlayMaker.Actions
 					counter++;
 					index = UnityEngine.Random.Range(0, go.transform.childCount);
 					tempGO = go.transform.GetChild(index).gameObject;
-				} while(tempInt.Contains(index) && counter < 100);
+				} while(pickedIndexes.Contains(index) && counter < 100);
 
 				// After 100 draws without a fresh index, noChildren is sent and the last drawn
 				// child is still stored.
@@ -71,7 +69,7 @@ namespace HutongGames.PlayMaker.Actions
 			}
 
 
-			tempInt.Add(index);
+			pickedIndexes.Add(index);
 
 		}
 	}

@@ -5,8 +5,6 @@ namespace HutongGames.PlayMaker.Actions
 	[Tooltip("Gets a Random Child of a Game Object and his index")]
 	public class RZ_GetRandomChildAndIndex : FsmStateAction
 	{
-		public RZ_GetRandomChildAndIndex() { }
-
 		
 		[RequiredField]
 		public FsmOwnerDefault gameObject;

@@ -4,8 +4,6 @@ namespace HutongGames.PlayMaker.Actions
 	[Tooltip("Gets a Game Object's Tag and stores it in a String Variable.")]
 	public class RZ_GetTag : FsmStateAction
 	{
-		public RZ_GetTag() { }
-
 		[RequiredField]
 		public FsmOwnerDefault	gameObject;
 		[RequiredField]

@@ -2,8 +2,6 @@ namespace HutongGames.PlayMaker.Actions
 {
 	public class RZ_GetTextureSize : FsmStateAction
 	{
-		public RZ_GetTextureSize() { }
-
 		public FsmOwnerDefault	gameObject;
 		public FsmFloat		X;
 		public FsmFloat		Y;

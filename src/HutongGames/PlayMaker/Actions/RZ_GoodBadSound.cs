@@ -5,8 +5,6 @@ namespace HutongGames.PlayMaker.Actions
 	[ActionCategory("FF2_Anton")]
 	public class RZ_GoodBadSound : FsmStateAction
 	{
-		public RZ_GoodBadSound() { }
-
 		UnityEngine.AudioClip said;
 		public GoodOrBad mode;
 		public FsmEvent finishEvent;
@@ -29,12 +27,12 @@ namespace HutongGames.PlayMaker.Actions
 			{
 				case GoodOrBad.good:
 					// Integer Random.Range excludes good.Length - 1, so indices 0 to 8 are drawn.
-					int num = UnityEngine.Random.Range(0, good.Length - 1);
-					sound = good[num];
+					int goodIndex = UnityEngine.Random.Range(0, good.Length - 1);
+					sound = good[goodIndex];
 					break;
 				case GoodOrBad.bad:
-					int numb = UnityEngine.Random.Range(0, bad.Length - 1);
-					sound = bad[numb];
+					int badIndex = UnityEngine.Random.Range(0, bad.Length - 1);
+					sound = bad[badIndex];
 					break;
 				case GoodOrBad.mute:
 					// Mute removes AudioSource components on the AudioController whose clip

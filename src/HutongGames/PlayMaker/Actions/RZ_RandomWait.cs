@@ -19,8 +19,8 @@ namespace HutongGames.PlayMaker.Actions {
         float randTime;
 
         public override void Reset() {
-            fromTime = (FsmFloat) 0f;
-            toTime = (FsmFloat) 1f;
+            fromTime = 0f;
+            toTime = 1f;
             finishEvent = null;
             realTime = false;
         }

@@ -79,7 +79,6 @@ namespace HutongGames.PlayMaker.Actions {
             cameraComp.targetTexture = tex;
             cameraComp.Render();
             tex.Create();
-            Texture renTex = (Texture)tex;
             GameObject rendTexObj = new GameObject();
             rendTexObj.AddComponent<MeshFilter>();
             rendTexObj.AddComponent<MeshRenderer>();
@@ -93,10 +92,10 @@ namespace HutongGames.PlayMaker.Actions {
             MeshRenderer rendTexObjComp = rendTexObj.GetComponent<MeshRenderer> ();
             // The material is copied, so each capture shows its own texture.
             rendTexObjComp.material = new Material(mat.Value);
-            rendTexObjComp.material.mainTexture = renTex;
+            rendTexObjComp.material.mainTexture = tex;
             MeshFilter rendTexMeshComp = rendTexObj.GetComponent<MeshFilter> ();
             Mesh newMesh = new Mesh();
-            newMesh.name = renTex.name + "_Mesh";
+            newMesh.name = tex.name + "_Mesh";
             Vector3[] vertices = new Vector3[4];
             Vector2[] uvs;
             Vector2 tempVec = new Vector2(sizeX, sizeY);

@@ -16,7 +16,6 @@ namespace HutongGames.PlayMaker.Actions
         {
             try
             {
-                Camera cam = Camera.main;
                 // Visible horizontal bounds for an orthographic camera: centre x ± size × aspect;
                 // size 5 and aspect 2 at x 0 give −10..10.
                 float leftEdge = Camera.main.transform.position.x - (Camera.main.orthographicSize * Camera.main.aspect);

@@ -23,12 +23,9 @@ namespace HutongGames.PlayMaker.Actions
 		public RZ_SetGlobalScale()
 		{
 			vector = new FsmVector3{ UseVariable = true };
-			var fsmFloat = new FsmFloat { UseVariable = true };
-			x = fsmFloat;
-			fsmFloat = new FsmFloat { UseVariable = true };
-			y = fsmFloat;
-			fsmFloat = new FsmFloat { UseVariable = true };
-			z = fsmFloat;
+			x = new FsmFloat { UseVariable = true };
+			y = new FsmFloat { UseVariable = true };
+			z = new FsmFloat { UseVariable = true };
 		}
 		
 		public override void Reset()
@@ -63,7 +60,7 @@ namespace HutongGames.PlayMaker.Actions
 				return;
 			}
 			// vector gives the base (or the current world scale), and each set axis overrides it.
-			scale = ((!vector.IsNone)) ? vector.Value : _go.transform.lossyScale;
+			scale = !vector.IsNone ? vector.Value : _go.transform.lossyScale;
 			if(!x.IsNone)
 			{
 				scale.x = x.Value;

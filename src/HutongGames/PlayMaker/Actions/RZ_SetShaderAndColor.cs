@@ -16,8 +16,6 @@ namespace HutongGames.PlayMaker.Actions
 		
 		private Transform tr;
 		
-		public RZ_SetShaderAndColor(){}
-		
 		void SetShaderAndColor(Transform trans)
 		{
 			// Only MeshRenderer is looked up, so skinned or sprite renderers are left untouched.

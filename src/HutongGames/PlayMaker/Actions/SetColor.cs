@@ -18,10 +18,10 @@ namespace HutongGames.PlayMaker.Actions
 
         private void DoSetColor(GameObject go, Color color) {
             // Throws if the target is null, since GetComponent is called on it directly.
-            MeshRenderer component = go.GetComponent<MeshRenderer>();
-            if (component != null && component.material.HasProperty("_Color"))
+            MeshRenderer meshRenderer = go.GetComponent<MeshRenderer>();
+            if (meshRenderer != null && meshRenderer.material.HasProperty("_Color"))
             {
-                component.material.color = color;
+                meshRenderer.material.color = color;
             }
         }
 

@@ -74,7 +74,6 @@ namespace HutongGames.PlayMaker.Actions
          {
              if (go.GetComponent<MeshRenderer>() != null)
              {
-                 Renderer r = go.GetComponent<MeshRenderer>();
                   // Clamping writes back into the FSM variables, so an out-of-range value stays
                   // clamped afterwards, e.g. R of 1.4 becomes 1.
                   if (R.Value > 1)
